@@ -1,0 +1,13 @@
+using games.gameGaples;
+using UnityEngine;
+
+namespace games.gameQius
+{
+	/// <summary>
+	/// Has no members yet.
+	/// </summary>
+	public class GameQiu : MonoBehaviour
+	{
+
+	}
+}
