@@ -141,7 +141,7 @@ namespace screen {
 			Profile_Menu.gameObject.SetActive (true);
 			this.Profile_Tab.gameObject.SetActive (true);
 			this.Profile_Tab.GetComponent<Profile_Tab> ().isProfile_on = false;
-			Main.getInst().Game_State = (int)game_state.PROFILE;
+			Main.getInst().Game_State = (int)config.GAME_STATE.STATE_PROFILE;
 			Main.getInst().adsHandler.HideBanner();
 			Main.getInst().adsHandler.DestroyBanner();
 			Main.getInst().adsHandler.RequestBanner();
@@ -151,7 +151,7 @@ namespace screen {
 		public void Open_option_page() {
 			
 			this.Option_menu.gameObject.SetActive (true);
-			Main.getInst ().Game_State = (int)game_state.SETTINGS;
+			Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_OPTION;
 		}
 		
 		public void Open_Shop_page(int index) {
@@ -181,7 +181,7 @@ namespace screen {
 				break;
 			}
 
-			Main.getInst ().Game_State = (int)game_state.SHOP;
+			Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_SHOP;
 			Main.getInst().adsHandler.HideBanner();
 			Main.getInst().adsHandler.DestroyBanner();
 			Main.getInst().adsHandler.RequestBanner();
@@ -191,10 +191,10 @@ namespace screen {
 		public void Close_Profile() {
 			Profile_Menu.gameObject.SetActive (false);
 			Profile_Menu.GetComponent<Profile> ().Profile_Menu_selected = 0;
-			if (Main.getInst ().Screen_State == (int)screen_state.GAME_SCREEN) {
-				Main.getInst ().Game_State = (int)game_state.SEE_GAME;
+			if (Main.getInst ().Screen_State == (int)config.GAME_STATE.SCREEN_INGAME) {
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_INGAME;
 			} else {
-				Main.getInst ().Game_State = (int)game_state.LOBBY_MAIN;
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_LOBBY;
 			}
 			Main.getInst().adsHandler.HideBanner();
 			Main.getInst().adsHandler.DestroyBanner();
@@ -203,10 +203,10 @@ namespace screen {
 		public void Close_option_page() {
 			
 			this.Option_menu.gameObject.SetActive (false);
-			if (Main.getInst ().Screen_State == (int)screen_state.GAME_SCREEN) {
-				Main.getInst ().Game_State = (int)game_state.SEE_GAME;
+			if (Main.getInst ().Screen_State == (int)config.GAME_STATE.SCREEN_INGAME) {
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_INGAME;
 			} else {
-				Main.getInst ().Game_State = (int)game_state.LOBBY_MAIN;
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_LOBBY;
 			}
 		}
 		
@@ -216,10 +216,10 @@ namespace screen {
 			Soomla.Store.SoomlaStore.StopIabServiceInBg();
 			Main.getInst().adsHandler.HideBanner();
 			Main.getInst().adsHandler.DestroyBanner();
-			if (Main.getInst ().Screen_State == (int)screen_state.GAME_SCREEN) {
-				Main.getInst ().Game_State = (int)game_state.SEE_GAME;
+			if (Main.getInst ().Screen_State == (int)config.GAME_STATE.SCREEN_INGAME) {
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_INGAME;
 			} else {
-				Main.getInst ().Game_State = (int)game_state.LOBBY_MAIN;
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_LOBBY;
 			}
 		}
 	}

@@ -24,8 +24,8 @@ namespace screen {
 
 	public class Loading_screen : MonoBehaviour, interfaces.IDialog {
 		
-		private string serverName = "203.0.113.10";
-		private int serverPort 	= 443;
+		private string serverName = Util.serverName;
+		private int serverPort 	= Util.serverPort;
 	  
 		private string statusMessage = string.Empty; 
 		public Transform dialogTrans;

@@ -29,8 +29,8 @@ namespace screen {
 		private bool smartfoxConnected = false;
 
 		private Dialog dialog;
-		private string serverName = "203.0.113.10";
-		private int serverPort = 9933;
+		private string serverName = Util.serverName;
+		private int serverPort = Util.serverPort;
 		private string statusMessage = string.Empty;
       
 		void Start () {

@@ -51,7 +51,7 @@ namespace games.gameGaples
 
             // Children are detached as well as hidden so tiles no longer in the hand stop being
             // drawn; the tiles being laid out are detached and re-added in order below.
-            for (int i = 0; i < CardHeldContainer.childCount; i++)
+            for (int i = CardHeldContainer.childCount - 1; i >= 0; i--)
             {
                 CardHeldContainer.GetChild(i).gameObject.SetActive(false);
                 CardHeldContainer.GetChild(i).SetParent(null);
@@ -454,22 +454,7 @@ namespace games.gameGaples
         /// </summary>
         public Transform cardCodeToCard(string code)
         {
-            foreach (Transform c in cardLists)
-            {
-                Card card = c.GetComponent<Card>();
-                if (card.code == code)
-                {
-                    Transform res = Instantiate(cardPrefab);
-                    Card resCard = res.GetComponent<Card>();
-                    resCard.init(card.name, card.bmpName, card.cardParts[0].value, card.cardParts[1].value, code);
-                    res.SetParent(cardHolder, false);
-
-                    return res;
-                }
-            }
-
-            Util.inst.debugStackTrace("card with code " + code + " is not found", true);
-            return null;
+            return Util.inst.cardCodeToCard(code, cardLists, cardPrefab, cardHolder);
         }
 
         public string cardCode2cardName(string code)

@@ -40,9 +40,9 @@ namespace games.gameQius
 		void Update ()
 		{
 			Card card1;
-			// cardHand is only indexed and assigned here, never resized, so foreach can keep
-			// enumerating it.
-			foreach (var card2 in this.cardHand)
+			// A swap assigns entries of cardHand, which ends a foreach over the list itself, so a copy
+			// is enumerated.
+			foreach (var card2 in new List<Card>(this.cardHand))
 			{
 				// Do thing when card was pirited
 				if(card2 && card2.piritStatusUpdated) {
@@ -63,15 +63,16 @@ namespace games.gameQius
 					if (card1) {
 						// Store card placeIdx temporarily
 						int tempPlaceIdx = card2.placeIdx;
+						Vector3 tempPos = card2.posDefault;
 						
 						// Switch position of the colliding cards
 						card2.transform.localPosition = new Vector3(card1.transform.localPosition.x, card1.transform.localPosition.y);
 						card2.posDefault = new Vector3(card1.transform.localPosition.x, card1.transform.localPosition.y);
 						card2.placeIdx = card1.placeIdx;
 						
-						// card1 keeps its own position here; only its placeIdx changes.
-						card1.transform.localPosition = new Vector3(card1.transform.localPosition.x, card1.transform.localPosition.y);
-						card1.posDefault = new Vector3(card1.transform.localPosition.x, card1.transform.localPosition.y);
+						// card1 takes card2's old place.
+						card1.transform.localPosition = tempPos;
+						card1.posDefault = tempPos;
 						card1.placeIdx = tempPlaceIdx;
 						
 						// Update card queue 
@@ -95,6 +96,7 @@ namespace games.gameQius
 						if (slotIdx != -1) {
 							int tempPlaceIdx = card2.placeIdx;
 							card2.placeIdx = slotIdx;
+							card2.posDefault = new Vector3(this.slots[slotIdx].localPosition.x, this.slots[slotIdx].localPosition.y);
 							card2.QPlaceOnPlaceMc(true);
 							
 							// update card1 queue

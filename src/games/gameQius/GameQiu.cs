@@ -6,7 +6,7 @@ namespace games.gameQius
 	/// <summary>
 	/// Has no members yet.
 	/// </summary>
-	public class GameQiu : MonoBehaviour
+	public partial class GameQiu : Game
 	{
 
 	}

@@ -55,10 +55,10 @@ namespace screen.lobbies
 				c.SetParent (null);
 				GameObject.Destroy (c.gameObject);
 			}
-			if (Main.getInst ().Screen_State == (int)screen_state.GAME_SCREEN) {
-				Main.getInst ().Game_State = (int)game_state.SEE_GAME;
+			if (Main.getInst ().Screen_State == (int)config.GAME_STATE.SCREEN_INGAME) {
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_INGAME;
 			} else {
-				Main.getInst ().Game_State = (int)game_state.LOBBY_MAIN;
+				Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_LOBBY;
 			}
 			Main.getInst ().adsHandler.HideBanner();
 			Main.getInst ().adsHandler.DestroyBanner();
@@ -76,10 +76,10 @@ namespace screen.lobbies
 				if (Main.getInst ().Game_State == 6)
 				{
 					friendTrans.gameObject.SetActive (false);
-					if (Main.getInst ().Screen_State == (int)screen_state.GAME_SCREEN) {
-						Main.getInst ().Game_State = (int)game_state.SEE_GAME;
+					if (Main.getInst ().Screen_State == (int)config.GAME_STATE.SCREEN_INGAME) {
+						Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_INGAME;
 					} else {
-						Main.getInst ().Game_State = (int)game_state.LOBBY_MAIN;
+						Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_LOBBY;
 					}
 					Main.getInst ().adsHandler.HideBanner();
 					Main.getInst ().adsHandler.DestroyBanner();
@@ -273,7 +273,7 @@ namespace screen.lobbies
 
 			FriendTo_InviteOpened ();
 
-			Main.getInst ().Game_State = (int)game_state.FRIENDS;
+			Main.getInst ().Game_State = (int)config.GAME_STATE.STATE_INVITE;
 
 			Main.getInst ().adsHandler.HideBanner();
 			Main.getInst ().adsHandler.DestroyBanner();

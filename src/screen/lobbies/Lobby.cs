@@ -136,8 +136,8 @@ namespace screen.lobbies
             }
 
             Screen.fullScreen = false;
-            Main.getInst().Game_State = (int)GAME_STATE.CS_LOBBY;
-				Main.getInst().Screen_State = (int)SCREEN_STATE.FREE;
+            Main.getInst().Game_State = (int)GAME_STATE.STATE_LOBBY;
+				Main.getInst().Screen_State = (int)GAME_STATE.SCREEN_LOBBY;
 
 
             tableHandler = transform.GetComponentInChildren<Table>();
@@ -435,7 +435,7 @@ namespace screen.lobbies
             if (Input.GetKeyDown(KeyCode.Escape) && !dialog.gameObject.activeSelf && !loadingTrans.gameObject.activeSelf)
             {
                 //quit application
-                if (Main.getInst().Game_State == (int)GAME_STATE.CS_LOBBY)
+                if (Main.getInst().Game_State == (int)GAME_STATE.STATE_LOBBY)
                 {
                     if (invitationTrans.gameObject.activeSelf)
                     {
@@ -448,7 +448,7 @@ namespace screen.lobbies
                                 null);
                     }
                 }
-                else if (Main.getInst().Game_State == (int)GAME_STATE.CS_POPUPMENU)
+                else if (Main.getInst().Game_State == (int)GAME_STATE.STATE_HELP)
                 {
                     help.gameObject.SetActive(false);
                     helpChoose.gameObject.SetActive(false);
@@ -456,13 +456,13 @@ namespace screen.lobbies
 					Main.getInst().adsHandler.HideBanner();
                     Main.getInst().adsHandler.DestroyBanner();
 
-                    if (Main.getInst().Screen_State == (int)SCREEN_STATE.POKER)
+                    if (Main.getInst().Screen_State == (int)GAME_STATE.SCREEN_INGAME)
                     {
-                        Main.getInst().Game_State = (int)GAME_STATE.CS_INROOM;
+                        Main.getInst().Game_State = (int)GAME_STATE.STATE_INGAME;
                     }
                     else
                     {
-                        Main.getInst().Game_State = (int)GAME_STATE.CS_LOBBY;
+                        Main.getInst().Game_State = (int)GAME_STATE.STATE_LOBBY;
                     }
                 }
                 GetComponent<Sound_Engine>().eventPlay("sfx/sfx_cancel");
@@ -750,7 +750,7 @@ namespace screen.lobbies
 				loadingTrans.gameObject.SetActive (false);
 			} else if (click_JoinRoom == true) {
 				Main.getInst ().currentRoom = r;
-				Main.getInst ().Game_State = (int)GAME_STATE.CS_INROOM;
+				Main.getInst ().Game_State = (int)GAME_STATE.STATE_INGAME;
 				gameShow (Main.getInst ().gameType);
 				// The flag is cleared after gameShow so that a later lobby join is not mistaken
 				// for a game join.
@@ -1015,10 +1015,10 @@ namespace screen.lobbies
                 state = string.Empty;
                 // Leaving the lobby while in any other state reloads the lobby scene and resets
                 // the state to lobby.
-                if(Main.getInst().Game_State != (int)GAME_STATE.CS_LOBBY)
+                if(Main.getInst().Game_State != (int)GAME_STATE.STATE_LOBBY)
                 {
                     Application.LoadLevel("lobby");
-                    Main.getInst().Game_State = (int)GAME_STATE.CS_LOBBY;
+                    Main.getInst().Game_State = (int)GAME_STATE.STATE_LOBBY;
                 }
             }
 
@@ -1220,7 +1220,7 @@ namespace screen.lobbies
 				GetComponent<Friends>().isInviteScreen = false;
                 GetComponent<Friends>().Send_Btn.transform.gameObject.SetActive(false);
                 GetComponent<Friends>().Select_AllBtn.transform.gameObject.SetActive(false);
-                Main.getInst().Game_State = (int)GAME_STATE.CS_FRIENDLIST;
+                Main.getInst().Game_State = (int)GAME_STATE.STATE_INVITE;
 
                 Main.getInst().adsHandler.HideBanner();
                 Main.getInst().adsHandler.DestroyBanner();
@@ -1237,7 +1237,7 @@ namespace screen.lobbies
 
         public void btnRankClick()
         {
-			Main.getInst().Game_State = (int)GAME_STATE.CS_RANK;
+			Main.getInst().Game_State = (int)GAME_STATE.STATE_RANK;
 
             Main.getInst().adsHandler.HideBanner();
             Main.getInst().adsHandler.DestroyBanner();
@@ -1267,7 +1267,7 @@ namespace screen.lobbies
 
         public void btnCreateClick()
         {
-			Main.getInst().Game_State = (int)GAME_STATE.CS_INROOM;
+			Main.getInst().Game_State = (int)GAME_STATE.STATE_INGAME;
             // Any room type other than "public" creates a private room.
             bool privateRoom = roomH.currentRoomType == "public" ? false : true;
             string pass = string.Empty;
@@ -1499,7 +1499,7 @@ namespace screen.lobbies
 			}
             Util.getInst().Log("User click play now button");
             state = ST_AUTO_JOIN;
-            Main.getInst().Game_State = (int)GAME_STATE.CS_INROOM;
+            Main.getInst().Game_State = (int)GAME_STATE.STATE_INGAME;
 
             // With at most one room known, or no room passing the join filter, a fresh room is
             // created instead of quick-joining.
@@ -1972,7 +1972,7 @@ namespace screen.lobbies
         {
             if(Main.getInst().isInviteBonus)
             {
-				Main.getInst().Game_State = (int)GAME_STATE.CS_FRIENDLIST;
+				Main.getInst().Game_State = (int)GAME_STATE.STATE_INVITE;
 
                 Main.getInst().adsHandler.HideBanner();
                 Main.getInst().adsHandler.DestroyBanner();
@@ -2186,7 +2186,7 @@ namespace screen.lobbies
 		{
             state = ST_AUTO_JOIN;
             Util.getInst().Log("smartfox roomlist == " + Main.getInst().smartFox.RoomList.Count);
-            Main.getInst().Game_State = (int)GAME_STATE.CS_INROOM;
+            Main.getInst().Game_State = (int)GAME_STATE.STATE_INGAME;
 
             // An empty room list goes straight to creating a room with the selected bet.
             if (Main.getInst().smartFox.RoomList.Count < 1)

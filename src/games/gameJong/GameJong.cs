@@ -1,0 +1,4 @@
+// The domino-tile game namespace that the Gaple card handler imports; it holds nothing yet.
+namespace games.gameJong
+{
+}

@@ -1,0 +1,40 @@
+// Stand-in for the Unity engine's scripting base classes: Behaviour, MonoBehaviour, coroutines and yield instructions.
+using System;
+using System.Collections;
+
+namespace UnityEngine {
+	public class Behaviour : Component {
+		[SerializeField] bool isEnabled = true;
+		public bool enabled { get => isEnabled; set => isEnabled = value; }
+	}
+
+	public class MonoBehaviour : Behaviour {
+		internal bool awoken, started;
+
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+		public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
+		public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
+
+		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Call { owner = this, method = methodName, due = Time.time + time });
+		public void CancelInvoke() => Engine.invokes.RemoveAll(c => c.owner == this);
+		public bool IsInvoking(string methodName) => Engine.invokes.Exists(c => c.owner == this && c.method == methodName);
+	}
+
+	public class YieldInstruction { }
+
+	public sealed class WaitForSeconds : YieldInstruction {
+		internal readonly float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	public sealed class Coroutine : YieldInstruction {
+		internal MonoBehaviour owner;
+		internal readonly System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
+		internal Func<bool> waitUntil;
+		internal int frame;
+		internal bool done;
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+}
