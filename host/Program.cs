@@ -41,6 +41,7 @@ public static class Host {
 
 	public static void Start(string scene) {
 		Engine.SceneBuilder = Build;
+		Engine.PlaceholderCounts = Scenes.Counts;
 		Engine.LoadScene(scene);
 	}
 
@@ -190,7 +191,8 @@ public static class Host {
 			if (spec.StartsWith('!')) go.SetActive(false);
 			foreach (var n in names) named[n] = go;
 			foreach (var tn in types.Split(',', StringSplitOptions.RemoveEmptyEntries)) {
-				var t = GameAsm.GetType(tn) ?? GameAsm.GetTypes().FirstOrDefault(x => x.Name == tn);
+				var t = GameAsm.GetType(tn) ?? GameAsm.GetTypes().FirstOrDefault(x => x.Name == tn)
+					?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(x => x.Name == tn); // an engine UI part of a prefab (Button)
 				if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract) behaviours.Add(go.AddComponent(t));
 			}
 		}

@@ -13,17 +13,28 @@ public static class Scenes {
 		("!Profile_Menu|profile_menu|profile", "", "Profile"),
 		("!Profile_Tab|profile_tab", "", "Profile_Tab"),
 		("!Inventory_Tab|Invent_Tab|invent_tab|inventory", "", "Invent_Tab"),
+		("Inventory_Tab/!dialogTrans2", "", "Dialog"), // the inventory's second message box (booster still active)
 		("!Achievement_Tab", "", "Badge_Page"),
 		("!History_Tab", "", "History"),
 		("!Option_menu", "", "Option_menu"),
 		("!Help_Page|help", "", "Help_Handler"),
+		("!LevelUp", "", "LevelUp_Handler"), // shown by the header when the level rises
 	};
 	static readonly (string, string, string)[] Table = {
-		("header", "", "Header"),
+		("header", "", ""), // Header renames its object to the player (Header.cs:114): this parent keeps "header" in the path
+		("header/header_bar|header", "", "Header"),
 		("logGame", "", "logGame_Text"),
 		("chat", "", "Chat_TextHandler"),
-		("!Result", "", "Result"),
+		("!result", "", "GameResult"),
+		("wait", "", "Wait"),
 		("!doubleBet", "", "doubleBetScreen"),
+	};
+
+	// Placeholder lists the code indexes past the default 8 entries: "Type.field" -> entries.
+	public static readonly Dictionary<string, int> Counts = new() {
+		["ShopHandler.Shop_Item"] = 22, // Shop_Item[id - 1] for every item id of the catalogue (1-22)
+		["Lobby.room_color"] = 12, // set_room colours the twelve coin-table buttons by index
+		["Gactha_Page.icon_reward"] = 10, ["Gactha_Page.text_reward"] = 10, ["Gactha_Page.paddles"] = 10, // the wheel's ten slots
 	};
 
 	public static readonly Dictionary<string, (string obj, string tag, string types)[]> All = new() {
@@ -43,17 +54,19 @@ public static class Scenes {
 		["lobby"] = [
 			("Lobby", "", "Lobby,RoomH,Friends,InviteFbFriend,Invite,Sound_Engine"),
 			("Lobby/Table", "", "Table"),
-			("Lobby/!rankTrans", "", "Ranking"),
+			("Lobby/!rankTrans|rankingTrans", "", ""), // the ranking panel that Ranking.close hides
+			("Lobby/ranking", "", "Ranking"), // active from the start, so its Start runs before the first init()
 			("Lobby/bet_Container", "", ""), // RoomH hides bet_scroll_view's parent
 			("bet_Container/bet_scroll_view", "", ""),
-			("header", "", "Header"),
+			("Lobby/bet_item_btn", "", "Button,BtnScript"), // the bet row prefab RoomH copies: a button with its BtnScript
+			("header", "", ""),
+			("header/header_bar|header", "", "Header"),
 			("!dailyBonusTrans", "", "DailyBonus"),
 			("!popupLastRank", "", "PopupLastRank"),
 			("Quest_Tab", "", "Quest_Page"),
-			("Gactha_Page", "", "Gactha_Page"),
+			("Gactha", "", "Gactha_Page"), // not "Gactha_Page": its field gactha_page is the wheel panel inside it
 			("!Buddy_Tab", "", "BuddyLists"),
 			("chatAll_Page", "", "Chat_All"),
-			("LevelUp", "", "LevelUp_Handler"),
 			.. Panels, .. Audio,
 		],
 		["games"] = [
@@ -61,7 +74,7 @@ public static class Scenes {
 			.. Table, .. Panels, .. Audio,
 		],
 		["qiu"] = [
-			("Game", "", "SeatHandler,SeatAnimator,CardHandler,CardHandlerQiu,Game,GameQiu,SeatAnimatorQ,Sound_Engine"),
+			("Game", "", "SeatHandler,SeatAnimator,CardHandler,CardHandlerQiu,GameQiu,SeatAnimatorQ,Sound_Engine"),
 			("Raise", "", "Raise"),
 			("LastPlayer", "", "LastPlayer"),
 			.. Table, .. Panels, .. Audio,

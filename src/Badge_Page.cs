@@ -133,8 +133,8 @@ public class Badge_Page : MonoBehaviour {
 		}else{
 			updateNextLevel(lv+1);
 		}
-		// Seven badges per page, so level 7 opens page 1 and level 6 opens page 0.
-		curPage = lv / 7;
+		// Seven badges per page (ids from 1), so level 7 opens page 0 and level 8 opens page 1.
+		curPage = (lv - 1) / 7;
 		updateBadges(curPage);
 		
 

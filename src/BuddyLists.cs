@@ -255,9 +255,11 @@ public class BuddyLists : MonoBehaviour {
 					}
 				}
 			}
-				// Row 0 is always selected after a rebuild, whatever buddy_selected held.
-				buddyContent.GetChild(0).GetComponent<BuddyItem>()._isSelected = true;
-				set_msg_page (buddyContent.GetChild(0).GetComponent<BuddyItem>()._buddy);
+				for (int k = 0; k < buddyContent.childCount; k++) {
+					if(buddyContent.GetChild(k).GetComponent<BuddyItem>()._buddy == buddy_selected){ i = k; }
+				}
+				buddyContent.GetChild(i).GetComponent<BuddyItem>()._isSelected = true;
+				set_msg_page (buddyContent.GetChild(i).GetComponent<BuddyItem>()._buddy);
 		}else{
 			zero.gameObject.SetActive(false);
 		}
@@ -308,8 +310,9 @@ public class BuddyLists : MonoBehaviour {
 				Main.getInst().BuddyChat_msg.RemoveAt(k);
 			}
 		}
-		// Destroy is deferred, so the removed row is still child 0 below when idx was 0.
-		Destroy (buddyContent.GetChild(idx).gameObject);
+		Transform removed = buddyContent.GetChild(idx);
+		removed.SetParent(null);
+		Destroy (removed.gameObject);
 
 		if(buddyContent.childCount>0){
 			buddyContent.GetChild(0).GetComponent<BuddyItem>()._isSelected = true;

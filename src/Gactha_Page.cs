@@ -249,7 +249,7 @@ public class Gactha_Page : MonoBehaviour
             Main.getInst().gacthaBonus--;
             ISFSObject data = new SFSObject();
             // A cost of -1 marks a free spin to the server.
-            data.PutInt("cost", isFree ? -1 : Main.getInst().gacthaCost);
+            data.PutInt("cost", -1);
             data.PutBool("ispremium", isPremium);
             Main.getInst().smartFox.Send(new ExtensionRequest("fenbevan.gactha_spin", data));
             spin_btn.interactable = false;
@@ -313,8 +313,10 @@ public class Gactha_Page : MonoBehaviour
         }
         else
         {
-            result_total.text = "" + Util.inst.textFormaterWithNumber(Main.getInst().gacthaArr_Freemium.GetInt(result * 2)) + " Coins";
-            result_icon.GetComponent<Image>().overrideSprite = null;
+            // The odd entry is the slot's currency flag, as set_Slot_Var reads it.
+            bool diamond = Main.getInst().gacthaArr_Freemium.GetInt(result * 2 + 1) != 0;
+            result_total.text = "" + Util.inst.textFormaterWithNumber(Main.getInst().gacthaArr_Freemium.GetInt(result * 2)) + (diamond ? " Diamonds" : " Coins");
+            result_icon.GetComponent<Image>().overrideSprite = diamond ? diamond_sprite : null;
         }
     }
     
@@ -402,8 +404,8 @@ public class Gactha_Page : MonoBehaviour
 
             this.Audio_Engine.eventPlay("sfx/sfx_buy_item");
             ISFSObject data = new SFSObject();
-            // A remaining bonus still makes the request free, with -1 sent as the cost.
-            data.PutInt("cost", Main.getInst().gacthaBonus > 0 ? -1 : (isPremium ? Main.getInst().gacthaArr_Cost[1] : Main.getInst().gacthaCost));
+            // A remaining bonus makes a coin spin free, with -1 sent as the cost; a premium spin is always paid.
+            data.PutInt("cost", Main.getInst().gacthaBonus > 0 && !isPremium ? -1 : (isPremium ? Main.getInst().gacthaArr_Cost[1] : Main.getInst().gacthaCost));
             data.PutBool("ispremium", isPremium);
             Main.getInst().smartFox.Send(new ExtensionRequest("fenbevan.gactha_spin", data));
             spin_btn.interactable = false;

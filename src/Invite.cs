@@ -149,6 +149,7 @@ public class Invite : MonoBehaviour {
 	public void Send_BtnClicked()
 	{
 		countArr = 0; countArrNow = 0;
+		userSelect.Clear();
 		
 		
 		string friendID;
@@ -169,7 +170,7 @@ public class Invite : MonoBehaviour {
 				}
 				userSelect.Add(item.get_ID());
 
-				if(i%50 == 0)
+				if((userSelect.Count - 1) % 50 == 0)
 				{
 					countArr++;
 				}
@@ -310,7 +311,7 @@ public class Invite : MonoBehaviour {
 		else
 		{
 			isSelect_All = true;
-			Main.getInst().Invitenum = 150;
+			Main.getInst().Invitenum = content_scroll.childCount;
 		}
 	
 		for (int i=0; i<content_scroll.childCount; i++) {

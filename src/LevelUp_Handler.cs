@@ -34,6 +34,7 @@ public class LevelUp_Handler : MonoBehaviour {
     public void Set_LevelUP(int level, int coin, int diamond)
     {
         this.gameObject.SetActive(true);
+		Share_btn.gameObject.SetActive(!string.Equals(Main.getInst().settings.login, "google"));
         coin_txt.text = string.Empty + coin;
         diamond_txt.text = string.Empty + diamond;
 		_level = level;

@@ -124,8 +124,6 @@ public class Option_menu : MonoBehaviour {
 
         //remove remember me
         Main.getInst().settings.isRemember = false;
-        // isRemember2 is cleared here, before it is tested below.
-        Main.getInst().settings.isRemember2 = false;
         Main.getInst().settings.Save();
 
 
@@ -138,7 +136,6 @@ public class Option_menu : MonoBehaviour {
         }
         else
         {
-            // Reads the isRemember2 value that was set to false above.
             if (Main.getInst().settings.isRemember2)
             {
                 FB.Logout();
@@ -147,6 +144,9 @@ public class Option_menu : MonoBehaviour {
             }
             ((GooglePlayGames.PlayGamesPlatform)UnityEngine.Social.Active).SignOut();
         }
+
+        Main.getInst().settings.isRemember2 = false;
+        Main.getInst().settings.Save();
 
         //push logout into smartfox - global
         Main.getInst().smartFox.Send(new Sfs2X.Requests.LogoutRequest());

@@ -35,7 +35,7 @@ public class Quest_Page : MonoBehaviour {
         }
       }
       int ctEnd = Main.getInst().questList.GetSFSObject(i).GetInt("amount");
-      bool claim = (ctNow > ctEnd) ? true : false;
+      bool claim = (ctNow >= ctEnd) ? true : false;
 
       trans.GetComponent<Quest_Item>().update_item(id, name, bonus, whatBonus, ctNow, ctEnd, claim);
       trans.localPosition = new Vector2(0f, i * -157);
@@ -87,7 +87,7 @@ public class Quest_Page : MonoBehaviour {
         }
       }
       int ctEnd = Main.getInst().questList.GetSFSObject(i).GetInt("amount");
-      bool claim = (ctNow > ctEnd) ? true : false;
+      bool claim = (ctNow >= ctEnd) ? true : false;
 
       Quest_Content.GetChild(i).GetComponent<Quest_Item>().update_item(id, name, bonus, whatBonus, ctNow, ctEnd, claim);
     }

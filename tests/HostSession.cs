@@ -12,13 +12,25 @@ public sealed class HostSession : IDisposable {
 	readonly StringBuilder output = new StringBuilder();
 	public readonly string Data = Path.Combine(ServerFixture.Dir, "data-" + Guid.NewGuid().ToString("N"));
 
-	public HostSession(string scene = "Loading", string data = null) {
+	// A Facebook and a Google account, both signing in, for the sign-in settings file.
+	public static string Accounts(string id, string name = "Budi", bool ok = true) =>
+		"{\"facebook\":{\"ok\":" + (ok ? "true" : "false") + ",\"id\":\"" + id + "\",\"name\":\"" + name + "\",\"email\":\"" + id + "@example.com\",\"token\":\"tok-" + id
+		+ "\",\"friends\":[{\"id\":\"" + id + "2\",\"name\":\"Sari\"}],\"invitable\":[{\"id\":\"" + id + "3\",\"name\":\"Dewi\"}]},"
+		+ "\"google\":{\"ok\":" + (ok ? "true" : "false") + ",\"id\":\"g-" + id + "\",\"name\":\"" + name + "\",\"email\":\"g" + id + "@example.com\"}}";
+
+	// scene: the first scene; signin: the sign-in settings (Accounts(...)); data: persistentDataPath.
+	public HostSession(string scene = "Loading", string signin = null, string data = null) {
 		if (data != null) Data = data;
+		Directory.CreateDirectory(Data);
 		var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + scene) {
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
 			UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
 		};
 		psi.Environment["GAPLE_DATA"] = Data;
+		if (signin != null) {
+			File.WriteAllText(Path.Combine(Data, "signin.json"), signin);
+			psi.Environment["GAPLE_SIGNIN"] = Path.Combine(Data, "signin.json");
+		}
 		host = Process.Start(psi);
 		host.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
 		host.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
@@ -72,6 +84,13 @@ public sealed class HostSession : IDisposable {
 		} while (clock.Elapsed.TotalSeconds < seconds);
 		Assert.Fail("show " + filter + " never held \"" + text + "\":\n" + o);
 		return null;
+	}
+
+	// Signs in with Facebook from the login page and waits for the lobby.
+	public void LoginToLobby() {
+		Show("Login_Page", "Login_Page");
+		Do("Loading_screen.Login_FB");
+		Show("header", "scene: lobby", 60);
 	}
 
 	public string Tail() { string o = Output; return o.Length > 6000 ? o.Substring(o.Length - 6000) : o; }

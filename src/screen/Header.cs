@@ -53,6 +53,8 @@ namespace screen {
 
 		public Transform badge;
 
+		public Transform LevelUp;
+
 		// Use this for initialization
 		void Start () {
 
@@ -65,9 +67,9 @@ namespace screen {
 
 			ISFSObject a = Main.getInst().player.user.GetVariable("badge").GetSFSObjectValue();
 			Int32 lv_badge = a.GetInt("lv_badge");
-			// Seven badge levels share one bitmap, so lv_badge 15 uses BitmapBadge[2]; cardCode is
+			// Seven badge levels share one bitmap, so lv_badge 1 to 7 use BitmapBadge[0]; cardCode is
 			// indexed from lv_badge 1 at position 0.
-			Int32 idx = lv_badge / 7;
+			Int32 idx = (lv_badge - 1) / 7;
 			Badge badgeScript =  badge.GetComponent<Badge>();
 			badgeScript.badge_btn.interactable = false;
 			badgeScript.init(lv_badge, Main.getInst().BitmapBadge[idx],Main.getInst().cardCode[lv_badge-1]);
@@ -128,6 +130,11 @@ namespace screen {
 				point_txt.text = Util.inst.textFormaterWithNumber(currentXP);
 				gem_txt.text = Util.inst.textFormaterWithNumber(diamond);
 				Main.getInst().player.level = level;
+				// A level above the one of the last reload opens the level-up panel.
+				if (lastLevel > 0 && level > lastLevel) {
+					LevelUp.GetComponent<LevelUp_Handler>().Set_LevelUP(level, (int)currentXP, diamond);
+				}
+				lastLevel = level;
 				
 			}
 			

@@ -9,18 +9,20 @@ using Sfs2X.Entities.Data;
 
 namespace Server {
 	class GapleRoom : RoomExtension {
-		const string CODES = "abcdefghijklmnopqrstuvwxyzAB";
-		const int TURN_MS = 15000, SEATS = 4;
-		static readonly Random rnd = new Random();
+		protected const string CODES = "abcdefghijklmnopqrstuvwxyzAB";
+		protected const int TURN_MS = 15000, SEATS = 4;
+		protected static readonly Random rnd = new Random();
 		static int npcCount;
 
-		readonly User[] seat = new User[SEATS];
+		protected readonly User[] seat = new User[SEATS];
 		readonly List<User> npcs = new List<User>();
-		readonly List<int>[] hand = new List<int>[SEATS];
+		protected readonly List<int>[] hand = new List<int>[SEATS];
+		// double-or-nothing offers after a win: (the offer wins, the amount)
+		readonly Dictionary<User, (bool win, long amount)> offers = new Dictionary<User, (bool, long)>();
 		readonly List<int> chain = new List<int>();
 		int first = -1, head, tail, turn = -1, passes;
-		bool playing;
-		DateTime due = DateTime.MaxValue;
+		protected bool playing;
+		protected DateTime due = DateTime.MaxValue;
 
 		public static void Register() {
 			foreach (string c in new[] { "RoomExtension", "RoomDiamondExtension", "RoomBigBetExtension", "RoomTournamentExtension" })
@@ -28,23 +30,23 @@ namespace Server {
 		}
 
 		static int A(int t) => Tile(t).a;
-		static (int a, int b) Tile(int code) {
+		protected static (int a, int b) Tile(int code) {
 			for (int a = 0; ; a++) {
 				if (code < 7 - a) return (a, a + code);
 				code -= 7 - a;
 			}
 		}
 
-		int Bet => Room.Variables.TryGetValue("bet", out object b) ? Convert.ToInt32(b) : 0;
-		int SeatOf(User u) => Array.IndexOf(seat, u);
-		IEnumerable<int> Seated => Enumerable.Range(0, SEATS).Where(i => seat[i] != null);
+		protected int Bet => Room.Variables.TryGetValue("bet", out object b) ? Convert.ToInt32(b) : 0;
+		protected int SeatOf(User u) => Array.IndexOf(seat, u);
+		protected IEnumerable<int> Seated => Enumerable.Range(0, SEATS).Where(i => seat[i] != null);
 
-		void Send(string cmd, ISFSObject o, User to = null) {
+		protected void Send(string cmd, ISFSObject o, User to = null) {
 			if (to != null) Zone.Send(to, cmd, o, Room);
 			else Zone.Send(Room.Users, cmd, o, Room);
 		}
 
-		void Seats(User to = null) {
+		protected void Seats(User to = null) {
 			var a = new SFSArray();
 			foreach (int i in Seated) {
 				var s = new SFSObject();
@@ -108,7 +110,8 @@ namespace Server {
 			if (!playing) Zone.Later(2, Start);
 		}
 
-		void Start() {
+		protected virtual void Start() {
+			offers.Clear();
 			if (playing || !Zone.Rooms.Contains(Room) || Seated.Count() < 2 || !Seated.Any(i => !seat[i].IsNpc)) return;
 			playing = true;
 			var deck = Enumerable.Range(0, 28).OrderBy(_ => rnd.Next()).ToList();
@@ -201,6 +204,9 @@ namespace Server {
 			case "gaple.buy_other":
 				Buy(user, cmd, d);
 				break;
+			case "gaple.double_bet":
+				DoubleTaken(user);
+				break;
 			case "gaple.equip_myself":
 				GameZone.Equip(user, d.GetInt("item_id"));
 				break;
@@ -249,7 +255,7 @@ namespace Server {
 		}
 
 		// winner -1: the table is blocked, and the fewest pips win.
-		void End(int winner) {
+		protected virtual void End(int winner) {
 			var inHand = Seated.Where(i => hand[i] != null).ToList();
 			if (winner < 0 && inHand.Count > 0) winner = inHand.OrderBy(i => hand[i].Sum(c => Tile(c).a + Tile(c).b)).First();
 			playing = false;
@@ -273,11 +279,36 @@ namespace Server {
 			o.PutInt("winner", winner);
 			o.PutSFSArray("players", players);
 			Send("gaple.result", o);
+			Offer(winner, (long)Bet * (inHand.Count - 1));
 			for (int i = 0; i < SEATS; i++) hand[i] = null;
 			Zone.Later(6, Start);
 		}
 
-		void Settle(User u, bool won, long win, int xp) {
+		// Double-or-nothing for a person who won: two tiles of different pips, the bigger first; whether
+		// the pick finds the bigger one is drawn here and settled when the answer (gaple.double_bet) comes.
+		protected void Offer(int winner, long amount) {
+			if (winner < 0 || seat[winner] == null || seat[winner].IsNpc || amount <= 0) return;
+			int x, y;
+			do { x = rnd.Next(28); y = rnd.Next(28); } while (Tile(x).a + Tile(x).b == Tile(y).a + Tile(y).b);
+			if (Tile(x).a + Tile(x).b < Tile(y).a + Tile(y).b) (x, y) = (y, x);
+			bool win = rnd.Next(2) == 0;
+			offers[seat[winner]] = (win, amount);
+			var o = new SFSObject();
+			o.PutBool("win", win);
+			o.PutUtfString("cards", "" + CODES[x] + CODES[y]);
+			o.PutInt("bet", (int)amount);
+			Send("gaple.double", o, seat[winner]);
+		}
+
+		void DoubleTaken(User u) {
+			if (!offers.Remove(u, out var offer)) return;
+			var a = GameZone.Acc(u);
+			a.Credit = Math.Max(0, a.Credit + (offer.win ? offer.amount : -offer.amount));
+			a.Log("Double or nothing", offer.win ? offer.amount : -offer.amount, offer.win ? "Win" : "Lose");
+			GameZone.Publish(u);
+		}
+
+		protected void Settle(User u, bool won, long win, int xp) {
 			var a = GameZone.Acc(u);
 			short level = a.Level;
 			if (win > 0 && GameZone.Boosted(a, 2)) win += win / 2;
@@ -311,7 +342,7 @@ namespace Server {
 			var o = new SFSObject();
 			o.PutUtfString("sender", d.GetUtfString("sender") ?? a.Name);
 			o.PutUtfString("target_name", d.GetUtfString("target_name") ?? "");
-			Send(cmd, o);
+			Send(cmd, o, cmd == "gaple.buy_myself" ? u : null);
 		}
 	}
 }

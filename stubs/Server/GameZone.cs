@@ -36,6 +36,7 @@ namespace Server {
 				r.Extension = new LobbyExtension { Room = r };
 			}
 			GapleRoom.Register();
+			QiuRoom.Register();
 			Zone.OnLogin = Login;
 			var h = Zone.Handlers;
 			h["keep-alive"] = (u, d) => { };
@@ -56,6 +57,8 @@ namespace Server {
 			h["gogaple.invite"] = InviteBonus;
 			h["fenbevan.get_room"] = GetRoom;
 			h["tournament.join"] = JoinTournament;
+			h["gaple.get_invitee"] = GetInvitees;
+			h["gaple.invite_friend"] = InviteToRoom;
 		}
 
 		// ---- login and init ----
@@ -68,6 +71,8 @@ namespace Server {
 			a.IsGoogle = google;
 			a.GooglePic = google ? p.GetUtfString("googlePic") : null;
 			user.Properties["acc"] = a;
+			// a new player's buddy list starts with the data file's players (a returning one gets its own back)
+			foreach (JsonNode b in D["startBuddies"].AsArray()) if ((string)b != a.Id) user.Buddies.Add((string)b);
 			int days = 0, amount = 0;
 			DateTime today = DateTime.Today;
 			if (a.LastLogin.Date < today) {
@@ -122,7 +127,7 @@ namespace Server {
 				var t = new SFSObject();
 				t.PutInt("id", (int)D["tournament"]["id"]);
 				t.PutInt("credit", (int)D["tournament"]["credit"]);
-				t.PutInt("timeLeft", left);
+				t.PutInt("timeLeft", left / 60); // minutes: the lobby shows them as days, hours and minutes
 				t.PutByte("type", (byte)(int)D["tournament"]["type"]);
 				o.PutSFSObject("tournament", t);
 			}
@@ -181,7 +186,7 @@ namespace Server {
 			inv.PutSFSArray("bag", bag);
 			bool eq = a.Equip > 0 && a.EquipUntil > now;
 			inv.PutInt("equip", eq ? a.Equip : 0);
-			inv.PutInt("time_eq", eq ? (int)Math.Ceiling((a.EquipUntil - now).TotalHours) : 0);
+			inv.PutInt("time_eq", eq ? (int)Math.Ceiling((a.EquipUntil - now).TotalDays) : 0); // days left, as the inventory shows it
 			var quest = new SFSArray();
 			foreach (var kv in a.Quest) {
 				var e = new SFSObject();
@@ -429,6 +434,28 @@ namespace Server {
 		}
 
 		// ---- lobby ----
+
+		// Who can be invited to my room: the other players in the named lobby room, with their names.
+		static void GetInvitees(User u, ISFSObject d) {
+			var list = new SFSArray();
+			var lobby = Zone.GetRoom(d.GetUtfString("room") ?? "");
+			foreach (User x in lobby?.Users ?? new List<User>()) {
+				if (x == u || x.IsNpc) continue;
+				var e = new SFSObject();
+				e.PutUtfString("id", x.Name);
+				e.PutUtfString("name", x.Properties.ContainsKey("acc") ? Acc(x).Name : x.Name);
+				list.AddSFSObject(e);
+			}
+			var o = new SFSObject();
+			o.PutSFSArray("users", list);
+			Zone.Send(u, "gaple.get_invitee", o);
+		}
+
+		// The chosen players get an invitation to the room named in the request.
+		static void InviteToRoom(User u, ISFSObject d) {
+			var to = (d.GetUtfStringArray("users") ?? new string[0]).Select(n => Zone.GetUser(n)).Where(x => x != null && x != u);
+			Zone.Invite(u, to, 30, d);
+		}
 
 		// Players per coin table tier (amateur, pro, world class; four bets each), then per diamond bet.
 		static void GetRoom(User u, ISFSObject d) {

@@ -61,7 +61,8 @@ namespace Server {
 					return new JsonObject { ["data"] = new JsonObject { ["url"] = baseUrl + "image/" + p[1] + ".png", ["is_silhouette"] = false } };
 				return new JsonObject { ["id"] = p[1], ["name"] = GameData.Find(p[1])?.Name ?? p[1] };
 			case "version":
-				return new JsonObject { ["version"] = (string)GameData.D["version"] };
+				// the version in the market: GAPLE_VERSION when set (to announce a newer one), else data.json's
+				return new JsonObject { ["version"] = Environment.GetEnvironmentVariable("GAPLE_VERSION") ?? (string)GameData.D["version"] };
 			case "sales":
 				return new JsonObject { ["detail"] = GameData.D["sales"].DeepClone() };
 			case "history":

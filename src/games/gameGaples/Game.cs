@@ -44,6 +44,7 @@ namespace games.gameGaples
 	 *                 to the winner after gaple.result
 	 *   gaple.buy_myself {sender:utf, target_name:utf}  my purchase for myself done (to the buyer only)
  *   gaple.buy_other  {sender:utf, target_name:utf}  a gift bought at the table (to the whole room)
+	 *   fenbevan.buy_item, fenbevan.buy_coin  a shop purchase made at the table (ShopHandler's congratulations)
 	 *   qiu.deal      {cards:utf (four codes, "-" for a card not dealt yet)}  my QiuQiu hand (GameQiu)
 	 * Public messages of the room go to the chat.
 	 */
@@ -107,6 +108,7 @@ namespace games.gameGaples
 			Main.getInst().smartFox.AddEventListener(SFSEvent.EXTENSION_RESPONSE, sfOnExtensionResponse);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.PUBLIC_MESSAGE, sfOnPublicMessage);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.CONNECTION_LOST, sfOnConnectionLost);
+			Main.getInst().smartFox.AddEventListener(SFSEvent.USER_VARIABLES_UPDATE, sfOnUserVarUpdate);
 			Main.getInst().smartFox.Send(new ExtensionRequest("gaple.sync", new SFSObject(), Main.getInst().currentRoom));
 		}
 
@@ -115,6 +117,7 @@ namespace games.gameGaples
 			Main.getInst().smartFox.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, sfOnExtensionResponse);
 			Main.getInst().smartFox.RemoveEventListener(SFSEvent.PUBLIC_MESSAGE, sfOnPublicMessage);
 			Main.getInst().smartFox.RemoveEventListener(SFSEvent.CONNECTION_LOST, sfOnConnectionLost);
+			Main.getInst().smartFox.RemoveEventListener(SFSEvent.USER_VARIABLES_UPDATE, sfOnUserVarUpdate);
 		}
 
 		protected virtual void Update()
@@ -304,8 +307,10 @@ namespace games.gameGaples
 			} else if (cmd == "gaple.double") {
 				doubleBet.cardPrefab = cardHandler.cardPrefab;
 				doubleBet.doubleBetShow(data.GetBool("win"), data.GetUtfString("cards"), cardHandler.cardLists, data.GetInt("bet"));
-			} else if (cmd == "gaple.buy_myself") {
+			} else if (cmd == "gaple.buy_myself" || cmd == "fenbevan.buy_item") {
 				seatHandler.shop_tab.GetComponent<ShopHandler>().Shop_Clicked();
+			} else if (cmd == "fenbevan.buy_coin") {
+				seatHandler.shop_tab.GetComponent<ShopHandler>().Coin_Clicked();
 			} else if (cmd == "gaple.buy_other") {
 				seatHandler.shop_tab.GetComponent<ShopHandler>().loadingTrans.gameObject.SetActive(false);
 				logGame.addInfo(data.GetUtfString("sender") + " sent a gift to " + data.GetUtfString("target_name"));
@@ -476,6 +481,14 @@ namespace games.gameGaples
 			ISFSObject data = (ISFSObject)e.Params["params"];
 			Util.getInst().Log("Game: extension response, command: " + cmd + "/data: " + data.GetDump());
 			onCommand(cmd, data);
+		}
+
+		// my coins and diamonds changed (a purchase at the table): the header shows them again
+		protected void sfOnUserVarUpdate(BaseEvent e)
+		{
+			if (((User)e.Params["user"]).IsItMe) {
+				Main.getInst().UserInfoReloaded = true;
+			}
 		}
 
 		protected void sfOnPublicMessage(BaseEvent e)

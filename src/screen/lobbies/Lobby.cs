@@ -308,10 +308,10 @@ namespace screen.lobbies
                 {
                     for (int i = 0; i < table_content.childCount; i++)
                     {
-                        // A button below endY - 400 rises 100 units per frame. A button sitting
+                        // A button below endY rises 100 units per frame. A button sitting
                         // exactly at endY adds one to animation_counter on every frame it is
                         // there.
-                        if (table_content.GetChild(i).localPosition.y < table_content.GetChild(i).GetComponent<Button_room>().endY - 400)
+                        if (table_content.GetChild(i).localPosition.y < table_content.GetChild(i).GetComponent<Button_room>().endY)
                         {
                             table_content.GetChild(i).localPosition = new Vector2(table_content.GetChild(i).localPosition.x, table_content.GetChild(i).localPosition.y + 100);
                         }
@@ -837,6 +837,9 @@ namespace screen.lobbies
 					chatAll_Page.GetComponent<Chat_All>().Update_Text();
 				}
 				
+			}else if(cmd == "gaple.get_invitee")
+			{
+				GetComponent<Friends>().invite_respone(dataObj.GetSFSArray("users"));
 			}else if(cmd == "fenbevan.claim_q")
 			{
 				loadingTrans.gameObject.SetActive(false);
@@ -987,7 +990,7 @@ namespace screen.lobbies
             int count = 0;
             count = Main.getInst().smartFox.JoinedRooms.Count - 1;
             Util.getInst().Log("exit all room, room count " + count + " rooms");
-            for (i = count; i > 0; i--)
+            for (i = count; i >= 0; i--)
             {
                 r = Main.getInst().smartFox.JoinedRooms[i];
 
@@ -1003,8 +1006,8 @@ namespace screen.lobbies
             User user = (User)e.Params["user"];
             Room room = (Room)e.Params["room"];
 
-			// Exit events for these lobby rooms end here without updating the online count.
-			if ((user.IsItMe && room.Name == "LobbyGapleAmateur") || (room.Name == "LobbyGaplePro" || room.Name == "LobbyGapleWC"))
+			// The user's own exit from these lobby rooms ends here without updating the online count.
+			if (user.IsItMe && (room.Name == "LobbyGapleAmateur" || room.Name == "LobbyGaplePro" || room.Name == "LobbyGapleWC"))
             {
                 return;
             }
@@ -1060,7 +1063,8 @@ namespace screen.lobbies
                     Main.getInst().smartFox.Send(new Sfs2X.Requests.Game.InvitationReplyRequest(invitation, InvitationReply.ACCEPT, ((Invitation)e.Params["invitation"]).Params));
 					// Accepting replies to the invitation and then joins the room as a spectator,
 					// leaving the last joined room.
-					Main.getInst().smartFox.Send(new JoinRoomRequest(roomId,"abcdefghijklmn",Main.getInst().smartFox.LastJoinedRoom.Id,asSpectator));
+					click_JoinRoom = true;
+					Main.getInst().smartFox.Send(new JoinRoomRequest(roomId,"abcdefghijklmn",Main.getInst().smartFox.LastJoinedRoom?.Id,asSpectator));
                     loadingTrans.gameObject.SetActive(true);
                 },
 
@@ -1086,7 +1090,7 @@ namespace screen.lobbies
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.USER_VARIABLES_UPDATE, sfOnUserVarUpdate);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, sfOnExtensionLobbyResponse);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_JOIN, roomOnJoin);
-            Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnJoinLobbyError);
+            Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnJoinError);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_GROUP_SUBSCRIBE, groupOnSubscribe);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_GROUP_SUBSCRIBE_ERROR, groupOnSubscribeError);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_GROUP_UNSUBSCRIBE, groupOnUnsubscribe);
@@ -1116,6 +1120,7 @@ namespace screen.lobbies
 			state = string.Empty;
 			// Tournament mode takes priority. When a type 1 tournament is active and selected, the
 			// subscription leads into a tournament room, and a pending bet click is not handled.
+			// Otherwise a bet click joins a table and a tier change joins the group's lobby.
 			if (TournamentData.active && TournamentData.selected && TournamentData.type == 1)
 			{
 				createOrJoinTournamentRoom();
@@ -1123,6 +1128,10 @@ namespace screen.lobbies
               if (click_JoinRoom == true)
 				{
 					on_Room_Clicked ();
+				}
+				else
+				{
+					sfLobbyJoin ();
 				}
 			}
             System.GC.Collect();
@@ -1258,7 +1267,7 @@ namespace screen.lobbies
 
             // Picks a random city from the list and appends a number from 0 to 998. For example,
             // "Tokyo" and 42 give "Tokyo_42".
-            d = UnityEngine.Random.Range(0f, (float)listRoom.Length);
+            d = UnityEngine.Random.Range(0, listRoom.Length);
             d2 = UnityEngine.Random.Range(0, 999);
             text = listRoom[(int)d] + '_' + d2.ToString();
 
@@ -1358,6 +1367,7 @@ namespace screen.lobbies
                 settings.Variables = new List<RoomVariable>() { rv1, rv2 };
             }
 
+            click_JoinRoom = true;
             Main.getInst().smartFox.Send(new CreateSFSGameRequest(settings));
             // state is set after sending. The reply comes through ProcessEvents in a later Update,
             // so it still sees ST_JOIN_ROOM.
@@ -1499,6 +1509,7 @@ namespace screen.lobbies
 			}
             Util.getInst().Log("User click play now button");
             state = ST_AUTO_JOIN;
+            click_JoinRoom = true;
             Main.getInst().Game_State = (int)GAME_STATE.STATE_INGAME;
 
             // With at most one room known, or no room passing the join filter, a fresh room is
@@ -1568,7 +1579,7 @@ namespace screen.lobbies
 
             // From here on, join errors are sent to the auto-join handler instead of the lobby
             // handler. The swap stays in effect after this request finishes.
-            Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnJoinLobbyError);
+            Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnJoinError);
             Main.getInst().smartFox.AddEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnGameAutoJoinError);
             Main.getInst().smartFox.Send(new QuickJoinGameRequest(
                 expr,
@@ -1774,7 +1785,7 @@ namespace screen.lobbies
             {
                 // Joins as a player, not a spectator, with no password, leaving the last joined
                 // room.
-                Main.getInst().smartFox.Send(new JoinRoomRequest(foundR.Id, null, Main.getInst().smartFox.LastJoinedRoom.Id, false));
+                Main.getInst().smartFox.Send(new JoinRoomRequest(foundR.Id, null, Main.getInst().smartFox.LastJoinedRoom?.Id, false));
             }
             else
             {
@@ -1784,7 +1795,7 @@ namespace screen.lobbies
 
         public void CreateRoomTournament()
         {
-			bool privateRoom = true;
+			bool privateRoom = false;
             string pass = string.Empty;
             int userSize = 4;
 			
@@ -2253,7 +2264,7 @@ namespace screen.lobbies
                 MatchExpression expr = new MatchExpression(RoomProperties.IS_GAME, BoolMatch.EQUALS, true)
                     .And(RoomProperties.HAS_FREE_PLAYER_SLOTS, BoolMatch.EQUALS, true);
 
-                Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnJoinLobbyError);
+                Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnJoinError);
                 Main.getInst().smartFox.AddEventListener(SFSEvent.ROOM_JOIN_ERROR, roomOnGameAutoJoinError);
                 Main.getInst().smartFox.Send(new QuickJoinGameRequest(
                     expr,
@@ -2538,9 +2549,8 @@ namespace screen.lobbies
                     }
                 }
 
-                // A quest counts as ready only when its progress equals the required amount
-                // exactly.
-                if (quest_progress == quest_amount)
+                // A quest counts as ready once its progress reaches the required amount.
+                if (quest_progress >= quest_amount)
                 {
                     quest_bling = true;
                     break;

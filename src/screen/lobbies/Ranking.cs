@@ -106,9 +106,10 @@ namespace screen.lobbies {
         if (state != STATE_RANKING_LAST)
             last_MC.gameObject.SetActive(false);
         
-        for (int i=0; i<scroll_view_content.childCount; i++) {
+        for (int i=scroll_view_content.childCount-1; i>=0; i--) {
             Transform trans = scroll_view_content.GetChild(i);
             trans.gameObject.SetActive(false);
+            trans.SetParent(null);
             GameObject.Destroy(trans.gameObject);
         }
     }

@@ -185,9 +185,7 @@ namespace screen.lobbies
 		{
 			while (betListTranss.Count > 0) {
 				Button item = betListTranss [0];
-				// Destroy gets the Button component, not its GameObject, so the row objects stay
-				// in the scene.
-				Destroy (item);
+				Destroy (item.gameObject);
 				betListTranss.RemoveAt (0);
 			}
 			if (Main.getInst ().gameType == config.GameType.GAPLEAMATEUR || Main.getInst ().gameType == config.GameType.GAPLEPROFESSIONAL
@@ -204,9 +202,8 @@ namespace screen.lobbies
 
 		void Update ()
 		{
-			// Polls every row each frame. itemIndex is looked up in the joined Gaple list even for
-			// QiuQiu and Cemek rows, so those stakes can differ from their labels or run out of
-			// range.
+			// Polls every row each frame. itemIndex is looked up in the list the rows were built
+			// from: the joined Gaple list, or the QiuQiu or Cemek list.
 			foreach (Button item in betListTranss) {
 				BtnScript script = item.gameObject.GetComponent<BtnScript> ();
 				if (script.getClickStatus ()) {
@@ -221,7 +218,8 @@ namespace screen.lobbies
 					foreach (int i in RoomGroup.betWorldClass) {
 						list.Add (i);
 					}
-					currentBet = list [script.itemIndex];
+					currentBet = Main.getInst ().gameType == config.GameType.QIUQIU ? Main.getInst ().qqBetLists [script.itemIndex]
+						: Main.getInst ().gameType == config.GameType.CEMEK ? Main.getInst ().cmxBetLists [script.itemIndex] : list [script.itemIndex];
 					Util.getInst().Log ("set current bet: " + currentBet);
 				}
 			}
@@ -314,8 +312,9 @@ namespace screen.lobbies
 			foreach (int i in RoomGroup.betWorldClass) {
 				list.Add (i);
 			}
-			// Indexes the joined Gaple list, so this is correct only for Gaple bet rows.
-			currentBet = list [btn.GetComponent <BtnScript>().itemIndex];
+			int idx = btn.GetComponent <BtnScript>().itemIndex;
+			currentBet = Main.getInst ().gameType == config.GameType.QIUQIU ? Main.getInst ().qqBetLists [idx]
+				: Main.getInst ().gameType == config.GameType.CEMEK ? Main.getInst ().cmxBetLists [idx] : list [idx];
 			listHide ();
 		}
 

@@ -229,17 +229,17 @@ namespace screen.lobbies
 		#endregion
 
 		/// <summary>
-		/// Destroy takes effect at the end of the frame, so childCount stays the same during the
-		/// loop and every child is visited.
+		/// Destroy takes effect at the end of the frame, so each row is detached first: a row
+		/// being destroyed must not be handed out again by getTransform.
 		/// </summary>
 		public void reset ()
 		{
 			{
 				Transform item;
-				int i = 0;
-				for (; i < scroll_view_content.childCount; i++) {
-					item = scroll_view_content.GetChild (i);
+				while (scroll_view_content.childCount > 0) {
+					item = scroll_view_content.GetChild (0);
 					item.gameObject.SetActive (false);
+					item.SetParent (null);
 					Destroy (item.gameObject);
 				}
 			}

@@ -1,0 +1,140 @@
+// The lobby (J6-J14), run through the host: entry, bet boards, joining tables, tiers, rooms,
+// tournament, escape and connection lost.
+using System.IO;
+using Xunit;
+
+[Collection("server")]
+public class LobbyTests {
+	const string Msg = "dialogTrans/message_txt";
+
+	static HostSession Lobby(string id, string name = "Budi", string data = null) {
+		var h = new HostSession("Loading", HostSession.Accounts(id, name), data);
+		h.LoginToLobby();
+		return h;
+	}
+
+	// J6: bet buttons with player counts, header, daily bonus, ticker, countdown; the third entry asks to rate.
+	[Fact]
+	public void EntryShowsBoardHeaderPopupsAndRatePrompt() {
+		string data = Path.Combine(ServerFixture.Dir, "data-6401");
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "SettingsGoGaple.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><isMusicOn>true</isMusicOn>"
+			+ "<isSFXOn>true</isSFXOn><isRemember>false</isRemember><isRemember2>false</isRemember2><isRateGame>false</isRateGame>"
+			+ "<login>facebook</login><login2 /><numLogin>2</numLogin></Settings>");
+		using var h = Lobby("6401", "Budi", data);
+		string o = h.Show("table_content", "bet_txt \"100,000,000\"");
+		Assert.Contains("bet_txt \"5,000\"", o);
+		Assert.Contains("room_count \"0\"", o);
+		o = h.Show("", "userName_txt \"Budi\"");
+		Assert.Contains("userLevel_txt \"Level 1\"", o);
+		Assert.Contains("gem_txt \"20\"", o);
+		Assert.Contains("dailyBonusTrans/total \"1000\"", o);
+		Assert.Contains("Welcome <color=#f68A1e> Budi</color>", o);
+		Assert.Contains("tournament_txt \"23 hr", o); // a 24-hour tournament, its minutes shown as hours and minutes
+		h.Show(Msg, "If You Love This App");
+	}
+
+	// J7: the diamond board, then the coin board again.
+	[Fact]
+	public void CoinAndDiamondBoardsSwitch() {
+		using var h = Lobby("6402");
+		h.Show("table_content", "bet_txt \"5,000\"");
+		string o = h.Do("Lobby.Set_Diamond", "wait 0.2", "show table_content");
+		Assert.Contains("bet_txt \"50 Diamonds\"", o);
+		Assert.DoesNotContain("bet_txt \"5,000\"", o);
+		o = h.Do("Lobby.Set_Coin", "wait 0.2", "show table_content");
+		Assert.Contains("bet_txt \"5,000\"", o);
+		Assert.DoesNotContain("Diamonds", o);
+	}
+
+	// J8: a bet button subscribes its tier, makes a table with that bet and loads the game.
+	[Fact]
+	public void BetButtonJoinsATable() {
+		using var h = Lobby("6403");
+		h.Show("table_content", "bet_txt \"100,000\"");
+		h.Do("Button_room#5.clicked");
+		h.Until("Subscribed to room group pro");
+		h.Until("bet = 100000");
+		h.Show("Game", "scene: games");
+	}
+
+	// J9: play now makes (or joins) a table and loads the game (the join was taken for a lobby join).
+	[Fact]
+	public void PlayNowLoadsTheGame() {
+		using var h = Lobby("6404");
+		h.Do("Lobby.btnPlayNowClick");
+		h.Until("User Joined Room");
+		h.Show("Game", "scene: games");
+	}
+
+	// J10: professional and world-class tiers need level 5.
+	[Fact]
+	public void HigherTiersNeedLevelFive() {
+		using var h = Lobby("6405");
+		h.Do("Lobby.Pro_btnClicked");
+		h.Show(Msg, "Reach level 5 to get access to Professional Room");
+		h.Do("Dialog.btnOkClick", "Lobby.WC_btnClicked");
+		h.Show(Msg, "Reach level 5 to get access to World Class Room");
+	}
+
+	// J10, J11: a public room made with the chosen bet is listed to another professional player
+	// (still after the list is rebuilt: rows being destroyed were reused); a rich high-level player
+	// may not go back to amateur tables.
+	[Fact]
+	public void CreatedRoomIsListedAndAmateurRefusesStrongPlayers() {
+		using var a = Lobby("100003", "Citra");
+		a.Do("Lobby.Pro_btnClicked");
+		a.Until("User Joined Room, name: LobbyGaplePro");
+		a.Do("RoomH.setGapleBet", "RoomH.betOnClick", "wait 0.2", "BtnScript#6.click 5", "wait 0.2");
+		a.Show("bet_btn", "\"150,000\"");
+		a.Do("RoomH.betOnClick", "RoomH.RoomTypeItemOnClick 1", "RoomH.playerCountItemOnClick 3", "Lobby.btnCreateClick");
+		a.Show("Game", "scene: games");
+
+		using var b = Lobby("100001", "Ayu");
+		b.Do("Lobby.Pro_btnClicked");
+		b.Until("User Joined Room, name: LobbyGaplePro");
+		b.Do("Table.sort 1");
+		b.Show("scroll_view_content", "bet_txt \"150,000\"");
+		int from = b.Output.Length;
+		b.Do("Button_room#6.clicked"); // the tier's group is held: the lobby's list is rebuilt
+		b.Until("join to lobby cancelled", from);
+		string o = b.Do("wait 0.3", "show scroll_view_content");
+		Assert.Contains("bet_txt \"150,000\"", o);
+		b.Do("Lobby.Amateur_btnClicked");
+		b.Show(Msg, "too powerful against Amateur players");
+	}
+
+	// J12: the countdown, the ticket confirmation, then too few tickets.
+	[Fact]
+	public void TournamentAsksToPayThenNeedsATicket() {
+		using var h = Lobby("6406");
+		h.Do("Lobby.btnTournamentClick false");
+		h.Show(Msg, "You will spend 1 ticket to join");
+		h.Do("Dialog.btnOkClick");
+		h.Show(Msg, "You need at least 1 ticket to join");
+	}
+
+	// J14: Escape (after closing an open invitation panel) asks to quit; a login elsewhere drops
+	// the connection: the dialog, then back to "Loading".
+	[Fact]
+	public void EscapeAsksToQuitAndConnectionLostRestarts() {
+		using var h = Lobby("6407");
+		string o = "";
+		for (int i = 0; i < 3 && !o.Contains("Are you sure want to Quit??"); i++) o = h.Do("key Escape", "wait 0.2", "show " + Msg);
+		Assert.Contains("Are you sure want to Quit??", o);
+		h.Do("Dialog.btnCancelClick");
+		using var other = new HostSession("Loading", HostSession.Accounts("6407"));
+		other.LoginToLobby();
+		h.Show(Msg, "You have been disconnected from server, Restart?");
+		h.Do("Dialog.btnOkClick");
+		h.Show("Login", "scene: Loading");
+	}
+
+	// BtnScript (on RoomH's bet rows): one click is read once.
+	[Fact]
+	public void BetRowClickIsReadOnce() {
+		using var h = Lobby("6408");
+		string o = h.Do("BtnScript.click 0", "BtnScript.getClickStatus", "BtnScript.getClickStatus");
+		Assert.Matches(@"True\r?\nFalse", o);
+	}
+}

@@ -1,0 +1,89 @@
+// Friends, invitations, ranking, buddies, ticker, options and video reward (J25-J32), run through the host.
+using System.IO;
+using Xunit;
+
+[Collection("server")]
+public class SocialTests {
+	static HostSession Lobby(string id) {
+		var h = new HostSession("Loading", HostSession.Accounts(id, "Budi"));
+		h.LoginToLobby();
+		return h;
+	}
+
+	// J28: every tab fills its rows from the web ranking; the world tab again after others
+	// (rows of the last tab destroyed while new ones come) still lists the players.
+	[Fact]
+	public void RankingTabsListPlayers() {
+		using var h = Lobby("5101");
+		h.Do("Lobby.btnRankClick");
+		h.Show("ranking/scroll", "name_txt \"Ayu Lestari\"");
+		h.Do("Ranking.initFriend");
+		h.Show("ranking/scroll", "name_txt \"Budi\"");
+		h.Do("Ranking.initTournament");
+		h.Show("ranking/scroll", "poin_txt \"5400\"");
+		h.Do("Ranking.initLastTourney");
+		h.Show("rank1_name", "\"Ayu Lestari\"");
+		h.Do("Ranking.initHallOfFame");
+		h.Show("ranking/scroll", "rank_txt \"3\"");
+		h.Do("Ranking.initGlobal");
+		string o = h.Show("ranking/scroll", "name_txt \"Dedi Kurnia\"");
+		Assert.Contains("poin_txt \"240\"", o);
+	}
+
+	// J29: the buddy list; a refresh after a buddy event keeps the chosen row; removing row 0 selects
+	// the row that is left, not the removed one; coins are not sent to an offline buddy.
+	[Fact]
+	public void BuddyListKeepsSelection() {
+		using var h = Lobby("5102");
+		h.Do("Lobby.Open_Buddy");
+		h.Show("Online_Text", "Online = 0 / 2");
+		h.Do("set BuddyItem#2.isClicked true", "wait 0.2", "BuddyLists.blockClick");
+		h.Show("Block_btn", "\"Unblock\"");
+		h.Do("wait 0.5");
+		Assert.Contains("\"Unblock\"", h.Do("show Block_btn"));
+		h.Do("set BuddyItem#1.isClicked true", "wait 0.2");
+		Assert.Contains("\"Block\"", h.Do("show Block_btn"));
+		Assert.Contains("\"Unblock\"", h.Do("BuddyLists.removeClick", "show Block_btn"));
+		h.Show("Online_Text", "Online = 0 / 1");
+		h.Do("BuddyLists.sendCoinClick");
+		h.Show("_chatItem", "is Offline");
+	}
+
+	// J25, J26: the Facebook friends list; the invite-bonus panel opens by itself, select-all
+	// counts the friends listed (one: no bonus); the friend selector answers.
+	[Fact]
+	public void InviteFriendsForBonus() {
+		using var h = Lobby("5103");
+		h.Show("content_scroll", "friend_Name_txt \"Dewi\"");
+		h.Do("Invite.ClickButton_SelectAll", "Invite.Send_BtnClicked");
+		h.Show("dialogTrans", "You got 0 coins!");
+		h.Do("Dialog.btnOkClick", "InviteFbFriend.CallAppRequestAsFriendSelector");
+		h.Until("fb invite friends response Success");
+		h.Do("Lobby.btnFriendListClick");
+		h.Show("content_scroll", "friend_Name_txt \"51032\"");
+	}
+
+	// J27, J30, J31, J32: a video pays its coins; the ticker's welcome on the chat page; Facebook
+	// linked; music and sound kept in the settings file; help page; log out forgets the link.
+	[Fact]
+	public void VideoLinkOptionsAndLogOut() {
+		using var h = Lobby("5104");
+		h.Show("chatAll_Page", "Welcome");
+		h.Do("Lobby.watchVideo");
+		h.Show("dialogTrans", "Watch a video");
+		h.Do("Dialog.btnOkClick");
+		h.Show("dialogTrans", "You got 10000 coins!");
+		h.Show("point_txt", "\"111,000\"");
+		h.Do("Dialog.btnOkClick", "Lobby.FB_LoginIntegrate");
+		h.Show("dialogTrans", "You're Loged In on Facebook as : Budi");
+		string settings = Path.Combine(h.Data, "SettingsGoGaple.xml");
+		Assert.Contains("<isRemember2>true", File.ReadAllText(settings));
+		h.Do("Dialog.btnOkClick", "Header.Open_option_page", "wait 0.2", "Option_menu.setMusic", "Option_menu.SetSFX", "Option_menu.Open_Help_page");
+		h.Show("Help_Page", "Help_Page");
+		Assert.Contains("<isMusicOn>false", File.ReadAllText(settings));
+		Assert.Contains("<isSFXOn>false", File.ReadAllText(settings));
+		h.Do("Option_menu.LogOut");
+		h.Show("Login_Page", "scene: Loading");
+		Assert.Contains("<isRemember2>false", File.ReadAllText(settings));
+	}
+}

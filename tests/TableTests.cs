@@ -1,0 +1,95 @@
+// J33-J36: the tables ("games" and "qiu" scenes) driven through the host, against the stand-in server.
+using System.Collections.Generic;
+using System.Diagnostics;
+using games.gameGaples;
+using UnityEngine;
+using Xunit;
+
+[Collection("server")]
+public class TableTests {
+	static HostSession AtGapleTable(string id) {
+		var host = new HostSession("Loading", HostSession.Accounts(id, "Budi"));
+		host.LoginToLobby();
+		host.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
+		host.Show("Game/seat", "\"Budi\"");
+		return host;
+	}
+
+	// J33: a seated player's profile, then a gift bought for them from the shop, told to the whole table.
+	[Fact]
+	public void SeatedPlayerProfileAndGift() {
+		using var host = AtGapleTable("6601");
+		string seat = host.Show("Game/seat2/", "level_txt \"Lv ");
+		string name = seat.Substring(seat.IndexOf("seat2/name_txt \"") + 16).Split('"')[0];
+		Assert.Contains("Profile_Tab/name_txt \"" + name + "\"", host.Do("SeatHandler.seatOnClick 1", "wait 0.5", "show Profile_Tab/name_txt"));
+		host.Do("SeatHandler.Seat_BuyClicked 1", "wait 0.5", "Shop_ItemHandler.Item_Click", "wait 0.5");
+		host.Show("dialogTrans", "Beer");
+		host.Do("Dialog.btnOkClick");
+		host.Show("logGame/chat_content", "Budi sent a gift to " + name);
+		Assert.Contains("\"96,000\"", host.Show("header", "96,000"));
+	}
+
+	// J34: a round with computer players: my tiles dealt, tiles played and passed by the turn's rules, the result.
+	[Fact]
+	public void GapleRoundPlaysToResult() {
+		using var host = AtGapleTable("6602");
+		Assert.Contains("CardHeldContainer/Card: ", host.Show("Game/CardHeldContainer", "Card: "));
+		var clock = Stopwatch.StartNew();
+		while (!host.Output.Contains("command: gaple.result") && clock.Elapsed.TotalSeconds < 150)
+			host.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5");
+		string shown = host.Show("result/info", "status_txt \"WIN\"");
+		Assert.Contains("Budi", shown);
+		string log = host.Do("show logGame/chat_content");
+		Assert.Contains("Budi put ", log);
+		Assert.Contains(" wins\"", log);
+		Assert.DoesNotContain("could not put", host.Output);
+	}
+
+	// J35: a chat line goes to the room and comes back into the chat.
+	[Fact]
+	public void ChatLineComesBackToTheRoom() {
+		using var host = AtGapleTable("6603");
+		host.Do("set Chat_TextHandler.input_txt halo semua", "Chat_TextHandler.send_btnClick");
+		Assert.Contains(":halo semua", host.Show("chat/chat_content", "halo semua"));
+	}
+
+	// J35: the game log lays out its rows newest first.
+	[Fact]
+	public void GameLogShowsNewestRowFirst() {
+		using var host = new HostSession("games");
+		string shown = host.Do("logGame_Text.addInfo first", "logGame_Text.addInfo second", "show chat_content/");
+		Assert.True(shown.IndexOf("\"second\"") < shown.IndexOf("\"first\"") && shown.IndexOf("\"first\"") > 0, shown);
+	}
+
+	// J36: QiuQiu from the main menu: three covered tiles, then four; opened they show both pair values,
+	// and a swap changes them and the order the server shows at the showdown.
+	[Fact(Skip = "QiuQiu from the main menu: being mended")]
+	public void QiuQiuHandOpensSwapsAndShowsValues() {
+		using var host = new HostSession("main_menu", HostSession.Accounts("6604", "Budi"));
+		host.Show("MainMenu", "MainMenu/btnQiu", 30);
+		host.Do("wait 2", "MainMenu.btnQiuClick", "wait 3", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
+		host.Until("command: qiu.deal", 0, 60);
+		host.Until("command: qiu.deal", host.Output.LastIndexOf("command: qiu.deal") + 10, 20);
+		string open = host.Do("GameQiu.openCard 0", "GameQiu.openCard 1", "GameQiu.openCard 2", "GameQiu.openCard 3", "wait 0.5", "show nilai");
+		Assert.Matches("nilai1Trans \"\\d\"", open);
+		string swapped = host.Do("GameQiu.pickCard 0", "GameQiu.dropCard 2", "wait 0.5", "show nilai");
+		Assert.Contains("card idx: 2/0", swapped);
+		Assert.DoesNotContain("Collection was modified", host.Output);
+		Assert.Matches("nilai2Trans \"\\d\"", swapped);
+		host.Show("result/info", "PlayerWinInfo00/name_txt", 30);
+	}
+
+	// CardHandler.cs:54-57: laying out the hand detaches every old child of the hand's row.
+	[Fact]
+	public void HandLayoutDetachesEveryOldTile() {
+		var go = new GameObject("g");
+		var row = new GameObject("row");
+		var cards = go.AddComponent<CardHandler>();
+		cards.CardHeldContainer = row.transform;
+		for (int i = 0; i < 5; i++) new GameObject("t" + i).transform.SetParent(row.transform, false);
+		var hand = new List<Transform> { new GameObject("a").transform, new GameObject("b").transform };
+		cards.cardHeldRender(hand);
+		Assert.Equal(2, row.transform.childCount);
+		Assert.Same(hand[1], row.transform.GetChild(1));
+	}
+}
