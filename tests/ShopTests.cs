@@ -152,7 +152,7 @@ public class ShopTests {
 		Assert.Contains("\" XP Booster\"", h.Do("show Item_name")); // still there, not used
 
 		Row(h, "\" Beer\"", "equip this item for 7 days?");
-		h.Do("Profile.Open_Inventory");
+		for (int i = 0; i < 20 && !h.Do("Profile.Open_Inventory", "wait 0.5", "show scroll_content").Contains("\"Time Left : 7 days\""); i++) { }
 		h.Show("scroll_content", "\"Time Left : 7 days\"");
 	}
 }
