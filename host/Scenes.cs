@@ -28,6 +28,8 @@ public static class Scenes {
 		("!result", "", "GameResult"),
 		("wait", "", "Wait"),
 		("!doubleBet", "", "doubleBetScreen"),
+		("Game/!friendTrans", "", ""), // Friends' invite panel (Friends.btnInviteClick opens it) with its list
+		("friendTrans/content_scroll", "", ""),
 	};
 
 	// Placeholder lists the code indexes past the default 8 entries: "Type.field" -> entries.
@@ -70,17 +72,17 @@ public static class Scenes {
 			.. Panels, .. Audio,
 		],
 		["games"] = [
-			("Game", "", "SeatHandler,SeatAnimator,CardHandler,Game,Sound_Engine"),
+			("Game", "", "SeatHandler,SeatAnimator,CardHandler,Game,Friends,Sound_Engine"),
 			.. Table, .. Panels, .. Audio,
 		],
 		["qiu"] = [
-			("Game", "", "SeatHandler,SeatAnimator,CardHandler,CardHandlerQiu,GameQiu,SeatAnimatorQ,Sound_Engine"),
+			("Game", "", "SeatHandler,SeatAnimator,CardHandler,CardHandlerQiu,GameQiu,SeatAnimatorQ,Friends,Sound_Engine"),
 			("Raise", "", "Raise"),
 			("LastPlayer", "", "LastPlayer"),
 			.. Table, .. Panels, .. Audio,
 		],
 		["game_cmx"] = [
-			("Game", "", "SeatHandler,SeatAnimator,CardHandler,Game,Sound_Engine"),
+			("Game", "", "SeatHandler,SeatAnimator,CardHandler,Game,Friends,Sound_Engine"),
 			.. Table, .. Panels, .. Audio,
 		],
 	};

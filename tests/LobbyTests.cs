@@ -137,4 +137,49 @@ public class LobbyTests {
 		string o = h.Do("BtnScript.click 0", "BtnScript.getClickStatus", "BtnScript.getClickStatus");
 		Assert.Matches(@"True\r?\nFalse", o);
 	}
+
+	// J25, J13: A at a table (a private room) opens the invite panel, which lists B sitting in the lobby,
+	// and invites B: B's refusal reaches A's game log; the next invitation B accepts and watches A's table.
+	[Fact]
+	public void InvitationFromTheTableRefusedThenAccepted() {
+		using var a = Lobby("6451", "Andi");
+		a.Do("RoomH.RoomTypeItemOnClick 0", "RoomH.playerCountItemOnClick 3", "Lobby.btnCreateClick");
+		a.Show("Game", "scene: games");
+		using var b = Lobby("6452", "Bella");
+		int from = a.Output.Length;
+		a.Do("Friends.btnInviteClick");
+		a.Until("command: gaple.get_invitee", from);
+		a.Show("content_scroll", "friend_Name_txt \"Bella\"");
+		a.Do("wait 0.2", "Friend_Item.Invite_Btn_Click", "Friends.Send_BtnClicked");
+		b.Show(Msg, "Andi has invited you to join to his/her game");
+		b.Do("Dialog.btnCancelClick");
+		a.Show("logGame", "Bella refused your invitation");
+		from = a.Output.Length;
+		a.Do("Friends.btnInviteClick");
+		a.Until("command: gaple.get_invitee", from);
+		a.Do("wait 0.2", "Friends.ClickButton_SelectAll", "Friends.Send_BtnClicked");
+		b.Show(Msg, "Andi has invited you");
+		b.Do("Dialog.btnOkClick");
+		string o = b.Show("name_txt", "\"Andi\"");
+		Assert.Contains("scene: games", o);
+		a.Show("logGame", "Bella accepted your invitation");
+	}
+
+	// J13: accepting after the inviter left (the room is gone) says why the invitation could not be answered.
+	[Fact]
+	public void AcceptingAfterTheRoomIsGoneSaysSo() {
+		using var a = Lobby("6453", "Andi");
+		a.Do("RoomH.RoomTypeItemOnClick 0", "RoomH.playerCountItemOnClick 3", "Lobby.btnCreateClick");
+		a.Show("Game", "scene: games");
+		using var b = Lobby("6454", "Bella");
+		int from = a.Output.Length;
+		a.Do("Friends.btnInviteClick");
+		a.Until("command: gaple.get_invitee", from);
+		a.Do("wait 0.2", "Friends.ClickButton_SelectAll", "Friends.Send_BtnClicked");
+		b.Show(Msg, "Andi has invited you");
+		a.Do("Game.btnBackClick");
+		a.Show("header", "scene: lobby");
+		b.Do("Dialog.btnOkClick");
+		b.Show(Msg, "Could not answer the invitation: The requested room does not exist");
+	}
 }

@@ -61,23 +61,36 @@ public class TableTests {
 		Assert.True(shown.IndexOf("\"second\"") < shown.IndexOf("\"first\"") && shown.IndexOf("\"first\"") > 0, shown);
 	}
 
-	// J36: QiuQiu from the main menu: three covered tiles, then four; opened they show both pair values,
-	// and a swap changes them and the order the server shows at the showdown.
-	[Fact(Skip = "QiuQiu from the main menu: being mended")]
+	// J36 (with J5): QiuQiu chosen in the main menu, its lobby, play now; three covered tiles, then four;
+	// opened they show both pair values, and a swap of places 0 and 2 shows the new pairs' values.
+	[Fact]
 	public void QiuQiuHandOpensSwapsAndShowsValues() {
 		using var host = new HostSession("main_menu", HostSession.Accounts("6604", "Budi"));
-		host.Show("MainMenu", "MainMenu/btnQiu", 30);
-		host.Do("wait 2", "MainMenu.btnQiuClick", "wait 3", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
+		host.Until("qq bets initialized", 0, 30);
+		host.Do("MainMenu.btnQiuClick");
+		host.Show("header", "scene: lobby");
+		host.Do("wait 1", "Lobby.btnPlayNowClick");
 		host.Until("command: qiu.deal", 0, 60);
+		Assert.Equal(3, Count(host.Show("CardHeldContainer", "/cardPirit"), "/cardPirit"));
 		host.Until("command: qiu.deal", host.Output.LastIndexOf("command: qiu.deal") + 10, 20);
+		string held = host.Do("show CardHeldContainer/");
+		var pips = new List<int>();
+		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(held, "CardHeldContainer/(\\d)(\\d)\\n"))
+			pips.Add(int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[2].Value));
+		Assert.Equal(4, pips.Count);
+		Assert.Equal(4, Count(held, "/cardPirit"));
 		string open = host.Do("GameQiu.openCard 0", "GameQiu.openCard 1", "GameQiu.openCard 2", "GameQiu.openCard 3", "wait 0.5", "show nilai");
-		Assert.Matches("nilai1Trans \"\\d\"", open);
+		Assert.Contains("nilai1Trans \"" + (pips[0] + pips[1]) % 10 + "\"", open);
+		Assert.Contains("nilai2Trans \"" + (pips[2] + pips[3]) % 10 + "\"", open);
 		string swapped = host.Do("GameQiu.pickCard 0", "GameQiu.dropCard 2", "wait 0.5", "show nilai");
 		Assert.Contains("card idx: 2/0", swapped);
-		Assert.DoesNotContain("Collection was modified", host.Output);
-		Assert.Matches("nilai2Trans \"\\d\"", swapped);
+		Assert.Contains("nilai1Trans \"" + (pips[2] + pips[1]) % 10 + "\"", swapped);
+		Assert.Contains("nilai2Trans \"" + (pips[0] + pips[3]) % 10 + "\"", swapped);
 		host.Show("result/info", "PlayerWinInfo00/name_txt", 30);
+		Assert.DoesNotContain("Exception", host.Output);
 	}
+
+	static int Count(string s, string t) => s.Split(t).Length - 1;
 
 	// CardHandler.cs:54-57: laying out the hand detaches every old child of the hand's row.
 	[Fact]

@@ -26,6 +26,9 @@ namespace screen {
 		public Button btnShop;
 		public Button btnSetting;
 
+		public List<Sprite> BitmapBadge;
+		public List<Sprite> cardCode;
+
 		private bool smartfoxConnected = false;
 
 		private Dialog dialog;
@@ -44,6 +47,9 @@ namespace screen {
 			if(Main.getInst().debugFb) throw new System.Exception();
 
 			if(!Main.getInst().finishLoading){
+				Main.getInst().settings = Settings.Load() ?? new Settings();
+				Main.getInst().BitmapBadge = BitmapBadge;
+				Main.getInst().cardCode = cardCode;
 				loadingTrans.gameObject.SetActive(true);
 				FB.Init(onInitComplete);
 				Util.getInst().Log("fb init");
@@ -79,6 +85,13 @@ namespace screen {
 				if(days > 0 && amount > 0){
 					dailyBonusTrans.gameObject.SetActive(true);
 				}
+				Main.getInst().dailyBonus = new List<int> { days, amount };
+				Main.getInst().arrDailyBonus = new List<int>();
+				for(int i = 0; i < bonusArray.Size(); i++){
+					Main.getInst().arrDailyBonus.Add(bonusArray.GetInt(i));
+				}
+				Main.getInst().badges = data.GetSFSArray("badges");
+				Main.getInst().questList = data.GetSFSArray("quest");
             
 				//gaple bets
 				ISFSArray gapleBets = data.GetSFSArray("gapleBets");

@@ -13,13 +13,11 @@ public static class FB {
 	static Dictionary<string, object> account;
 	static int requests;
 
-	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get { return account != null; } }
 	public static string UserId { get { return SignInSettings.Text(account, "id"); } }
 	public static string AccessToken { get { return SignInSettings.Text(account, "token"); } }
 
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null) {
-		IsInitialized = true;
 		Later.Run(() => onInitComplete());
 	}
 

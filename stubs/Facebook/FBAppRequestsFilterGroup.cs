@@ -3,11 +3,6 @@
 using System.Collections.Generic;
 
 public class FBAppRequestsFilterGroup {
-	public string Name;
-	public List<string> UserIds;
-
 	public FBAppRequestsFilterGroup(string name, List<string> userIds) {
-		Name = name;
-		UserIds = userIds;
 	}
 }

@@ -1,9 +1,7 @@
 // Stand-in for the Facebook SDK's HttpMethod (the Graph request verb).
 namespace Facebook {
 	public enum HttpMethod {
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 }
 

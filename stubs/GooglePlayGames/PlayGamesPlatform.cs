@@ -50,7 +50,6 @@ namespace GooglePlayGames {
 		internal Dictionary<string, object> account;
 
 		public string userName { get { return SignInSettings.Text(account, "name"); } }
-		public string id { get { return SignInSettings.Text(account, "id"); } }
 
 		public void Authenticate(Action<bool> callback) {
 			account = SignInSettings.Account("google");

@@ -2,7 +2,6 @@
 // the display listener it was shown and closed (a rewarded video: watched to the end).
 namespace Heyzap {
 	public static class HeyzapAds {
-		public const int FLAG_NO_OPTIONS = 0;
 		public const int FLAG_DISABLE_AUTOMATIC_FETCHING = 1;
 
 		public static void Start(string publisherId, int options) {
@@ -13,61 +12,39 @@ namespace Heyzap {
 		}
 	}
 
-	public static class HZInterstitialAd {
-		public delegate void AdDisplayListener(string state, string tag);
-
-		static readonly AdSlot slot = new AdSlot();
-
-		public static void SetDisplayListener(AdDisplayListener listener) {
-			slot.listener = (state, tag) => listener(state, tag);
-		}
-
-		public static void Fetch() {
-			slot.Fetch();
-		}
-
-		public static bool IsAvailable() {
-			return slot.available;
-		}
-
+	public sealed class HZInterstitialAd : HZAd<HZInterstitialAd> {
 		public static void Show() {
-			slot.Show("show", "hide");
+			Display("show", "hide");
 		}
 	}
 
-	public static class HZIncentivizedAd {
-		public delegate void AdDisplayListener(string state, string tag);
-
-		static readonly AdSlot slot = new AdSlot();
-
-		public static void SetDisplayListener(AdDisplayListener listener) {
-			slot.listener = (state, tag) => listener(state, tag);
-		}
-
-		public static void Fetch() {
-			slot.Fetch();
-		}
-
-		public static bool IsAvailable() {
-			return slot.available;
-		}
-
+	public sealed class HZIncentivizedAd : HZAd<HZIncentivizedAd> {
 		public static void Show() {
-			slot.Show("show", "incentivized_result_complete", "hide");
+			Display("show", "incentivized_result_complete", "hide");
 		}
 	}
 
-	// One kind of ad: its listener and whether a fetched ad is waiting to be shown.
-	class AdSlot {
-		public System.Action<string, string> listener = delegate { };
-		public bool available;
+	// What both kinds of ad do; each kind (T) has its own listener and its own fetched ad, waiting to be shown.
+	public abstract class HZAd<T> {
+		public delegate void AdDisplayListener(string state, string tag);
 
-		public void Fetch() {
+		static AdDisplayListener listener = delegate { };
+		static bool available;
+
+		public static void SetDisplayListener(AdDisplayListener displayListener) {
+			listener = displayListener;
+		}
+
+		public static void Fetch() {
 			available = true;
 			listener("available", "default");
 		}
 
-		public void Show(params string[] states) {
+		public static bool IsAvailable() {
+			return available;
+		}
+
+		private protected static void Display(params string[] states) {
 			if (!available) {
 				listener("failed", "default");
 				return;

@@ -210,6 +210,9 @@ namespace Server {
 			case "gaple.equip_myself":
 				GameZone.Equip(user, d.GetInt("item_id"));
 				break;
+			default: // the zone handlers take the rest sent to the table (the invite panel's gaple.get_invitee, gaple.invite_friend)
+				if (Zone.Handlers.TryGetValue(cmd, out var h)) h(user, d);
+				break;
 			}
 		}
 

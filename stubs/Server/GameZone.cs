@@ -435,11 +435,12 @@ namespace Server {
 
 		// ---- lobby ----
 
-		// Who can be invited to my room: the other players in the named lobby room, with their names.
+		// Who can be invited to my room: the other players in the named lobby room, or in the lobby in no
+		// room at all (the lobby joins its tier's room only when the tier changes), with their names.
 		static void GetInvitees(User u, ISFSObject d) {
 			var list = new SFSArray();
 			var lobby = Zone.GetRoom(d.GetUtfString("room") ?? "");
-			foreach (User x in lobby?.Users ?? new List<User>()) {
+			foreach (User x in Zone.Users.Where(x => x.Rooms.Count == 0 || (lobby != null && x.Rooms.Contains(lobby))).ToList()) {
 				if (x == u || x.IsNpc) continue;
 				var e = new SFSObject();
 				e.PutUtfString("id", x.Name);

@@ -22,7 +22,7 @@ namespace Sfs2X {
 		readonly Queue<object> queue = new Queue<object>();
 		TcpClient client;
 		NetworkStream stream;
-		volatile bool connected, manualClose;
+		volatile bool connected;
 
 		public SmartFox() : this(false) { }
 
@@ -63,7 +63,6 @@ namespace Sfs2X {
 
 		public void Connect(string host, int port) {
 			if (connected) return;
-			manualClose = false;
 			new Thread(() => {
 				var c = new TcpClient { NoDelay = true };
 				try {
@@ -86,16 +85,11 @@ namespace Sfs2X {
 			}) { IsBackground = true }.Start();
 		}
 
-		public void Disconnect() {
-			manualClose = true;
-			client?.Close();
-		}
-
 		void Close() {
 			if (!connected) return;
 			connected = false;
 			client.Close();
-			Enqueue(new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = manualClose ? "manual" : "unknown" }));
+			Enqueue(new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = "unknown" }));
 		}
 
 		public void Send(IRequest request) {
@@ -127,7 +121,6 @@ namespace Sfs2X {
 		}
 
 		void Dispatch(BaseEvent e) {
-			e.Target = this;
 			if (!listeners.TryGetValue(e.Type, out var list)) return;
 			foreach (EventListenerDelegate l in list.ToList()) l(e);
 		}
@@ -170,7 +163,7 @@ namespace Sfs2X {
 				if (room == null) return null;
 				User u = UserFrom(m.GetSFSObject("user"), room, true);
 				if (!room.users.Contains(u)) room.users.Add(u);
-				return new SFSEvent(SFSEvent.USER_ENTER_ROOM, new Hashtable { ["user"] = u, ["room"] = room });
+				return null; // the game has no listener for userEnterRoom
 			}
 			case "userExit": {
 				User u = UserManager.GetUserById(m.GetInt("u"));
@@ -189,8 +182,7 @@ namespace Sfs2X {
 			case "userCount":
 				if (room == null) return null;
 				room.userCount = m.GetInt("uc");
-				room.specCount = m.GetInt("sc");
-				return new SFSEvent(SFSEvent.USER_COUNT_CHANGE, new Hashtable { ["room"] = room, ["uCount"] = room.userCount, ["sCount"] = room.specCount });
+				return new SFSEvent(SFSEvent.USER_COUNT_CHANGE, new Hashtable { ["room"] = room, ["uCount"] = room.userCount, ["sCount"] = m.GetInt("sc") });
 			case "playerSwitch": {
 				User u = UserManager.GetUserById(m.GetInt("u"));
 				if (room != null && u != null) u.playerIds[room.Id] = m.GetInt("pid");
@@ -208,11 +200,9 @@ namespace Sfs2X {
 				var changed = SetVars(u.vars, m.GetSFSObject("v"), (n, v) => new SFSUserVariable(n, v));
 				return new SFSEvent(SFSEvent.USER_VARIABLES_UPDATE, new Hashtable { ["user"] = u, ["changedVars"] = changed });
 			}
-			case "rvars": {
-				if (room == null) return null;
-				var changed = SetVars(room.vars, m.GetSFSObject("v"), (n, v) => new SFSRoomVariable(n, v));
-				return new SFSEvent(SFSEvent.ROOM_VARIABLES_UPDATE, new Hashtable { ["room"] = room, ["changedVars"] = changed });
-			}
+			case "rvars":
+				if (room != null) SetVars(room.vars, m.GetSFSObject("v"), (n, v) => new SFSRoomVariable(n, v));
+				return null; // the game has no listener for roomVariablesUpdate
 			case "pubMsg":
 				if (room == null) return null;
 				return new SFSEvent(SFSEvent.PUBLIC_MESSAGE, new Hashtable {
@@ -233,8 +223,7 @@ namespace Sfs2X {
 			case "unsubError": return new SFSEvent(SFSEvent.ROOM_GROUP_UNSUBSCRIBE_ERROR, Error(m));
 			case "invitation": {
 				var inv = new Sfs2X.Entities.Invitation.Invitation {
-					Id = m.GetInt("id"), Inviter = UserFrom(m.GetSFSObject("inviter"), null, false), Invitee = MySelf,
-					SecondsForAnswer = m.GetInt("secs"), Params = m.GetSFSObject("p"),
+					Id = m.GetInt("id"), Inviter = UserFrom(m.GetSFSObject("inviter"), null, false), Params = m.GetSFSObject("p"),
 				};
 				return new SFSEvent(SFSEvent.INVITATION, new Hashtable { ["invitation"] = inv });
 			}
@@ -262,7 +251,6 @@ namespace Sfs2X {
 				bm.myVars.Clear();
 				SetVars(bm.myVars, m.GetSFSObject("v"), (k, v) => new SFSBuddyVariable(k, v));
 				bm.MyOnlineState = m.GetBool("on");
-				bm.Inited = true;
 				return new SFSBuddyEvent(SFSBuddyEvent.BUDDY_LIST_INIT, new Hashtable { ["buddyList"] = bm.BuddyList, ["myVariables"] = bm.MyVariables });
 			}
 			case "buddyAdd": {
@@ -331,12 +319,9 @@ namespace Sfs2X {
 			r.Name = d.GetUtfString("n");
 			r.GroupId = d.GetUtfString("g");
 			r.IsGame = d.GetBool("game");
-			r.IsHidden = d.GetBool("hidden");
 			r.IsPasswordProtected = d.GetBool("pw");
 			r.MaxUsers = d.GetInt("mu");
-			r.MaxSpectators = d.GetInt("ms");
 			r.userCount = d.GetInt("uc");
-			r.specCount = d.GetInt("sc");
 			r.vars.Clear();
 			SetVars(r.vars, d.GetSFSObject("v"), (n, v) => new SFSRoomVariable(n, v));
 			return r;

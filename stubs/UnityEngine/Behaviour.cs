@@ -12,22 +12,16 @@ namespace UnityEngine {
 		internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-		public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
-		public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Call { owner = this, method = methodName, due = Time.time + time });
-		public void CancelInvoke() => Engine.invokes.RemoveAll(c => c.owner == this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(c => c.owner == this && c.method == methodName);
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal MonoBehaviour owner;
 		internal readonly System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
 		internal Func<bool> waitUntil;

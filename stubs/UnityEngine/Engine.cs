@@ -26,7 +26,7 @@ namespace UnityEngine {
 		internal static readonly List<Call> invokes = new List<Call>();
 		internal static HashSet<KeyCode> keysNow = new HashSet<KeyCode>(), keysNext = new HashSet<KeyCode>();
 		internal static string pendingScene;
-		static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
+		static readonly List<Object> destroys = new List<Object>();
 		internal static List<MonoBehaviour> building;
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -74,9 +74,9 @@ namespace UnityEngine {
 				invokes.Remove(c);
 				if (!c.owner.destroyed) Send(c.owner, c.method, true);
 			}
-			foreach (var d in destroys.Where(d => d.due <= Time.time).ToList()) {
+			foreach (Object d in destroys.ToList()) {
 				destroys.Remove(d);
-				DestroyNow(d.obj);
+				DestroyNow(d);
 			}
 			keysNow.Clear();
 			if (pendingScene != null) {
@@ -191,9 +191,9 @@ namespace UnityEngine {
 			coroutines.Remove(c);
 		}
 
-		// Destroy: at the end of the frame (or t seconds later); DestroyNow: at once.
-		internal static void Destroy(Object obj, float t) {
-			if (obj) destroys.Add((obj, Time.time + t));
+		// Destroy: at the end of the frame; DestroyNow: at once.
+		internal static void Destroy(Object obj) {
+			if (obj) destroys.Add(obj);
 		}
 
 		internal static void DestroyNow(Object obj) {

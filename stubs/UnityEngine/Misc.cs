@@ -11,7 +11,7 @@ namespace UnityEngine {
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input {
 		public static bool GetKeyDown(KeyCode key) => Engine.keysNow.Contains(key);
@@ -20,7 +20,6 @@ namespace UnityEngine {
 
 	public static class Debug {
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine(message);
 		public static void LogError(object message) => Console.WriteLine(message);
 		public static void LogException(Exception e) => Console.Error.WriteLine(e);
 	}
@@ -89,12 +88,10 @@ namespace UnityEngine {
 		public string text => System.Text.Encoding.UTF8.GetString(data);
 	}
 
-	public class Texture : Object {
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
+	public class Texture2D : Object {
+		public int width { get; set; }
+		public int height { get; set; }
 
-	public class Texture2D : Texture {
 		public Texture2D() { }
 		public Texture2D(int width, int height) {
 			this.width = width;
@@ -132,11 +129,7 @@ namespace UnityEngine {
 	}
 
 	public class Sprite : Object {
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-			new Sprite { texture = texture, rect = rect, name = texture?.name };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture?.name };
 	}
 
 	public class AudioClip : Object { }
@@ -191,7 +184,6 @@ namespace UnityEngine {
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) => Blank<T>();
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => Blank<T>();
 		public T GetStatic<T>(string fieldName) => Blank<T>();
 		static T Blank<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(null) : default;
 		public void Dispose() { }
@@ -203,12 +195,7 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.SceneManagement {
-	public struct Scene {
-		public string name { get; internal set; }
-	}
-
-	public static class SceneManager {
-		public static Scene GetActiveScene() => new Scene { name = Engine.SceneName };
-		public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
-	}
+	// Only named, by Main.cs's using aliases.
+	public struct Scene { }
+	public static class SceneManager { }
 }

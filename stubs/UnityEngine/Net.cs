@@ -65,6 +65,5 @@ namespace UnityEngine {
 		public Ping(string address) { ip = address; }
 		public string ip { get; }
 		public bool isDone => true;
-		public int time => 0;
 	}
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	public class Object {
@@ -20,14 +19,10 @@ namespace UnityEngine {
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
 		public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
-		public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
 		public override string ToString() => $"{name} ({GetType().FullName})";
 
-		public static Object Instantiate(Object original) => Engine.Clone(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
-		public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
-		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+		public static void Destroy(Object obj) => Engine.Destroy(obj);
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject g = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (g != null) g.transform.root.gameObject.keep = true;
@@ -40,7 +35,6 @@ namespace UnityEngine {
 		internal bool active = true, keep, placeholder;
 		public string tag = "Untagged";
 		public Transform transform { get; }
-		public GameObject gameObject => this;
 
 		public GameObject(string name) {
 			this.name = name;
@@ -77,13 +71,6 @@ namespace UnityEngine {
 			T found = Below(includeInactive).SelectMany(g => g.comps).OfType<T>().FirstOrDefault();
 			return found == null && placeholder ? GetComponent<T>() : found;
 		}
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => Below(includeInactive).SelectMany(g => g.comps).OfType<T>().ToArray();
-		public T GetComponentInParent<T>() {
-			for (Transform t = transform; t != null; t = t.parent)
-				foreach (T c in t.gameObject.comps.OfType<T>()) return c;
-			return default;
-		}
 
 		// This object and its descendants, depth first, skipping inactive ones unless asked.
 		internal IEnumerable<GameObject> Below(bool includeInactive) {
@@ -106,24 +93,16 @@ namespace UnityEngine {
 			return Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 		public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 	}
 
 	public class Component : Object {
 		internal GameObject go;
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
-		public string tag { get => go.tag; set => go.tag = value; }
 		public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
 
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 	}
 
 	public class Transform : Component, IEnumerable {
@@ -202,14 +181,6 @@ namespace UnityEngine {
 		}
 		public Transform FindChild(string n) => Find(n);
 
-		public void DetachChildren() {
-			foreach (Transform c in children.ToList()) c.SetParent(null);
-		}
-		public void SetSiblingIndex(int i) {
-			if (parentT is null) return;
-			parentT.children.Remove(this);
-			parentT.children.Insert(Math.Clamp(i, 0, parentT.children.Count), this);
-		}
 
 		// Like Unity's, it walks the live child list by index.
 		public IEnumerator GetEnumerator() {
@@ -220,7 +191,6 @@ namespace UnityEngine {
 	public class RectTransform : Transform {
 		public enum Axis { Horizontal, Vertical }
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		public void SetSizeWithCurrentAnchors(Axis axis, float size) {
 			if (axis == Axis.Horizontal) sizeDelta.x = size;
 			else sizeDelta.y = size;

@@ -15,12 +15,8 @@ namespace UnityEngine.SocialPlatforms {
 		ILocalUser localUser { get; }
 	}
 
-	public interface IUserProfile {
+	public interface ILocalUser {
 		string userName { get; }
-		string id { get; }
-	}
-
-	public interface ILocalUser : IUserProfile {
 		void Authenticate(Action<bool> callback);
 	}
 }

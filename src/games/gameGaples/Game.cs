@@ -109,6 +109,7 @@ namespace games.gameGaples
 			Main.getInst().smartFox.AddEventListener(SFSEvent.PUBLIC_MESSAGE, sfOnPublicMessage);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.CONNECTION_LOST, sfOnConnectionLost);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.USER_VARIABLES_UPDATE, sfOnUserVarUpdate);
+			Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION_REPLY, sfOnInvitationReply);
 			Main.getInst().smartFox.Send(new ExtensionRequest("gaple.sync", new SFSObject(), Main.getInst().currentRoom));
 		}
 
@@ -118,6 +119,7 @@ namespace games.gameGaples
 			Main.getInst().smartFox.RemoveEventListener(SFSEvent.PUBLIC_MESSAGE, sfOnPublicMessage);
 			Main.getInst().smartFox.RemoveEventListener(SFSEvent.CONNECTION_LOST, sfOnConnectionLost);
 			Main.getInst().smartFox.RemoveEventListener(SFSEvent.USER_VARIABLES_UPDATE, sfOnUserVarUpdate);
+			Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION_REPLY, sfOnInvitationReply);
 		}
 
 		protected virtual void Update()
@@ -314,6 +316,9 @@ namespace games.gameGaples
 			} else if (cmd == "gaple.buy_other") {
 				seatHandler.shop_tab.GetComponent<ShopHandler>().loadingTrans.gameObject.SetActive(false);
 				logGame.addInfo(data.GetUtfString("sender") + " sent a gift to " + data.GetUtfString("target_name"));
+			} else if (cmd == "gaple.get_invitee") {
+				// the invite panel (Friends.btnInviteClick) lists who can be invited to this room
+				GetComponent<screen.lobbies.Friends>().invite_respone(data.GetSFSArray("users"));
 			}
 		}
 
@@ -496,6 +501,13 @@ namespace games.gameGaples
 			if ((Room)e.Params["room"] == Main.getInst().currentRoom) {
 				chat.sfOnMessage(e);
 			}
+		}
+
+		// the answer to an invitation sent from the invite panel (Friends.Send_BtnClicked)
+		protected void sfOnInvitationReply(BaseEvent e)
+		{
+			bool accepted = (Sfs2X.Entities.Invitation.InvitationReply)e.Params["reply"] == Sfs2X.Entities.Invitation.InvitationReply.ACCEPT;
+			logGame.addInfo(Util.inst.userGetFbName((User)e.Params["invitee"]) + (accepted ? " accepted" : " refused") + " your invitation");
 		}
 
 		protected void sfOnConnectionLost(BaseEvent e)

@@ -1064,6 +1064,7 @@ namespace screen.lobbies
 					// Accepting replies to the invitation and then joins the room as a spectator,
 					// leaving the last joined room.
 					click_JoinRoom = true;
+					state = ST_JOIN_ROOM_ON_INVITED;
 					Main.getInst().smartFox.Send(new JoinRoomRequest(roomId,"abcdefghijklmn",Main.getInst().smartFox.LastJoinedRoom?.Id,asSpectator));
                     loadingTrans.gameObject.SetActive(true);
                 },

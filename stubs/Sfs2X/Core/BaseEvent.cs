@@ -8,7 +8,6 @@ namespace Sfs2X.Core {
 	public class BaseEvent {
 		public string Type { get; }
 		public Hashtable Params { get; }
-		public object Target { get; internal set; }
 
 		public BaseEvent(string type, Hashtable args = null) {
 			Type = type;
@@ -28,11 +27,9 @@ namespace Sfs2X.Core {
 		public const string ROOM_CREATION_ERROR = "roomCreationError";
 		public const string ROOM_JOIN = "roomJoin";
 		public const string ROOM_JOIN_ERROR = "roomJoinError";
-		public const string USER_ENTER_ROOM = "userEnterRoom";
 		public const string USER_EXIT_ROOM = "userExitRoom";
 		public const string USER_COUNT_CHANGE = "userCountChange";
 		public const string USER_VARIABLES_UPDATE = "userVariablesUpdate";
-		public const string ROOM_VARIABLES_UPDATE = "roomVariablesUpdate";
 		public const string PUBLIC_MESSAGE = "publicMessage";
 		public const string ROOM_GROUP_SUBSCRIBE = "roomGroupSubscribe";
 		public const string ROOM_GROUP_SUBSCRIBE_ERROR = "roomGroupSubscribeError";

@@ -1,12 +1,10 @@
 // Stand-in for the SmartFox 2X client's Buddy: an entry of the user's buddy list.
 using System.Collections.Generic;
-using System.Linq;
 using Sfs2X.Entities.Variables;
 
 namespace Sfs2X.Entities {
 	public class Buddy {
 		public string Name { get; }
-		public int Id { get; internal set; } = -1;
 		public bool IsOnline { get; internal set; }
 		public bool IsBlocked { get; internal set; }
 		public bool IsTemp { get; internal set; }
@@ -19,7 +17,6 @@ namespace Sfs2X.Entities {
 		public string NickName => GetVariable(ReservedBuddyVariables.BV_NICKNAME)?.GetStringValue();
 		public BuddyVariable GetVariable(string name) => vars.TryGetValue(name, out var v) ? v : null;
 		public bool ContainsVariable(string name) => vars.ContainsKey(name);
-		public List<BuddyVariable> GetVariables() => vars.Values.ToList();
-		public override string ToString() => "[Buddy: " + Name + ", Id: " + Id + "]";
+		public override string ToString() => "[Buddy: " + Name + "]";
 	}
 }

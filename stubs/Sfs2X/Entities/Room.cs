@@ -10,12 +10,10 @@ namespace Sfs2X.Entities {
 		public string Name { get; internal set; }
 		public string GroupId { get; internal set; }
 		public bool IsGame { get; internal set; }
-		public bool IsHidden { get; internal set; }
 		public bool IsPasswordProtected { get; internal set; }
 		public bool IsJoined { get; internal set; }
 		public int MaxUsers { get; internal set; }
-		public int MaxSpectators { get; internal set; }
-		internal int userCount, specCount;
+		internal int userCount;
 		internal readonly List<User> users = new List<User>();
 		internal readonly Dictionary<string, RoomVariable> vars = new Dictionary<string, RoomVariable>();
 
@@ -24,16 +22,11 @@ namespace Sfs2X.Entities {
 		}
 
 		public int UserCount => !IsJoined ? userCount : IsGame ? PlayerList.Count : users.Count;
-		public int SpectatorCount => !IsJoined ? specCount : IsGame ? SpectatorList.Count : 0;
-		public List<User> UserList => users.ToList();
 		public List<User> PlayerList => users.Where(u => u.GetPlayerId(this) > 0).ToList();
-		public List<User> SpectatorList => users.Where(u => u.GetPlayerId(this) < 0).ToList();
-		public User GetUserByName(string name) => users.FirstOrDefault(u => u.Name == name);
 		public User GetUserById(int id) => users.FirstOrDefault(u => u.Id == id);
 
 		public RoomVariable GetVariable(string name) => vars.TryGetValue(name, out var v) ? v : null;
 		public bool ContainsVariable(string name) => vars.ContainsKey(name);
-		public List<RoomVariable> GetVariables() => vars.Values.ToList();
 		public override string ToString() => "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]";
 	}
 }

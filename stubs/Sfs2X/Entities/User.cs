@@ -1,7 +1,6 @@
 // Stand-in for the SmartFox 2X client's User: a user the client knows from the server's
 // messages, with its variables and its player id in each joined game room.
 using System.Collections.Generic;
-using System.Linq;
 using Sfs2X.Entities.Managers;
 using Sfs2X.Entities.Variables;
 
@@ -27,7 +26,6 @@ namespace Sfs2X.Entities {
 
 		public UserVariable GetVariable(string name) => vars.TryGetValue(name, out var v) ? v : null;
 		public bool ContainsVariable(string name) => vars.ContainsKey(name);
-		public List<UserVariable> GetVariables() => vars.Values.ToList();
 		public override string ToString() => "[User: " + Name + ", Id: " + Id + "]";
 	}
 }

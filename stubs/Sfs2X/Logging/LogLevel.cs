@@ -1,9 +1,4 @@
-// Stand-in for the SmartFox 2X client's logging levels (the namespace the game imports).
+// Stand-in for the SmartFox 2X client's logging levels: only the namespace the game imports; no level is named.
 namespace Sfs2X.Logging {
-	public enum LogLevel {
-		DEBUG = 100,
-		INFO = 200,
-		WARN = 300,
-		ERROR = 400,
-	}
+	public enum LogLevel { }
 }

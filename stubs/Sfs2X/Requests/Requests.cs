@@ -10,8 +10,15 @@ namespace Sfs2X.Requests {
 	public interface IRequest {
 	}
 
+	// The message is made by the request's constructor; Build adds, when it is sent, what the client's state gives.
 	public abstract class BaseRequest : IRequest {
-		internal abstract SFSObject Build(SmartFox sfs);
+		private protected readonly SFSObject msg;
+
+		private protected BaseRequest(string kind) {
+			msg = Wire.Message(kind);
+		}
+
+		internal virtual SFSObject Build(SmartFox sfs) => msg;
 
 		internal static SFSObject Vars<T>(IEnumerable<T> vars) where T : UserVariable {
 			var o = new SFSObject();
@@ -21,151 +28,92 @@ namespace Sfs2X.Requests {
 	}
 
 	public class LoginRequest : BaseRequest {
-		readonly string name, password, zone;
-		readonly ISFSObject prms;
+		readonly string zone;
 
-		public LoginRequest(string userName, string password = "", string zoneName = null, ISFSObject parameters = null) {
-			name = userName;
-			this.password = password;
+		public LoginRequest(string userName, string password = "", string zoneName = null, ISFSObject parameters = null) : base("login") {
+			msg.PutUtfString("n", userName ?? "");
+			msg.PutUtfString("pw", password ?? "");
+			msg.PutSFSObject("p", parameters ?? new SFSObject());
 			zone = zoneName;
-			prms = parameters;
 		}
 
 		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("login");
-			m.PutUtfString("n", name ?? "");
-			m.PutUtfString("pw", password ?? "");
-			m.PutUtfString("zone", zone ?? sfs.CurrentZone ?? "");
-			m.PutSFSObject("p", prms ?? new SFSObject());
-			return m;
+			msg.PutUtfString("zone", zone ?? sfs.CurrentZone ?? "");
+			return msg;
 		}
 	}
 
 	public class LogoutRequest : BaseRequest {
-		internal override SFSObject Build(SmartFox sfs) => Wire.Message("logout");
+		public LogoutRequest() : base("logout") { }
 	}
 
 	public class ExtensionRequest : BaseRequest {
-		readonly string cmd;
-		readonly ISFSObject prms;
-		readonly Room room;
-
-		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null, bool useUDP = false) {
-			cmd = extCmd;
-			prms = parameters;
-			this.room = room;
-		}
-
-		public ExtensionRequest(string extCmd, ISFSObject parameters) : this(extCmd, parameters, null) { }
-
-		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("ext");
-			m.PutUtfString("cmd", cmd);
-			m.PutSFSObject("p", prms ?? new SFSObject());
-			m.PutInt("r", room?.Id ?? -1);
-			return m;
+		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null, bool useUDP = false) : base("ext") {
+			msg.PutUtfString("cmd", extCmd);
+			msg.PutSFSObject("p", parameters ?? new SFSObject());
+			msg.PutInt("r", room?.Id ?? -1);
 		}
 	}
 
 	public class SetUserVariablesRequest : BaseRequest {
-		readonly ICollection<UserVariable> vars;
-
-		public SetUserVariablesRequest(ICollection<UserVariable> userVariables) {
-			vars = userVariables;
-		}
-
-		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("setUVars");
-			m.PutSFSObject("v", Vars(vars));
-			return m;
+		public SetUserVariablesRequest(ICollection<UserVariable> userVariables) : base("setUVars") {
+			msg.PutSFSObject("v", Vars(userVariables));
 		}
 	}
 
 	public class JoinRoomRequest : BaseRequest {
-		readonly object id;
-		readonly string pass;
 		readonly int? leave;
-		readonly bool spectator;
 
 		// id: room id, name or Room. roomIdToLeave: null leaves the last joined room, negative none.
-		public JoinRoomRequest(object id, string pass = null, int? roomIdToLeave = null, bool asSpect = false) {
-			this.id = id;
-			this.pass = pass;
+		public JoinRoomRequest(object id, string pass = null, int? roomIdToLeave = null, bool asSpect = false) : base("join") {
+			if (id is Room r) msg.PutInt("r", r.Id);
+			else if (id is string s) msg.PutUtfString("rn", s);
+			else msg.PutInt("r", System.Convert.ToInt32(id));
+			msg.PutUtfString("pw", pass ?? "");
+			msg.PutBool("spec", asSpect);
 			leave = roomIdToLeave;
-			spectator = asSpect;
 		}
 
 		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("join");
-			if (id is Room r) m.PutInt("r", r.Id);
-			else if (id is string s) m.PutUtfString("rn", s);
-			else m.PutInt("r", System.Convert.ToInt32(id));
-			m.PutUtfString("pw", pass ?? "");
-			m.PutInt("leave", leave ?? sfs.LastJoinedRoom?.Id ?? -1);
-			m.PutBool("spec", spectator);
-			return m;
+			msg.PutInt("leave", leave ?? sfs.LastJoinedRoom?.Id ?? -1);
+			return msg;
 		}
 	}
 
-	public class LeaveRoomRequest : BaseRequest {
+	// A request for a room: the one named, else the last joined room when it is sent.
+	public abstract class RoomRequest : BaseRequest {
 		readonly Room room;
 
-		public LeaveRoomRequest(Room theRoom = null) {
-			room = theRoom;
+		private protected RoomRequest(string kind, Room room) : base(kind) {
+			this.room = room;
 		}
 
 		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("leave");
-			m.PutInt("r", (room ?? sfs.LastJoinedRoom)?.Id ?? -1);
-			return m;
+			msg.PutInt("r", (room ?? sfs.LastJoinedRoom)?.Id ?? -1);
+			return msg;
+		}
+	}
+
+	public class LeaveRoomRequest : RoomRequest {
+		public LeaveRoomRequest(Room theRoom = null) : base("leave", theRoom) { }
+	}
+
+	public class PublicMessageRequest : RoomRequest {
+		public PublicMessageRequest(string message, ISFSObject parameters = null, Room targetRoom = null) : base("pubMsg", targetRoom) {
+			msg.PutUtfString("msg", message ?? "");
+			if (parameters != null) msg.PutSFSObject("p", parameters);
 		}
 	}
 
 	public class SubscribeRoomGroupRequest : BaseRequest {
-		readonly string group;
-
-		public SubscribeRoomGroupRequest(string groupId) {
-			group = groupId;
-		}
-
-		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("sub");
-			m.PutUtfString("g", group);
-			return m;
+		public SubscribeRoomGroupRequest(string groupId) : base("sub") {
+			msg.PutUtfString("g", groupId);
 		}
 	}
 
 	public class UnsubscribeRoomGroupRequest : BaseRequest {
-		readonly string group;
-
-		public UnsubscribeRoomGroupRequest(string groupId) {
-			group = groupId;
-		}
-
-		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("unsub");
-			m.PutUtfString("g", group);
-			return m;
-		}
-	}
-
-	public class PublicMessageRequest : BaseRequest {
-		readonly string message;
-		readonly ISFSObject prms;
-		readonly Room room;
-
-		public PublicMessageRequest(string message, ISFSObject parameters = null, Room targetRoom = null) {
-			this.message = message;
-			prms = parameters;
-			room = targetRoom;
-		}
-
-		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("pubMsg");
-			m.PutInt("r", (room ?? sfs.LastJoinedRoom)?.Id ?? -1);
-			m.PutUtfString("msg", message ?? "");
-			if (prms != null) m.PutSFSObject("p", prms);
-			return m;
+		public UnsubscribeRoomGroupRequest(string groupId) : base("unsub") {
+			msg.PutUtfString("g", groupId);
 		}
 	}
 
@@ -207,25 +155,6 @@ namespace Sfs2X.Requests {
 
 		public RoomSettings(string name) {
 			Name = name;
-		}
-
-		internal SFSObject Build(bool join, int leave) {
-			var m = Wire.Message("create");
-			m.PutUtfString("n", Name);
-			m.PutUtfString("g", GroupId ?? "default");
-			m.PutUtfString("pw", Password ?? "");
-			m.PutBool("game", IsGame);
-			m.PutBool("hidden", false);
-			m.PutInt("mu", MaxUsers);
-			m.PutInt("ms", MaxSpectators);
-			m.PutSFSObject("v", BaseRequest.Vars(Variables));
-			if (Extension != null) {
-				m.PutUtfString("extId", Extension.Id);
-				m.PutUtfString("extCls", Extension.ClassName);
-			}
-			m.PutBool("join", join);
-			m.PutInt("leave", leave);
-			return m;
 		}
 	}
 }

@@ -5,7 +5,6 @@ namespace Sfs2X.Entities.Data {
 	public interface ISFSObject {
 		bool ContainsKey(string key);
 		bool IsNull(string key);
-		int Size();
 		string[] GetKeys();
 		string GetDump();
 		string GetDump(bool format);
@@ -16,7 +15,6 @@ namespace Sfs2X.Entities.Data {
 		void PutShort(string key, short val);
 		void PutInt(string key, int val);
 		void PutLong(string key, long val);
-		void PutFloat(string key, float val);
 		void PutDouble(string key, double val);
 		void PutUtfString(string key, string val);
 		void PutUtfStringArray(string key, string[] val);
@@ -27,7 +25,6 @@ namespace Sfs2X.Entities.Data {
 		short GetShort(string key);
 		int GetInt(string key);
 		long GetLong(string key);
-		float GetFloat(string key);
 		double GetDouble(string key);
 		string GetUtfString(string key);
 		string[] GetUtfStringArray(string key);

@@ -14,7 +14,6 @@ namespace Sfs2X.Entities.Data {
 
 		public bool ContainsKey(string key) => data.ContainsKey(key);
 		public bool IsNull(string key) => !data.TryGetValue(key, out object v) || v == null;
-		public int Size() => data.Count;
 		public string[] GetKeys() => data.Keys.ToArray();
 		public object Get(string key) => data.TryGetValue(key, out object v) ? v : null;
 
@@ -25,7 +24,6 @@ namespace Sfs2X.Entities.Data {
 		public void PutShort(string key, short val) => data[key] = val;
 		public void PutInt(string key, int val) => data[key] = val;
 		public void PutLong(string key, long val) => data[key] = val;
-		public void PutFloat(string key, float val) => data[key] = val;
 		public void PutDouble(string key, double val) => data[key] = val;
 		public void PutUtfString(string key, string val) => data[key] = val;
 		public void PutUtfStringArray(string key, string[] val) => data[key] = val;
@@ -37,7 +35,6 @@ namespace Sfs2X.Entities.Data {
 		public short GetShort(string key) => Get(key) is object v ? Convert.ToInt16(v) : (short)0;
 		public int GetInt(string key) => Get(key) is object v ? Convert.ToInt32(v) : 0;
 		public long GetLong(string key) => Get(key) is object v ? Convert.ToInt64(v) : 0L;
-		public float GetFloat(string key) => Get(key) is object v ? Convert.ToSingle(v) : 0f;
 		public double GetDouble(string key) => Get(key) is object v ? Convert.ToDouble(v) : 0d;
 		public string GetUtfString(string key) => Get(key) as string;
 		public string[] GetUtfStringArray(string key) => Get(key) as string[];

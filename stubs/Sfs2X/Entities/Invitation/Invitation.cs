@@ -10,8 +10,6 @@ namespace Sfs2X.Entities.Invitation {
 	public class Invitation {
 		public int Id { get; internal set; }
 		public Sfs2X.Entities.User Inviter { get; internal set; }
-		public Sfs2X.Entities.User Invitee { get; internal set; }
-		public int SecondsForAnswer { get; internal set; }
 		public ISFSObject Params { get; internal set; }
 	}
 }

@@ -25,7 +25,6 @@ namespace Sfs2X.Entities.Managers {
 		public List<Room> GetRoomList() => rooms.Values.ToList();
 		public List<Room> GetRoomListFromGroup(string groupId) => rooms.Values.Where(r => r.GroupId == groupId).ToList();
 		public List<Room> GetJoinedRooms() => rooms.Values.Where(r => r.IsJoined).ToList();
-		public Room GetRoomByName(string name) => rooms.Values.FirstOrDefault(r => r.Name == name);
 		public Room GetRoomById(int id) => rooms.TryGetValue(id, out Room r) ? r : null;
 		public bool ContainsGroup(string groupId) => groups.Contains(groupId);
 	}
@@ -34,7 +33,6 @@ namespace Sfs2X.Entities.Managers {
 		internal readonly List<Buddy> buddies = new List<Buddy>();
 		internal readonly Dictionary<string, BuddyVariable> myVars = new Dictionary<string, BuddyVariable>();
 
-		public bool Inited { get; internal set; }
 		public bool MyOnlineState { get; internal set; }
 		public List<Buddy> BuddyList => buddies.ToList();
 		public List<Buddy> OnlineBuddies => buddies.Where(b => b.IsOnline).ToList();

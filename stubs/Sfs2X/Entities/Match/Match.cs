@@ -1,5 +1,5 @@
 // Stand-in for the SmartFox 2X client's match expressions (used by quick join): a chain of
-// "variable or room property, condition, value" joined by AND/OR, evaluated by the server.
+// "variable or room property, condition, value" joined by AND, evaluated by the server.
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 
@@ -10,31 +10,18 @@ namespace Sfs2X.Entities.Match {
 
 	public class BoolMatch : IMatcher {
 		public static readonly BoolMatch EQUALS = new BoolMatch("==");
-		public static readonly BoolMatch NOT_EQUALS = new BoolMatch("!=");
 		public string Symbol { get; }
 		BoolMatch(string s) { Symbol = s; }
 	}
 
 	public class NumberMatch : IMatcher {
-		public static readonly NumberMatch EQUALS = new NumberMatch("==");
-		public static readonly NumberMatch NOT_EQUALS = new NumberMatch("!=");
 		public static readonly NumberMatch GREATER_THAN = new NumberMatch(">");
-		public static readonly NumberMatch GREATER_THAN_OR_EQUAL_TO = new NumberMatch(">=");
-		public static readonly NumberMatch LESS_THAN = new NumberMatch("<");
-		public static readonly NumberMatch LESS_THAN_OR_EQUAL_TO = new NumberMatch("<=");
 		public string Symbol { get; }
 		NumberMatch(string s) { Symbol = s; }
 	}
 
 	public static class RoomProperties {
-		public const string NAME = "${N}";
-		public const string GROUP_ID = "${G}";
-		public const string MAX_USERS = "${MXU}";
-		public const string MAX_SPECTATORS = "${MXS}";
-		public const string USER_COUNT = "${UC}";
-		public const string SPECTATOR_COUNT = "${SC}";
 		public const string IS_GAME = "${ISG}";
-		public const string IS_PRIVATE = "${ISP}";
 		public const string HAS_FREE_PLAYER_SLOTS = "${HFP}";
 	}
 
@@ -51,11 +38,8 @@ namespace Sfs2X.Entities.Match {
 			chain = new List<(string, MatchExpression)> { (null, this) };
 		}
 
-		public MatchExpression And(string varName, IMatcher condition, object value) => Add("AND", varName, condition, value);
-		public MatchExpression Or(string varName, IMatcher condition, object value) => Add("OR", varName, condition, value);
-
-		MatchExpression Add(string logic, string varName, IMatcher condition, object value) {
-			chain.Add((logic, new MatchExpression(varName, condition, value)));
+		public MatchExpression And(string varName, IMatcher condition, object value) {
+			chain.Add(("AND", new MatchExpression(varName, condition, value)));
 			return this;
 		}
 

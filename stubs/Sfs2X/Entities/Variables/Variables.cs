@@ -7,10 +7,8 @@ namespace Sfs2X.Entities.Variables {
 	public interface UserVariable {
 		string Name { get; }
 		object Value { get; }
-		bool IsNull();
 		bool GetBoolValue();
 		int GetIntValue();
-		double GetDoubleValue();
 		string GetStringValue();
 		ISFSObject GetSFSObjectValue();
 		ISFSArray GetSFSArrayValue();
@@ -18,7 +16,6 @@ namespace Sfs2X.Entities.Variables {
 
 	public interface RoomVariable : UserVariable {
 		bool IsPersistent { get; set; }
-		bool IsPrivate { get; set; }
 	}
 
 	public interface BuddyVariable : UserVariable {
@@ -33,10 +30,8 @@ namespace Sfs2X.Entities.Variables {
 			Value = val;
 		}
 
-		public bool IsNull() => Value == null;
 		public bool GetBoolValue() => Value is bool b && b;
 		public int GetIntValue() => Value == null ? 0 : Convert.ToInt32(Value);
-		public double GetDoubleValue() => Value == null ? 0 : Convert.ToDouble(Value);
 		public string GetStringValue() => Value as string;
 		public ISFSObject GetSFSObjectValue() => Value as ISFSObject;
 		public ISFSArray GetSFSArrayValue() => Value as ISFSArray;
@@ -45,7 +40,6 @@ namespace Sfs2X.Entities.Variables {
 
 	public class SFSRoomVariable : SFSUserVariable, RoomVariable {
 		public bool IsPersistent { get; set; }
-		public bool IsPrivate { get; set; }
 
 		public SFSRoomVariable(string name, object val) : base(name, val) { }
 	}
@@ -59,8 +53,6 @@ namespace Sfs2X.Entities.Variables {
 	}
 
 	public static class ReservedBuddyVariables {
-		public const string BV_ONLINE = "$__BV_ONLINE__";
-		public const string BV_STATE = "$__BV_STATE__";
 		public const string BV_NICKNAME = "$__BV_NICKNAME__";
 	}
 }

@@ -5,7 +5,6 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Invitation;
 using Sfs2X.Entities.Match;
-using Sfs2X.Util;
 
 namespace Sfs2X.Requests.Game {
 	public class SFSGameSettings : RoomSettings {
@@ -24,67 +23,47 @@ namespace Sfs2X.Requests.Game {
 	public class CreateSFSGameRequest : BaseRequest {
 		readonly SFSGameSettings settings;
 
-		public CreateSFSGameRequest(SFSGameSettings settings) {
+		public CreateSFSGameRequest(SFSGameSettings settings) : base("create") {
 			this.settings = settings;
 		}
 
+		// The settings as they are when it is sent; the creator joins the new room.
 		internal override SFSObject Build(SmartFox sfs) {
-			SFSObject m = settings.Build(true, settings.LeaveLastJoinedRoom ? sfs.LastJoinedRoom?.Id ?? -1 : -1);
-			m.PutInt("minp", settings.MinPlayersToStartGame);
-			m.PutBool("notify", settings.NotifyGameStarted);
-			return m;
+			msg.PutUtfString("n", settings.Name);
+			msg.PutUtfString("g", settings.GroupId ?? "default");
+			msg.PutUtfString("pw", settings.Password ?? "");
+			msg.PutBool("game", settings.IsGame);
+			msg.PutBool("hidden", false);
+			msg.PutInt("mu", settings.MaxUsers);
+			msg.PutInt("ms", settings.MaxSpectators);
+			msg.PutSFSObject("v", Vars(settings.Variables));
+			if (settings.Extension != null) {
+				msg.PutUtfString("extId", settings.Extension.Id);
+				msg.PutUtfString("extCls", settings.Extension.ClassName);
+			}
+			msg.PutBool("join", true);
+			msg.PutInt("leave", settings.LeaveLastJoinedRoom ? sfs.LastJoinedRoom?.Id ?? -1 : -1);
+			msg.PutInt("minp", settings.MinPlayersToStartGame);
+			msg.PutBool("notify", settings.NotifyGameStarted);
+			return msg;
 		}
 	}
 
 	public class QuickJoinGameRequest : BaseRequest {
-		readonly MatchExpression expr;
-		readonly List<Room> rooms;
-		readonly List<string> groups;
-		readonly Room leave;
-
-		public QuickJoinGameRequest(MatchExpression matchExpression, List<Room> whereToSearch, Room roomToLeave = null) {
-			expr = matchExpression;
-			rooms = whereToSearch;
-			leave = roomToLeave;
-		}
-
-		public QuickJoinGameRequest(MatchExpression matchExpression, List<string> whereToSearch, Room roomToLeave = null) {
-			expr = matchExpression;
-			groups = whereToSearch;
-			leave = roomToLeave;
-		}
-
-		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("quickJoin");
-			m.PutSFSArray("expr", expr?.ToSFSArray() ?? new SFSArray());
-			if (groups != null) m.PutUtfStringArray("groups", groups.ToArray());
-			else {
-				var ids = new SFSArray();
-				foreach (Room r in rooms ?? new List<Room>()) ids.AddInt(r.Id);
-				m.PutSFSArray("rooms", ids);
-			}
-			m.PutInt("leave", leave?.Id ?? -1);
-			return m;
+		public QuickJoinGameRequest(MatchExpression matchExpression, List<Room> whereToSearch, Room roomToLeave = null) : base("quickJoin") {
+			msg.PutSFSArray("expr", matchExpression?.ToSFSArray() ?? new SFSArray());
+			var ids = new SFSArray();
+			foreach (Room r in whereToSearch ?? new List<Room>()) ids.AddInt(r.Id);
+			msg.PutSFSArray("rooms", ids);
+			msg.PutInt("leave", roomToLeave?.Id ?? -1);
 		}
 	}
 
 	public class InvitationReplyRequest : BaseRequest {
-		readonly Invitation invitation;
-		readonly InvitationReply reply;
-		readonly ISFSObject prms;
-
-		public InvitationReplyRequest(Invitation invitation, InvitationReply invitationReply, ISFSObject parameters = null) {
-			this.invitation = invitation;
-			reply = invitationReply;
-			prms = parameters;
-		}
-
-		internal override SFSObject Build(SmartFox sfs) {
-			var m = Wire.Message("invReply");
-			m.PutInt("id", invitation.Id);
-			m.PutBool("accept", reply == InvitationReply.ACCEPT);
-			if (prms != null) m.PutSFSObject("p", prms);
-			return m;
+		public InvitationReplyRequest(Invitation invitation, InvitationReply invitationReply, ISFSObject parameters = null) : base("invReply") {
+			msg.PutInt("id", invitation.Id);
+			msg.PutBool("accept", invitationReply == InvitationReply.ACCEPT);
+			if (parameters != null) msg.PutSFSObject("p", parameters);
 		}
 	}
 }
