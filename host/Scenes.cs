@@ -68,6 +68,7 @@ public static class Scenes {
 			("Quest_Tab", "", "Quest_Page"),
 			("Gactha", "", "Gactha_Page"), // not "Gactha_Page": its field gactha_page is the wheel panel inside it
 			("!Buddy_Tab", "", "BuddyLists"),
+			("!loadingTrans", "", ""), // the one loading overlay the lobby's panels show and Lobby hides on the server's answer
 			("chatAll_Page", "", "Chat_All"),
 			.. Panels, .. Audio,
 		],

@@ -12,7 +12,7 @@ public sealed class ServerFixture : IDisposable {
 	public static readonly string Dir = Path.Combine(Path.GetTempPath(), "gaple-tests-" + Environment.ProcessId);
 	readonly Process server;
 
-	static int FreePort() {
+	public static int FreePort() {
 		var l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
 		int p = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -26,15 +26,22 @@ public sealed class ServerFixture : IDisposable {
 		Environment.SetEnvironmentVariable("GAPLE_SERVER", "127.0.0.1:" + sfs);
 		Environment.SetEnvironmentVariable("GAPLE_WEB", "http://127.0.0.1:" + web + "/");
 		Environment.SetEnvironmentVariable("GAPLE_SIGNIN", Path.Combine(Dir, "signin.json"));
+		server = StartServer(sfs, web);
+	}
+
+	// The stand-in server on these ports (and announcing this version), once it listens.
+	public static Process StartServer(int sfs, int web, string version = null) {
 		var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Server.dll")) {
 			RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
 		};
 		psi.Environment["GAPLE_SFS_PORT"] = sfs.ToString();
 		psi.Environment["GAPLE_WEB_PORT"] = web.ToString();
-		server = Process.Start(psi);
+		if (version != null) psi.Environment["GAPLE_VERSION"] = version;
+		Process p = Process.Start(psi);
 		string line;
-		while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening")) { }
-		new System.Threading.Thread(() => server.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+		while ((line = p.StandardOutput.ReadLine()) != null && !line.StartsWith("listening")) { }
+		new System.Threading.Thread(() => p.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+		return p;
 	}
 
 	public void Dispose() {

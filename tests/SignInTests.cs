@@ -16,31 +16,14 @@ public class SignInTests {
 		public readonly string Web;
 
 		public OwnServer(int sfs, string version = null) {
-			int web = FreePort();
+			int web = ServerFixture.FreePort();
 			Web = "http://127.0.0.1:" + web + "/";
-			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Server.dll")) {
-				RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
-			};
-			psi.Environment["GAPLE_SFS_PORT"] = sfs.ToString();
-			psi.Environment["GAPLE_WEB_PORT"] = web.ToString();
-			if (version != null) psi.Environment["GAPLE_VERSION"] = version;
-			p = Process.Start(psi);
-			string line;
-			while ((line = p.StandardOutput.ReadLine()) != null && !line.StartsWith("listening")) { }
-			new System.Threading.Thread(() => p.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+			p = ServerFixture.StartServer(sfs, web, version);
 		}
 
 		public void Dispose() {
 			try { p.Kill(); p.WaitForExit(); } catch { }
 		}
-	}
-
-	static int FreePort() {
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
 	}
 
 	// The host started with one setting changed (HostSession copies the environment when it starts).
@@ -97,7 +80,7 @@ public class SignInTests {
 	[InlineData("Dialog.btnOkClick", "Application.OpenURL http")]
 	[InlineData("Dialog.btnCancelClick", "Application.Quit")]
 	public void NewerVersionAsksToUpdate(string answer, string result) {
-		using var server = new OwnServer(FreePort(), "1.10.0");
+		using var server = new OwnServer(ServerFixture.FreePort(), "1.10.0");
 		using var host = Start("Loading", HostSession.Accounts("5003"), "GAPLE_WEB", server.Web);
 		host.Show("dialogTrans", "There is a new version in the market, are you going to update?");
 		Assert.DoesNotContain("\nLogin_Page", host.Do("show Login_Page"));
@@ -125,7 +108,7 @@ public class SignInTests {
 	// dialog, and the retry from the login page reaches the lobby once the server is back.
 	[Fact]
 	public void ServerFailuresShowDialogsAndRetryReachesLobby() {
-		int port = FreePort();
+		int port = ServerFixture.FreePort();
 		string noToken = HostSession.Accounts("5005").Replace("\"tok-5005\"", "\"\"");
 		using var host = Start("Loading", noToken, "GAPLE_SERVER", "127.0.0.1:" + port);
 		host.Show("Login_Page", "Login_Page");

@@ -86,4 +86,48 @@ public class SocialTests {
 		h.Show("Login_Page", "scene: Loading");
 		Assert.Contains("<isRemember2>false", File.ReadAllText(settings));
 	}
+
+	// J29: two online players: A chats to a listed buddy (Dedi, a starting buddy), who sees A as a new
+	// row, adds A and answers; A is refused sending coins below 110,000; Dedi sends A 100,000 coins, the
+	// loading overlay closes on the answer and the coins and the note reach A.
+	[Fact]
+	public void BuddyChatAddAndCoinsBetweenTwoPlayers() {
+		using var b = new HostSession("Loading", HostSession.Accounts("100004", "Dedi Kurnia"));
+		b.LoginToLobby();
+		using var a = Lobby("5105");
+		a.Do("Lobby.Open_Buddy");
+		a.Show("Online_Text", "Online = 1 / 2");
+		a.Do("set BuddyLists.input_text halo Dedi", "BuddyLists.sendChat");
+		a.Show("_chatItem", "You : </color>halo Dedi");
+		b.Do("Lobby.Open_Buddy");
+		b.Show("_chatItem", "Budi : </color>halo Dedi");
+		Assert.Contains("Buddy_Name \"Add Friend\"", b.Do("show Buddy_Name"));
+		b.Do("BuddyLists.addFriendClick");
+		b.Show("Online_Text", "Online = 1 / 2");
+		b.Do("set BuddyLists.input_text halo juga", "BuddyLists.sendChat");
+		a.Show("_chatItem", "Dedi Kurnia : </color>halo juga");
+		a.Do("BuddyLists.sendCoinClick");
+		a.Show("_chatItem", "Can not send coins, not enough coins!");
+		b.Do("BuddyLists.sendCoinClick");
+		b.Show("_chatItem", "You : </color>I sent you 100000 Coins");
+		Assert.DoesNotContain("loadingTrans", b.Do("show loadingTrans"));
+		a.Show("point_txt", "\"201,000\"");
+		a.Show("_chatItem", "Dedi Kurnia : </color>I sent you 100000 Coins");
+	}
+
+	// J30: nothing in the game sends fenbevan.pub_m; the server announces a level-up to everyone. Fajar
+	// (103002 in data.json, 2 xp short of level 2) plays a round; the other player's ticker and chat page show it.
+	[Fact]
+	public void LevelUpAnnouncementReachesOtherPlayersTicker() {
+		using var b = Lobby("5106");
+		using var a = new HostSession("Loading", HostSession.Accounts("103002", "Fajar Nugroho"));
+		a.LoginToLobby();
+		a.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
+		a.Show("Game/seat", "\"Fajar Nugroho\"");
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!b.Output.Contains("Fajar Nugroho reached level 2") && clock.Elapsed.TotalSeconds < 150)
+			a.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5");
+		b.Show("Lobby/Chat_All", "\"FenbeVan: Fajar Nugroho reached level 2\"");
+		Assert.Contains("\nFenbeVan: Fajar Nugroho reached level 2\"", b.Do("show chatAll_Page"));
+	}
 }

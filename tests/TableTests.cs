@@ -105,4 +105,76 @@ public class TableTests {
 		Assert.Equal(2, row.transform.childCount);
 		Assert.Same(hand[1], row.transform.GetChild(1));
 	}
+
+	// J33: an empty seat tapped before the computer players fill the table moves me there, and they fill the
+	// rest; in a hand a tap on a seat (an empty one too) opens a profile and sends no seat change.
+	[Fact]
+	public void ChangeSeatBeforeTheHandOnly() {
+		using var host = new HostSession("Loading", HostSession.Accounts("6611", "Budi"));
+		host.LoginToLobby();
+		host.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
+		host.Until("Game: extension response, command: gaple.seats");
+		host.Do("SeatHandler.seatOnClick 2");
+		host.Show("Game/seat3/name_txt", "\"Budi\"");
+		string filled = host.Show("Game/seat1/level_txt", "\"Lv ");
+		Assert.DoesNotContain("\"Budi\"", filled);
+		host.Until("command: gaple.deal");
+		string inHand = host.Do("SeatHandler.seatOnClick 4", "wait 0.5", "show Game/seat3/name_txt", "show Profile_Tab/name_txt");
+		Assert.DoesNotContain("click on seat idx", inHand);
+		Assert.Contains("Game/seat3/name_txt \"Budi\"", inHand);
+		Assert.Contains("Profile_Tab/name_txt \"Budi\"", inHand);
+	}
+
+	// A stand-in server of its own started with GAPLE_SEED, and a host pointed at it (the fixture's settings put back).
+	static (Process, HostSession) SeededTable(string seed, string id) {
+		int Port() { var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0); l.Start(); int p = ((System.Net.IPEndPoint)l.LocalEndpoint).Port; l.Stop(); return p; }
+		int sfs = Port(), web = Port();
+		var psi = new ProcessStartInfo("dotnet", System.IO.Path.Combine(System.AppContext.BaseDirectory, "Server.dll")) {
+			RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = System.AppContext.BaseDirectory
+		};
+		psi.Environment["GAPLE_SFS_PORT"] = sfs.ToString();
+		psi.Environment["GAPLE_WEB_PORT"] = web.ToString();
+		psi.Environment["GAPLE_SEED"] = seed;
+		var server = Process.Start(psi);
+		while (server.StandardOutput.ReadLine() is string line && !line.StartsWith("listening")) { }
+		new System.Threading.Thread(() => server.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+		string oldServer = System.Environment.GetEnvironmentVariable("GAPLE_SERVER"), oldWeb = System.Environment.GetEnvironmentVariable("GAPLE_WEB");
+		System.Environment.SetEnvironmentVariable("GAPLE_SERVER", "127.0.0.1:" + sfs);
+		System.Environment.SetEnvironmentVariable("GAPLE_WEB", "http://127.0.0.1:" + web + "/");
+		try {
+			return (server, new HostSession("Loading", HostSession.Accounts(id, "Budi")));
+		} finally {
+			System.Environment.SetEnvironmentVariable("GAPLE_SERVER", oldServer);
+			System.Environment.SetEnvironmentVariable("GAPLE_WEB", oldWeb);
+		}
+	}
+
+	// J34: double-or-nothing after a win. Seed 11's first deal, my tiles played in hand order, is won by me
+	// (bet 5,000 from three: +15,000); the offer, 3-5 against 1-3, finds the bigger tile. Answered after the
+	// next deal it is still settled (the server had dropped the offer at the next deal while the screen said "You win").
+	[Fact]
+	public void DoubleOrNothingAfterAWin() {
+		var (server, host) = SeededTable("11", "6612");
+		try {
+			host.LoginToLobby();
+			host.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
+			host.Until("command: gaple.deal");
+			var clock = Stopwatch.StartNew();
+			while (!host.Output.Contains("command: gaple.double") && clock.Elapsed.TotalSeconds < 90)
+				host.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5");
+			string offer = host.Show("doubleBet", "FIND THE BIGGER CARD");
+			Assert.Contains("win_txt \"Add more 15,000 Coins\"", offer);
+			Assert.Contains("ok_btn/child0 \"No, Thanks\"", offer);
+			host.Show("header", "\"116,000\"");
+			host.Until("command: gaple.deal", host.Output.IndexOf("command: gaple.double"));
+			string picked = host.Do("doubleBetScreen.showCard 1", "wait 0.5", "show doubleBet/");
+			Assert.Contains("doubleBet/card2/35\n", picked);
+			Assert.Contains("doubleBet/card1/13\n", picked);
+			Assert.Contains("result_txt \"You win 15,000 Coins!\"", picked);
+			host.Show("header", "\"131,000\"");
+		} finally {
+			host.Dispose();
+			server.Kill();
+		}
+	}
 }

@@ -11,13 +11,13 @@ namespace Server {
 	class GapleRoom : RoomExtension {
 		protected const string CODES = "abcdefghijklmnopqrstuvwxyzAB";
 		protected const int TURN_MS = 15000, SEATS = 4;
-		protected static readonly Random rnd = new Random();
+		protected static readonly Random rnd = Environment.GetEnvironmentVariable("GAPLE_SEED") is string seed ? new Random(int.Parse(seed)) : new Random();
 		static int npcCount;
 
 		protected readonly User[] seat = new User[SEATS];
 		readonly List<User> npcs = new List<User>();
 		protected readonly List<int>[] hand = new List<int>[SEATS];
-		// double-or-nothing offers after a win: (the offer wins, the amount)
+		// double-or-nothing offers after a win, kept until answered (the screen stays open into the next round): (the offer wins, the amount)
 		readonly Dictionary<User, (bool win, long amount)> offers = new Dictionary<User, (bool, long)>();
 		readonly List<int> chain = new List<int>();
 		int first = -1, head, tail, turn = -1, passes;
@@ -111,7 +111,6 @@ namespace Server {
 		}
 
 		protected virtual void Start() {
-			offers.Clear();
 			if (playing || !Zone.Rooms.Contains(Room) || Seated.Count() < 2 || !Seated.Any(i => !seat[i].IsNpc)) return;
 			playing = true;
 			var deck = Enumerable.Range(0, 28).OrderBy(_ => rnd.Next()).ToList();
