@@ -11,9 +11,4 @@ public class DailyBonus : MonoBehaviour {
 	public Transform bonus6;
 	public Transform bonus7;
 	public Transform total;
-
-	// Close button of the popup.
-	public void close() {
-		this.gameObject.SetActive(false);
-	}
 }
