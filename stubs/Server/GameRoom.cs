@@ -260,6 +260,14 @@ namespace Server {
 		protected virtual void End(int winner) {
 			var inHand = Seated.Where(i => hand[i] != null).ToList();
 			if (winner < 0 && inHand.Count > 0) winner = inHand.OrderBy(i => hand[i].Sum(c => Tile(c).a + Tile(c).b)).First();
+			Result(inHand, winner);
+		}
+
+		// A seat's special hand in the result (99: none).
+		protected virtual int SpecialOf(int i) => 99;
+
+		// Pays the round, tells the table, offers double-or-nothing to a person who won; the next deal follows.
+		protected void Result(List<int> inHand, int winner) {
 			playing = false;
 			due = DateTime.MaxValue;
 			var players = new SFSArray();
@@ -274,7 +282,7 @@ namespace Server {
 				p.PutLong("win", win);
 				p.PutInt("xp", xp);
 				p.PutUtfString("cards", hand[i].Count == 0 ? "-" : new string(hand[i].Select(c => CODES[c]).ToArray()));
-				p.PutInt("special", 99);
+				p.PutInt("special", SpecialOf(i));
 				players.AddSFSObject(p);
 			}
 			var o = new SFSObject();

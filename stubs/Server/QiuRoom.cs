@@ -106,31 +106,10 @@ namespace Server {
 			var inHand = Seated.Where(i => hand[i] != null).ToList();
 			foreach (int i in inHand) if (seat[i].IsNpc) hand[i] = Best(hand[i]);
 			if (winner < 0 && inHand.Count > 0) winner = inHand.OrderByDescending(i => Rank(hand[i])).First();
-			playing = false;
 			phase = 0;
-			due = DateTime.MaxValue;
-			var players = new SFSArray();
-			foreach (int i in inHand) {
-				bool won = i == winner;
-				long win = won ? (long)Bet * (inHand.Count - 1) : -Bet;
-				int xp = (int)GameData.D[won ? "xpWin" : "xpLose"];
-				if (!seat[i].IsNpc) Settle(seat[i], won, win, xp);
-				var p = new SFSObject();
-				p.PutInt("seat", i);
-				p.PutUtfString("name", seat[i].Variables.TryGetValue("fb_name", out object n) ? (string)n : GameZone.Acc(seat[i]).Name);
-				p.PutLong("win", win);
-				p.PutInt("xp", xp);
-				p.PutUtfString("cards", new string(hand[i].Select(c => CODES[c]).ToArray()));
-				p.PutInt("special", Special(hand[i]));
-				players.AddSFSObject(p);
-			}
-			var o = new SFSObject();
-			o.PutInt("winner", winner);
-			o.PutSFSArray("players", players);
-			Send("gaple.result", o);
-			Offer(winner, (long)Bet * (inHand.Count - 1));
-			for (int i = 0; i < SEATS; i++) hand[i] = null;
-			Zone.Later(6, Start);
+			Result(inHand, winner);
 		}
+
+		protected override int SpecialOf(int i) => Special(hand[i]);
 	}
 }
