@@ -86,6 +86,13 @@ public sealed class HostSession : IDisposable {
 		return null;
 	}
 
+	// A host signed in with Facebook as this player, in the lobby.
+	public static HostSession InLobby(string id, string name = "Budi", string data = null) {
+		var h = new HostSession("Loading", Accounts(id, name), data);
+		h.LoginToLobby();
+		return h;
+	}
+
 	// Signs in with Facebook from the login page and waits for the lobby.
 	public void LoginToLobby() {
 		Show("Login_Page", "Login_Page");

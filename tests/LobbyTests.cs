@@ -7,12 +7,6 @@ using Xunit;
 public class LobbyTests {
 	const string Msg = "dialogTrans/message_txt";
 
-	static HostSession Lobby(string id, string name = "Budi", string data = null) {
-		var h = new HostSession("Loading", HostSession.Accounts(id, name), data);
-		h.LoginToLobby();
-		return h;
-	}
-
 	// J6: bet buttons with player counts, header, daily bonus, ticker, countdown; the third entry asks to rate.
 	[Fact]
 	public void EntryShowsBoardHeaderPopupsAndRatePrompt() {
@@ -21,7 +15,7 @@ public class LobbyTests {
 		File.WriteAllText(Path.Combine(data, "SettingsGoGaple.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><isMusicOn>true</isMusicOn>"
 			+ "<isSFXOn>true</isSFXOn><isRemember>false</isRemember><isRemember2>false</isRemember2><isRateGame>false</isRateGame>"
 			+ "<login>facebook</login><login2 /><numLogin>2</numLogin></Settings>");
-		using var h = Lobby("6401", "Budi", data);
+		using var h = HostSession.InLobby("6401", "Budi", data);
 		string o = h.Show("table_content", "bet_txt \"100,000,000\"");
 		Assert.Contains("bet_txt \"5,000\"", o);
 		Assert.Contains("room_count \"0\"", o);
@@ -37,7 +31,7 @@ public class LobbyTests {
 	// J7: the diamond board, then the coin board again.
 	[Fact]
 	public void CoinAndDiamondBoardsSwitch() {
-		using var h = Lobby("6402");
+		using var h = HostSession.InLobby("6402");
 		h.Show("table_content", "bet_txt \"5,000\"");
 		string o = h.Do("Lobby.Set_Diamond", "wait 0.2", "show table_content");
 		Assert.Contains("bet_txt \"50 Diamonds\"", o);
@@ -50,7 +44,7 @@ public class LobbyTests {
 	// J8: a bet button subscribes its tier, makes a table with that bet and loads the game.
 	[Fact]
 	public void BetButtonJoinsATable() {
-		using var h = Lobby("6403");
+		using var h = HostSession.InLobby("6403");
 		h.Show("table_content", "bet_txt \"100,000\"");
 		h.Do("Button_room#5.clicked");
 		h.Until("Subscribed to room group pro");
@@ -61,7 +55,7 @@ public class LobbyTests {
 	// J9: play now makes (or joins) a table and loads the game (the join was taken for a lobby join).
 	[Fact]
 	public void PlayNowLoadsTheGame() {
-		using var h = Lobby("6404");
+		using var h = HostSession.InLobby("6404");
 		h.Do("Lobby.btnPlayNowClick");
 		h.Until("User Joined Room");
 		h.Show("Game", "scene: games");
@@ -70,7 +64,7 @@ public class LobbyTests {
 	// J10: professional and world-class tiers need level 5.
 	[Fact]
 	public void HigherTiersNeedLevelFive() {
-		using var h = Lobby("6405");
+		using var h = HostSession.InLobby("6405");
 		h.Do("Lobby.Pro_btnClicked");
 		h.Show(Msg, "Reach level 5 to get access to Professional Room");
 		h.Do("Dialog.btnOkClick", "Lobby.WC_btnClicked");
@@ -82,7 +76,7 @@ public class LobbyTests {
 	// may not go back to amateur tables.
 	[Fact]
 	public void CreatedRoomIsListedAndAmateurRefusesStrongPlayers() {
-		using var a = Lobby("100003", "Citra");
+		using var a = HostSession.InLobby("100003", "Citra");
 		a.Do("Lobby.Pro_btnClicked");
 		a.Until("User Joined Room, name: LobbyGaplePro");
 		a.Do("RoomH.setGapleBet", "RoomH.betOnClick", "wait 0.2", "BtnScript#6.click 5", "wait 0.2");
@@ -90,7 +84,7 @@ public class LobbyTests {
 		a.Do("RoomH.betOnClick", "RoomH.RoomTypeItemOnClick 1", "RoomH.playerCountItemOnClick 3", "Lobby.btnCreateClick");
 		a.Show("Game", "scene: games");
 
-		using var b = Lobby("100001", "Ayu");
+		using var b = HostSession.InLobby("100001", "Ayu");
 		b.Do("Lobby.Pro_btnClicked");
 		b.Until("User Joined Room, name: LobbyGaplePro");
 		b.Do("Table.sort 1");
@@ -107,7 +101,7 @@ public class LobbyTests {
 	// J12: the countdown, the ticket confirmation, then too few tickets.
 	[Fact]
 	public void TournamentAsksToPayThenNeedsATicket() {
-		using var h = Lobby("6406");
+		using var h = HostSession.InLobby("6406");
 		h.Do("Lobby.btnTournamentClick false");
 		h.Show(Msg, "You will spend 1 ticket to join");
 		h.Do("Dialog.btnOkClick");
@@ -118,13 +112,12 @@ public class LobbyTests {
 	// the connection: the dialog, then back to "Loading".
 	[Fact]
 	public void EscapeAsksToQuitAndConnectionLostRestarts() {
-		using var h = Lobby("6407");
+		using var h = HostSession.InLobby("6407");
 		string o = "";
 		for (int i = 0; i < 3 && !o.Contains("Are you sure want to Quit??"); i++) o = h.Do("key Escape", "wait 0.2", "show " + Msg);
 		Assert.Contains("Are you sure want to Quit??", o);
 		h.Do("Dialog.btnCancelClick");
-		using var other = new HostSession("Loading", HostSession.Accounts("6407"));
-		other.LoginToLobby();
+		using var other = HostSession.InLobby("6407");
 		h.Show(Msg, "You have been disconnected from server, Restart?");
 		h.Do("Dialog.btnOkClick");
 		h.Show("Login", "scene: Loading");
@@ -133,7 +126,7 @@ public class LobbyTests {
 	// BtnScript (on RoomH's bet rows): one click is read once.
 	[Fact]
 	public void BetRowClickIsReadOnce() {
-		using var h = Lobby("6408");
+		using var h = HostSession.InLobby("6408");
 		string o = h.Do("BtnScript.click 0", "BtnScript.getClickStatus", "BtnScript.getClickStatus");
 		Assert.Matches(@"True\r?\nFalse", o);
 	}
@@ -142,10 +135,10 @@ public class LobbyTests {
 	// and invites B: B's refusal reaches A's game log; the next invitation B accepts and watches A's table.
 	[Fact]
 	public void InvitationFromTheTableRefusedThenAccepted() {
-		using var a = Lobby("6451", "Andi");
+		using var a = HostSession.InLobby("6451", "Andi");
 		a.Do("RoomH.RoomTypeItemOnClick 0", "RoomH.playerCountItemOnClick 3", "Lobby.btnCreateClick");
 		a.Show("Game", "scene: games");
-		using var b = Lobby("6452", "Bella");
+		using var b = HostSession.InLobby("6452", "Bella");
 		int from = a.Output.Length;
 		a.Do("Friends.btnInviteClick");
 		a.Until("command: gaple.get_invitee", from);
@@ -168,10 +161,10 @@ public class LobbyTests {
 	// J13: accepting after the inviter left (the room is gone) says why the invitation could not be answered.
 	[Fact]
 	public void AcceptingAfterTheRoomIsGoneSaysSo() {
-		using var a = Lobby("6453", "Andi");
+		using var a = HostSession.InLobby("6453", "Andi");
 		a.Do("RoomH.RoomTypeItemOnClick 0", "RoomH.playerCountItemOnClick 3", "Lobby.btnCreateClick");
 		a.Show("Game", "scene: games");
-		using var b = Lobby("6454", "Bella");
+		using var b = HostSession.InLobby("6454", "Bella");
 		int from = a.Output.Length;
 		a.Do("Friends.btnInviteClick");
 		a.Until("command: gaple.get_invitee", from);

@@ -15,8 +15,7 @@ public class ProfileTests {
 	static long Coins(string shown) => long.Parse(Regex.Match(shown, "point_txt \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
 
 	static HostSession Lobby(string id) {
-		var host = new HostSession("Loading", HostSession.Accounts(id));
-		host.LoginToLobby();
+		var host = HostSession.InLobby(id);
 		host.Do("Dialog.btnCancelClick"); // the rate prompt
 		return host;
 	}

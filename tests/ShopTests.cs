@@ -5,12 +5,6 @@ using Xunit;
 // J15-J19: the shop (ShopHandler, Congrat_PopUp, Header) and the inventory (Profile, Invent_Tab).
 [Collection("server")]
 public class ShopTests {
-	static HostSession Lobby(string id, string name = "Budi") {
-		var h = new HostSession("Loading", HostSession.Accounts(id, name));
-		h.LoginToLobby();
-		return h;
-	}
-
 	// Taps the n-th shop cell, checks the question asked, answers OK.
 	static void Tap(HostSession h, int n, string question) {
 		h.Do("Shop_ItemHandler#" + n + ".Item_Click", "wait 0.3");
@@ -41,7 +35,7 @@ public class ShopTests {
 	// with 20% more diamonds); every tab lists its part of the catalogue, the boosters with ids past 8 too.
 	[Fact]
 	public void TabsListCatalogueWithSaleMarks() {
-		using var h = Lobby("3101");
+		using var h = HostSession.InLobby("3101");
 		h.Do("Header.Open_Shop_page 0", "wait 0.3");
 		string diamonds = h.Show("Item_content", "\"700 Diamonds\"");
 		Assert.Contains("\"<color=#1eff1e>144 Diamonds</color>\"", diamonds);
@@ -59,7 +53,7 @@ public class ShopTests {
 	// balance in the header; a price above the diamonds held offers the diamond tab instead.
 	[Fact]
 	public void BuyItemAndCoinsThenTooFewDiamonds() {
-		using var h = Lobby("3102");
+		using var h = HostSession.InLobby("3102");
 		h.Do("Header.Open_Shop_page 1", "ShopHandler.collectibles_click", "wait 0.3");
 		Tap(h, 3, "Are you sure you want to buy Beer with 5000 coins?");
 		h.Show("Congrat/item_name", "\"Beer\"");
@@ -78,7 +72,7 @@ public class ShopTests {
 	// J17: the store answers unpaid: the purchase is cancelled and the diamonds stay as they were.
 	[Fact]
 	public void DiamondPurchaseUnpaidShowsCancelled() {
-		using var h = Lobby("3103");
+		using var h = HostSession.InLobby("3103");
 		h.Do("Header.Open_Shop_page 3", "wait 0.3");
 		Tap(h, 1, "Are you sure you want to buy 50 Diamonds?");
 		h.Show("dialogTrans/", "\"Purchase Cancelled\"");
@@ -90,7 +84,7 @@ public class ShopTests {
 	// its days (the server's hours once showed as "168 days").
 	[Fact]
 	public void EquipOwnedItem() {
-		using var h = Lobby("3104");
+		using var h = HostSession.InLobby("3104");
 		h.Do("Header.Open_Shop_page 1", "ShopHandler.collectibles_click", "wait 0.3");
 		Buy(h, 7, "Donut");
 		h.Do("ShopHandler.owned_click", "wait 0.3");
@@ -106,7 +100,7 @@ public class ShopTests {
 	// from my coins (header) and told in the game log.
 	[Fact]
 	public void BuyForAnotherSeatedPlayer() {
-		using var h = Lobby("3105");
+		using var h = HostSession.InLobby("3105");
 		h.Do("Lobby.btnPlayNowClick");
 		h.Show("seat2/level_txt", "\"Lv ", 60);
 		string shop = h.Do("SeatHandler.Seat_BuyClicked 1", "wait 0.3", "show Item_name");
@@ -122,7 +116,7 @@ public class ShopTests {
 	// an item is equipped. (Eko, 103001 in data.json, starts with 100 diamonds.)
 	[Fact]
 	public void InventoryCraftBundleBoosterEquip() {
-		using var h = Lobby("103001", "Eko");
+		using var h = HostSession.InLobby("103001", "Eko");
 		h.Do("Header.Open_Shop_page 1", "ShopHandler.collectibles_click", "wait 0.3");
 		for (int i = 0; i < 3; i++) Buy(h, 1, "Ticket Pieces");
 		h.Do("ShopHandler.booster_click", "wait 0.3");

@@ -4,17 +4,11 @@ using Xunit;
 
 [Collection("server")]
 public class SocialTests {
-	static HostSession Lobby(string id) {
-		var h = new HostSession("Loading", HostSession.Accounts(id, "Budi"));
-		h.LoginToLobby();
-		return h;
-	}
-
 	// J28: every tab fills its rows from the web ranking; the world tab again after others
 	// (rows of the last tab destroyed while new ones come) still lists the players.
 	[Fact]
 	public void RankingTabsListPlayers() {
-		using var h = Lobby("5101");
+		using var h = HostSession.InLobby("5101");
 		h.Do("Lobby.btnRankClick");
 		h.Show("ranking/scroll", "name_txt \"Ayu Lestari\"");
 		h.Do("Ranking.initFriend");
@@ -34,7 +28,7 @@ public class SocialTests {
 	// the row that is left, not the removed one; coins are not sent to an offline buddy.
 	[Fact]
 	public void BuddyListKeepsSelection() {
-		using var h = Lobby("5102");
+		using var h = HostSession.InLobby("5102");
 		h.Do("Lobby.Open_Buddy");
 		h.Show("Online_Text", "Online = 0 / 2");
 		h.Do("set BuddyItem#2.isClicked true", "wait 0.2", "BuddyLists.blockClick");
@@ -53,7 +47,7 @@ public class SocialTests {
 	// counts the friends listed (one: no bonus); the friend selector answers.
 	[Fact]
 	public void InviteFriendsForBonus() {
-		using var h = Lobby("5103");
+		using var h = HostSession.InLobby("5103");
 		h.Show("content_scroll", "friend_Name_txt \"Dewi\"");
 		h.Do("Invite.ClickButton_SelectAll", "Invite.Send_BtnClicked");
 		h.Show("dialogTrans", "You got 0 coins!");
@@ -67,7 +61,7 @@ public class SocialTests {
 	// linked; music and sound kept in the settings file; help page; log out forgets the link.
 	[Fact]
 	public void VideoLinkOptionsAndLogOut() {
-		using var h = Lobby("5104");
+		using var h = HostSession.InLobby("5104");
 		h.Show("chatAll_Page", "Welcome");
 		h.Do("Lobby.watchVideo");
 		h.Show("dialogTrans", "Watch a video");
@@ -92,9 +86,8 @@ public class SocialTests {
 	// loading overlay closes on the answer and the coins and the note reach A.
 	[Fact]
 	public void BuddyChatAddAndCoinsBetweenTwoPlayers() {
-		using var b = new HostSession("Loading", HostSession.Accounts("100004", "Dedi Kurnia"));
-		b.LoginToLobby();
-		using var a = Lobby("5105");
+		using var b = HostSession.InLobby("100004", "Dedi Kurnia");
+		using var a = HostSession.InLobby("5105");
 		a.Do("Lobby.Open_Buddy");
 		a.Show("Online_Text", "Online = 1 / 2");
 		a.Do("set BuddyLists.input_text halo Dedi", "BuddyLists.sendChat");
@@ -119,9 +112,8 @@ public class SocialTests {
 	// (103002 in data.json, 2 xp short of level 2) plays a round; the other player's ticker and chat page show it.
 	[Fact]
 	public void LevelUpAnnouncementReachesOtherPlayersTicker() {
-		using var b = Lobby("5106");
-		using var a = new HostSession("Loading", HostSession.Accounts("103002", "Fajar Nugroho"));
-		a.LoginToLobby();
+		using var b = HostSession.InLobby("5106");
+		using var a = HostSession.InLobby("103002", "Fajar Nugroho");
 		a.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
 		a.Show("Game/seat", "\"Fajar Nugroho\"");
 		var clock = System.Diagnostics.Stopwatch.StartNew();

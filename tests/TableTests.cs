@@ -8,8 +8,7 @@ using Xunit;
 [Collection("server")]
 public class TableTests {
 	static HostSession AtGapleTable(string id) {
-		var host = new HostSession("Loading", HostSession.Accounts(id, "Budi"));
-		host.LoginToLobby();
+		var host = HostSession.InLobby(id);
 		host.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
 		host.Show("Game/seat", "\"Budi\"");
 		return host;
@@ -110,8 +109,7 @@ public class TableTests {
 	// rest; in a hand a tap on a seat (an empty one too) opens a profile and sends no seat change.
 	[Fact]
 	public void ChangeSeatBeforeTheHandOnly() {
-		using var host = new HostSession("Loading", HostSession.Accounts("6611", "Budi"));
-		host.LoginToLobby();
+		using var host = HostSession.InLobby("6611");
 		host.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
 		host.Until("Game: extension response, command: gaple.seats");
 		host.Do("SeatHandler.seatOnClick 2");
