@@ -89,7 +89,7 @@ public static class Host {
 		}
 	}
 
-	// "Type.member" or "Type#n.member": the n-th active, enabled behaviour of that type.
+	// "Type.member" or "Type#n.member": the n-th active (or reached), enabled behaviour of that type.
 	static (MonoBehaviour, string) Target(string s) {
 		int dot = s.IndexOf('.');
 		if (dot < 0) throw new Exception("unknown command " + s);
@@ -109,8 +109,9 @@ public static class Host {
 		return false;
 	}
 
+	// the active objects, and those holding a behaviour that a button outside them reaches (Scenes.Reached)
 	static IEnumerable<GameObject> Active(Transform t) {
-		if (!t.gameObject.activeSelf) yield break;
+		if (!t.gameObject.activeSelf && !t.gameObject.GetComponents<MonoBehaviour>().Any(b => Scenes.Reached.Contains(b.GetType().Name))) yield break;
 		yield return t.gameObject;
 		for (int i = 0; i < t.childCount; i++)
 			foreach (var g in Active(t.GetChild(i))) yield return g;
@@ -125,10 +126,10 @@ public static class Host {
 		var (b, name) = Target(target);
 		var ms = b.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == name).ToList();
 		if (ms.Count == 0) throw new Exception("no method " + target);
-		string[] args = rest == null ? [] : [rest];
+		string[] args = rest == null ? [] : rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		var m = ms.FirstOrDefault(x => x.GetParameters().Length == args.Length);
 		if (m == null && rest != null) {
-			args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			args = [rest];
 			m = ms.FirstOrDefault(x => x.GetParameters().Length == args.Length);
 		}
 		if (m == null) throw new Exception("no " + target + " taking " + args.Length + " argument(s)");

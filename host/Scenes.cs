@@ -32,10 +32,18 @@ public static class Scenes {
 		("friendTrans/content_scroll", "", ""),
 	};
 
-	// Placeholder lists the code indexes past the default 8 entries: "Type.field" -> entries.
+	// Behaviours that a button outside their object calls, which reaches it inactive too: so does the host's
+	// Type.method and set. The table's chat button opens the chat (showChat) that hides itself after 5 s.
+	public static readonly HashSet<string> Reached = new() { "Chat_TextHandler" };
+
+	// Placeholder lists the code indexes past the default 8 entries: "Type.field" -> entries (0 for a
+	// single field: the scene leaves it empty).
 	public static readonly Dictionary<string, int> Counts = new() {
+		["SeatHandler.seat5"] = 0, ["SeatHandler.seat6"] = 0, // the tables have four seats: SeatHandler's optional fifth and sixth stay empty
 		["ShopHandler.Shop_Item"] = 22, // Shop_Item[id - 1] for every item id of the catalogue (1-22)
 		["Lobby.room_color"] = 12, // set_room colours the twelve coin-table buttons by index
+		["Loading_screen.BitmapBadge"] = 7, ["MainMenu.BitmapBadge"] = 7, // one group picture per 7 badges (data.json's 49 badges, 7 colours)
+		["Loading_screen.cardCode"] = 49, ["MainMenu.cardCode"] = 49, // one mark per badge, cardCode[lv - 1]
 		["Gactha_Page.icon_reward"] = 10, ["Gactha_Page.text_reward"] = 10, ["Gactha_Page.paddles"] = 10, // the wheel's ten slots
 	};
 
@@ -70,6 +78,7 @@ public static class Scenes {
 			("!Buddy_Tab", "", "BuddyLists"),
 			("!loadingTrans", "", ""), // the one loading overlay the lobby's panels show and Lobby hides on the server's answer
 			("chatAll_Page", "", "Chat_All"),
+			("ValuePotionManager", "", "ValuePotionManager"), // where ValuePotion's native side sends its events (Lobby.ValuePotion)
 			.. Panels, .. Audio,
 		],
 		["games"] = [

@@ -92,6 +92,7 @@ public class AdsHandler : AdsConfig {
 		HZIncentivizedAd.SetDisplayListener(adListener);
 		
 		HZIncentivizedAd.Fetch();
+		RequestInterstitial();
 	}
 
 	public void initAdMob()

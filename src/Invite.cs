@@ -176,6 +176,9 @@ public class Invite : MonoBehaviour {
 				}
 			}
 		}
+		// The bonus counts only the friends chosen in this send.
+		Main.getInst().Invitenum = userSelect.Count;
+		checkInvite();
 		sendRequestArr(0);
 	}
 	

@@ -3,14 +3,15 @@ using System.Xml.Serialization;
 using UnityEngine;
 
 // The player's saved choices, kept as SettingsGoGaple.xml in the persistent data folder.
+// A new one holds the first settings, those Loading_screen.loadSettings writes: music and sound on.
 public class Settings {
-	public bool isMusicOn;
-	public bool isSFXOn;
+	public bool isMusicOn = true;
+	public bool isSFXOn = true;
 	public bool isRemember;
 	public bool isRemember2;
 	public bool isRateGame;
-	public string login;
-	public string login2;
+	public string login = string.Empty;
+	public string login2 = string.Empty;
 	public int numLogin;
 
 	static string path() {

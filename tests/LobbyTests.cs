@@ -1,6 +1,8 @@
 // The lobby (J6-J14), run through the host: entry, bet boards, joining tables, tiers, rooms,
 // tournament, escape and connection lost.
+using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [Collection("server")]
@@ -71,9 +73,10 @@ public class LobbyTests {
 		h.Show(Msg, "Reach level 5 to get access to World Class Room");
 	}
 
-	// J10, J11: a public room made with the chosen bet is listed to another professional player
-	// (still after the list is rebuilt: rows being destroyed were reused); a rich high-level player
-	// may not go back to amateur tables.
+	// J10, J11, J8: a public room made with the chosen bet is listed to another professional player,
+	// whose tier change after declining the tournament opens the tier's lobby, not a table (and no
+	// failure dialog); a rich high-level player may not go back to amateur tables; the tier's bet then
+	// reaches a table.
 	[Fact]
 	public void CreatedRoomIsListedAndAmateurRefusesStrongPlayers() {
 		using var a = HostSession.InLobby("100003", "Citra");
@@ -85,27 +88,42 @@ public class LobbyTests {
 		a.Show("Game", "scene: games");
 
 		using var b = HostSession.InLobby("100001", "Ayu");
-		b.Do("Lobby.Pro_btnClicked");
+		b.Do("Lobby.btnTournamentClick false");
+		b.Show(Msg, "You will spend 1 ticket to join");
+		b.Do("Dialog.btnCancelClick", "Lobby.Pro_btnClicked");
 		b.Until("User Joined Room, name: LobbyGaplePro");
-		b.Do("Table.sort 1");
-		b.Show("scroll_view_content", "bet_txt \"150,000\"");
-		int from = b.Output.Length;
-		b.Do("Button_room#6.clicked"); // the tier's group is held: the lobby's list is rebuilt
-		b.Until("join to lobby cancelled", from);
-		string o = b.Do("wait 0.3", "show scroll_view_content");
-		Assert.Contains("bet_txt \"150,000\"", o);
+		Assert.DoesNotContain("message_txt", b.Do("wait 0.3", "show " + Msg));
 		b.Do("Lobby.Amateur_btnClicked");
 		b.Show(Msg, "too powerful against Amateur players");
+		b.Do("Dialog.btnOkClick", "Table.sort 1");
+		b.Show("scroll_view_content", "bet_txt \"150,000\"");
+		b.Do("Button_room#6.clicked");
+		b.Show("Game", "scene: games");
 	}
 
-	// J12: the countdown, the ticket confirmation, then too few tickets.
+	// J12, J28: the ticket confirmation, then too few tickets; Gita (103003 in data.json) has a ticket: the
+	// tournament room, where a round's result goes to her points in the current tournament's ranking.
 	[Fact]
-	public void TournamentAsksToPayThenNeedsATicket() {
+	public void TournamentNeedsATicketThenARoundScoresPoints() {
 		using var h = HostSession.InLobby("6406");
 		h.Do("Lobby.btnTournamentClick false");
 		h.Show(Msg, "You will spend 1 ticket to join");
 		h.Do("Dialog.btnOkClick");
 		h.Show(Msg, "You need at least 1 ticket to join");
+		using var g = HostSession.InLobby("103003", "Gita");
+		g.Do("Lobby.btnTournamentClick false");
+		g.Show(Msg, "You will spend 1 ticket to join");
+		g.Do("Dialog.btnOkClick");
+		g.Until("RoomTournamentExtension");
+		g.Show("Game/seat", "\"Gita\"");
+		var clock = Stopwatch.StartNew();
+		while (!g.Output.Contains("command: gaple.result") && clock.Elapsed.TotalSeconds < 150)
+			g.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5");
+		string won = Regex.Match(g.Output, "\"Gita\"\\s+win: \\(long\\) (-?\\d+)").Groups[1].Value;
+		g.Do("Game.btnBackClick");
+		g.Show("header", "scene: lobby");
+		g.Do("Lobby.btnRankClick", "wait 0.5", "Ranking.initTournament");
+		Assert.Contains("name_txt \"Gita\"", g.Show("ranking/scroll", "poin_txt \"" + won + "\""));
 	}
 
 	// J14: Escape (after closing an open invitation panel) asks to quit; a login elsewhere drops
@@ -174,5 +192,21 @@ public class LobbyTests {
 		a.Show("header", "scene: lobby");
 		b.Do("Dialog.btnOkClick");
 		b.Show(Msg, "Could not answer the invitation: The requested room does not exist");
+	}
+
+	// J32: the ValuePotion interstitial closes and takes the loading overlay with it; the fifth play now
+	// shows a Heyzap interstitial at the table.
+	[Fact]
+	public void InterstitialClosesAndFifthPlayShowsOne() {
+		using var h = HostSession.InLobby("6480");
+		Assert.Contains("loadingTrans", h.Do("Lobby.ValuePotion", "show loadingTrans"));
+		Assert.DoesNotContain("loadingTrans", h.Do("wait 0.2", "show loadingTrans"));
+		for (int i = 1; i <= 5; i++) {
+			Assert.DoesNotContain("HZInterstitialAd shown", h.Output);
+			h.Do("wait 1", "Lobby.btnPlayNowClick");
+			h.Show("Game", "scene: games");
+			if (i < 5) h.Do("wait 1", "Game.btnBackClick");
+		}
+		h.Until("Heyzap: HZInterstitialAd shown");
 	}
 }

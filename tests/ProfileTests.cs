@@ -1,7 +1,6 @@
-// J20-J24: profile tabs and history, badges, quests, prize wheel, level-up popup.
+// J20-J23: profile tabs and history, badges, quests, prize wheel (J24, the level-up popup: SocialTests).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Sfs2X.Entities;
@@ -20,7 +19,8 @@ public class ProfileTests {
 		return host;
 	}
 
-	// J20 + J21: profile tab, history from the web; badge upgrade with coins, then skip with a diamond.
+	// J20 + J21: profile tab, history from the web; badge upgrade with coins, then skip with a diamond; the
+	// next page of badges (one picture per 7, one mark per badge) and a badge on it.
 	[Fact]
 	public void ProfileHistoryAndBadgeUpgradeSkip() {
 		using var host = Lobby("4101");
@@ -38,6 +38,8 @@ public class ProfileTests {
 		string shown = host.Show("Achievement_Tab", "current_txt \"Current Level: Blue 2\"");
 		Assert.Contains("next_level_txt \"Next Level: Blue 3\"", shown);
 		host.Show("header/", "gem_txt \"19\"");
+		host.Do("Badge_Page.rightClick", "set Badge#4.isClicked true"); // #1 is the header's badge: #4 is badge 10
+		host.Show("Achievement_Tab", "next_level_txt \"Level: Yellow 3\"");
 	}
 
 	// J22: quests with progress; a finished quest (progress == amount) is paid once, then starts over.
@@ -71,7 +73,7 @@ public class ProfileTests {
 		host.Do("Gactha_Page.Close_result", "Gactha_Page.setPremium", "Gactha_Page.spinWheel");
 		host.Show("dialogTrans", "Spin for 5 diamond ?");
 		host.Do("Dialog.btnOkClick");
-		string prize = host.Show("Gactha/result_total", "s\"", 40);
+		string prize = host.Show("Gactha/result", "Gactha/result_page", 40); // the first result's text stays until then
 		Assert.Matches("result_total \"[0-9,]+ (Diamonds|Coins)\"", prize);
 	}
 
@@ -112,27 +114,9 @@ public class ProfileTests {
 			foreach (string k in new[] { "bonus1", "bonus2", "bonus3", "cost", "time" }) o.PutInt(k, id);
 			m.badges.AddSFSObject(o);
 		}
-		m.BitmapBadge = Enumerable.Range(0, 7).Select(i => new Sprite { name = "bitmap" + i }).ToList();
-		m.cardCode = Enumerable.Range(0, 49).Select(i => new Sprite { name = "code" + i }).ToList();
 		m.levelSettings = new List<int> { 0, 20, 60, 120, 200, 300, 420, 560 };
 		m.player = new Player { name = "Budi" };
 		m.settings = new Settings();
-	}
-
-	// Badge_Page.cs:137, Header.cs:70: badge levels 1-7 are page 0 / BitmapBadge[0], 8-14 page 1 / [1].
-	[Theory]
-	[InlineData(7, 1, 0)]
-	[InlineData(8, 8, 1)]
-	public void BadgeLevelOpensItsPageAndBitmap(int lv, int firstOnPage, int bitmap) {
-		Data();
-		var page = Add<Badge_Page>();
-		page.init_user(Me(1, lv));
-		Assert.Equal(firstOnPage, page.badge_cont.GetChild(0).GetComponent<Badge>()._idBadge);
-		Assert.Equal(bitmap > 0, page.left_btn.gameObject.activeSelf);
-		Main.getInst().player.user = Me(1, lv);
-		var header = Add<screen.Header>();
-		typeof(screen.Header).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header, null);
-		Assert.Equal("bitmap" + bitmap, header.badge.GetComponent<Badge>().badge_img.sprite.name);
 	}
 
 	// Quest_Page.cs:38 (>) vs Lobby.cs:2543 (==): a quest is claimable once its progress reaches the amount,
@@ -162,32 +146,5 @@ public class ProfileTests {
 		var page = Add<Quest_Page>();
 		page.reset();
 		Assert.Equal(claimable, page.Quest_Content.GetChild(0).GetComponent<Quest_Item>().claim_btn.interactable);
-	}
-
-	// J24: a rise of the level opens the level-up panel; its share button comes back on the next level-up
-	// (LevelUp_Handler.cs:58 hid it for good); a Google login gets none.
-	[Fact]
-	public void LevelUpPanelAndShare() {
-		Data();
-		Main.getInst().player.user = Me(1, 1);
-		var header = Add<screen.Header>();
-		header.userInfoReload();
-		var panel = header.LevelUp.GetComponent<LevelUp_Handler>();
-		Assert.False(panel.gameObject.activeSelf && panel.reached_level_txt.text != "");
-		Main.getInst().player.user = Me(2, 1);
-		header.userInfoReload();
-		Assert.True(panel.gameObject.activeSelf);
-		Assert.Equal("You Reached Level 2!", panel.reached_level_txt.text);
-		Assert.Equal("Amateur", panel.rank_txt.text);
-		panel.Button_Share();
-		Assert.False(panel.Share_btn.gameObject.activeSelf);
-		panel.Button_Ok();
-		Main.getInst().player.user = Me(5, 1);
-		header.userInfoReload();
-		Assert.Equal("World Class", panel.rank_txt.text);
-		Assert.True(panel.Share_btn.gameObject.activeSelf);
-		Main.getInst().settings.login = "google";
-		panel.Set_LevelUP(6, 0, 0);
-		Assert.False(panel.Share_btn.gameObject.activeSelf);
 	}
 }

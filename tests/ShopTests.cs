@@ -97,7 +97,8 @@ public class ShopTests {
 	}
 
 	// J18: at the table, a seated player's seat opens the shop on what can be given; the gift is paid
-	// from my coins (header) and told in the game log.
+	// from my coins (header) and told in the game log. J16: a purchase from my own header shop after the
+	// gift (gaple.buy_myself, the gift's seat still set) lands in my bag, not the gift's recipient's.
 	[Fact]
 	public void BuyForAnotherSeatedPlayer() {
 		using var h = HostSession.InLobby("3105");
@@ -109,6 +110,10 @@ public class ShopTests {
 		Tap(h, 1, "Are you sure you want to buy Beer with 5000 coins for ");
 		h.Show("logGame", "Budi sent a gift to ");
 		h.Show("point_txt", "\"96,000\"");
+		h.Do("Header.Open_Shop_page 1", "ShopHandler.collectibles_click", "wait 0.3");
+		Buy(h, 7, "Donut");
+		h.Do("ShopHandler.owned_click", "wait 0.3");
+		h.Show("Item_content", "\"Donut\"");
 	}
 
 	// J19: the inventory lists what was bought; 3 pieces craft a ticket; a bundle opens into its items,

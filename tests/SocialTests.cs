@@ -1,9 +1,13 @@
-// Friends, invitations, ranking, buddies, ticker, options and video reward (J25-J32), run through the host.
+// The level-up popup, friends, invitations, ranking, buddies, ticker, options and video reward (J24-J32), run through the host.
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [Collection("server")]
 public class SocialTests {
+	static long Coins(string shown) => long.Parse(Regex.Match(shown, "point_txt \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
+
 	// J28: every tab fills its rows from the web ranking; the world tab again after others
 	// (rows of the last tab destroyed while new ones come) still lists the players.
 	[Fact]
@@ -24,13 +28,15 @@ public class SocialTests {
 		Assert.Contains("poin_txt \"240\"", o);
 	}
 
-	// J29: the buddy list; a refresh after a buddy event keeps the chosen row; removing row 0 selects
-	// the row that is left, not the removed one; coins are not sent to an offline buddy.
+	// J29: the buddy list, a buddy not seen since the server started by its name (data.json); a refresh after a
+	// buddy event keeps the chosen row; removing row 0 selects the row that is left, not the removed one;
+	// coins are not sent to an offline buddy.
 	[Fact]
 	public void BuddyListKeepsSelection() {
 		using var h = HostSession.InLobby("5102");
 		h.Do("Lobby.Open_Buddy");
 		h.Show("Online_Text", "Online = 0 / 2");
+		Assert.Contains("name_txt \"Citra Dewi\"", h.Do("show name_txt"));
 		h.Do("set BuddyItem#2.isClicked true", "wait 0.2", "BuddyLists.blockClick");
 		h.Show("Block_btn", "\"Unblock\"");
 		h.Do("wait 0.5");
@@ -43,13 +49,17 @@ public class SocialTests {
 		h.Show("_chatItem", "is Offline");
 	}
 
-	// J25, J26: the Facebook friends list; the invite-bonus panel opens by itself, select-all
-	// counts the friends listed (one: no bonus); the friend selector answers.
+	// J25, J26: the Facebook friends list; the invite-bonus panel opens by itself, select-all counts the
+	// friends listed (five: 5000); sending again with nobody chosen pays nothing; the friend selector answers.
 	[Fact]
 	public void InviteFriendsForBonus() {
-		using var h = HostSession.InLobby("5103");
+		string five = string.Join(",", "12345".Select(c => "{\"id\":\"5103" + c + "\",\"name\":\"Dewi\"}"));
+		using var h = new HostSession("Loading", HostSession.Accounts("5103").Replace("{\"id\":\"51033\",\"name\":\"Dewi\"}", five));
+		h.LoginToLobby();
 		h.Show("content_scroll", "friend_Name_txt \"Dewi\"");
 		h.Do("Invite.ClickButton_SelectAll", "Invite.Send_BtnClicked");
+		h.Show("dialogTrans", "You got 5000 coins!");
+		h.Do("Dialog.btnOkClick", "Invite.btnInviteClick", "wait 0.5", "Invite.Send_BtnClicked");
 		h.Show("dialogTrans", "You got 0 coins!");
 		h.Do("Dialog.btnOkClick", "InviteFbFriend.CallAppRequestAsFriendSelector");
 		h.Until("fb invite friends response Success");
@@ -57,11 +67,14 @@ public class SocialTests {
 		h.Show("content_scroll", "friend_Name_txt \"51032\"");
 	}
 
-	// J27, J30, J31, J32: a video pays its coins; the ticker's welcome on the chat page; Facebook
-	// linked; music and sound kept in the settings file; help page; log out forgets the link.
+	// J27, J30, J31, J32: a video pays its coins; the ticker's welcome on the chat page; Facebook linked
+	// to a Google login; music and sound kept in the settings file; help page; log out (confirmed) forgets the link.
 	[Fact]
 	public void VideoLinkOptionsAndLogOut() {
-		using var h = HostSession.InLobby("5104");
+		using var h = new HostSession("Loading", HostSession.Accounts("5104"));
+		h.Show("Login_Page", "Login_Page");
+		h.Do("Loading_screen.Login_Google");
+		h.Show("header", "scene: lobby", 60);
 		h.Show("chatAll_Page", "Welcome");
 		h.Do("Lobby.watchVideo");
 		h.Show("dialogTrans", "Watch a video");
@@ -76,7 +89,9 @@ public class SocialTests {
 		h.Show("Help_Page", "Help_Page");
 		Assert.Contains("<isMusicOn>false", File.ReadAllText(settings));
 		Assert.Contains("<isSFXOn>false", File.ReadAllText(settings));
-		h.Do("Option_menu.LogOut");
+		h.Do("Option_menu.LogOut_Clicked");
+		h.Show("dialogTrans", "Are you sure you want to LogOut?");
+		h.Do("Dialog.btnOkClick");
 		h.Show("Login_Page", "scene: Loading");
 		Assert.Contains("<isRemember2>false", File.ReadAllText(settings));
 	}
@@ -108,18 +123,25 @@ public class SocialTests {
 		a.Show("_chatItem", "Dedi Kurnia : </color>I sent you 100000 Coins");
 	}
 
-	// J30: nothing in the game sends fenbevan.pub_m; the server announces a level-up to everyone. Fajar
-	// (103002 in data.json, 2 xp short of level 2) plays a round; the other player's ticker and chat page show it.
+	// J24, J30: nothing in the game sends fenbevan.pub_m; the server announces a level-up to everyone. Fajar
+	// (103002 in data.json, 2 xp short of level 2) plays a round; the other player's ticker and chat page show it;
+	// Fajar's level-up panel shows what the round brought, not the balance, and is shared once.
 	[Fact]
-	public void LevelUpAnnouncementReachesOtherPlayersTicker() {
+	public void LevelUpPanelAndAnnouncementToOtherPlayersTicker() {
 		using var b = HostSession.InLobby("5106");
 		using var a = HostSession.InLobby("103002", "Fajar Nugroho");
+		long before = Coins(a.Do("show header/"));
 		a.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
 		a.Show("Game/seat", "\"Fajar Nugroho\"");
 		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!b.Output.Contains("Fajar Nugroho reached level 2") && clock.Elapsed.TotalSeconds < 150)
-			a.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5");
-		b.Show("Lobby/Chat_All", "\"FenbeVan: Fajar Nugroho reached level 2\"");
+		string panel = "";
+		while (!panel.Contains("\"You Reached Level 2!\"") && clock.Elapsed.TotalSeconds < 150)
+			panel = a.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5", "show LevelUp");
+		Assert.Equal(Coins(a.Do("show header/")) - before, long.Parse(Regex.Match(panel, "coin_txt \"(-?[0-9]+)\"").Groups[1].Value));
+		Assert.Contains("diamond_txt \"0\"", panel);
+		Assert.Contains("LevelUp/Share_btn", panel);
+		Assert.DoesNotContain("Share_btn", a.Do("LevelUp_Handler.Button_Share", "show LevelUp"));
+		b.Show("Lobby/Chat_All", "\"FenbeVan: Fajar Nugroho reached level 2\"", 60);
 		Assert.Contains("\nFenbeVan: Fajar Nugroho reached level 2\"", b.Do("show chatAll_Page"));
 	}
 }

@@ -28,27 +28,38 @@ public class TableTests {
 		Assert.Contains("\"96,000\"", host.Show("header", "96,000"));
 	}
 
-	// J34: a round with computer players: my tiles dealt, tiles played and passed by the turn's rules, the result.
+	// J34: a round with computer players (seed 12's first deal): my tiles dealt, tiles played and passed by the
+	// turn's rules (Agus passes on Rina's first tile 0-4, which stays alone on the desk), the result.
 	[Fact]
 	public void GapleRoundPlaysToResult() {
-		using var host = AtGapleTable("6602");
-		Assert.Contains("CardHeldContainer/Card: ", host.Show("Game/CardHeldContainer", "Card: "));
-		var clock = Stopwatch.StartNew();
-		while (!host.Output.Contains("command: gaple.result") && clock.Elapsed.TotalSeconds < 150)
-			host.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5");
-		string shown = host.Show("result/info", "status_txt \"WIN\"");
-		Assert.Contains("Budi", shown);
-		string log = host.Do("show logGame/chat_content");
-		Assert.Contains("Budi put ", log);
-		Assert.Contains(" wins\"", log);
-		Assert.DoesNotContain("could not put", host.Output);
+		var (server, host) = SeededTable("12", "6602");
+		try {
+			host.LoginToLobby();
+			host.Do("wait 2", "set Lobby.click_JoinRoom true", "Lobby.btnPlayNowClick");
+			Assert.Contains("CardHeldContainer/Card: ", host.Show("Game/CardHeldContainer", "Card: "));
+			host.Show("logGame/chat_content", "\"Agus pass\"");
+			Assert.Equal(1, Count(host.Do("show CardDeskContainer/"), "CardDeskContainer/04\n"));
+			var clock = Stopwatch.StartNew();
+			while (!host.Output.Contains("command: gaple.result") && clock.Elapsed.TotalSeconds < 150)
+				host.Do("Game.playCard 0", "Game.playCard 1", "Game.playCard 2", "Game.playCard 3", "Game.playCard 4", "Game.playCard 5", "Game.playCard 6", "wait 0.5");
+			string shown = host.Show("result/info", "status_txt \"WIN\"");
+			Assert.Contains("Budi", shown);
+			string log = host.Do("show logGame/chat_content");
+			Assert.Contains("Budi put ", log);
+			Assert.Contains(" wins\"", log);
+			Assert.DoesNotContain("could not put", host.Output);
+		} finally {
+			host.Dispose();
+			server.Kill();
+		}
 	}
 
-	// J35: a chat line goes to the room and comes back into the chat.
+	// J35: the chat, hidden 5 s after its last line, opened by its button; a line goes to the room and comes back into it.
 	[Fact]
 	public void ChatLineComesBackToTheRoom() {
 		using var host = AtGapleTable("6603");
-		host.Do("set Chat_TextHandler.input_txt halo semua", "Chat_TextHandler.send_btnClick");
+		Assert.DoesNotContain("chat/input_txt", host.Do("wait 6", "show chat/input_txt"));
+		host.Do("Chat_TextHandler.showChat", "set Chat_TextHandler.input_txt halo semua", "Chat_TextHandler.send_btnClick");
 		Assert.Contains(":halo semua", host.Show("chat/chat_content", "halo semua"));
 	}
 
@@ -70,14 +81,14 @@ public class TableTests {
 		host.Show("header", "scene: lobby");
 		host.Do("wait 1", "Lobby.btnPlayNowClick");
 		host.Until("command: qiu.deal", 0, 60);
-		Assert.Equal(3, Count(host.Show("CardHeldContainer", "/cardPirit"), "/cardPirit"));
+		Assert.Equal(3, Count(host.Show("CardHeldContainer", "/Pirit"), "/Pirit\n")); // the cover (Card.cs: its Pirit child)
 		host.Until("command: qiu.deal", host.Output.LastIndexOf("command: qiu.deal") + 10, 20);
 		string held = host.Do("show CardHeldContainer/");
 		var pips = new List<int>();
 		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(held, "CardHeldContainer/(\\d)(\\d)\\n"))
 			pips.Add(int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[2].Value));
 		Assert.Equal(4, pips.Count);
-		Assert.Equal(4, Count(held, "/cardPirit"));
+		Assert.Equal(4, Count(held, "/Pirit\n"));
 		string open = host.Do("GameQiu.openCard 0", "GameQiu.openCard 1", "GameQiu.openCard 2", "GameQiu.openCard 3", "wait 0.5", "show nilai");
 		Assert.Contains("nilai1Trans \"" + (pips[0] + pips[1]) % 10 + "\"", open);
 		Assert.Contains("nilai2Trans \"" + (pips[2] + pips[3]) % 10 + "\"", open);

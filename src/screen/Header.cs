@@ -48,6 +48,9 @@ namespace screen {
 		public Text percentage;
 		
 		protected int lastLevel = -1;
+		// the balances of the last reload, for what the reload that raises the level added
+		protected long lastCoin;
+		protected int lastDiamond;
 		
 		protected bool profilePicSet = false;
 
@@ -130,11 +133,13 @@ namespace screen {
 				point_txt.text = Util.inst.textFormaterWithNumber(currentXP);
 				gem_txt.text = Util.inst.textFormaterWithNumber(diamond);
 				Main.getInst().player.level = level;
-				// A level above the one of the last reload opens the level-up panel.
+				// A level above the one of the last reload opens the level-up panel, with what this reload added.
 				if (lastLevel > 0 && level > lastLevel) {
-					LevelUp.GetComponent<LevelUp_Handler>().Set_LevelUP(level, (int)currentXP, diamond);
+					LevelUp.GetComponent<LevelUp_Handler>().Set_LevelUP(level, (int)(currentXP - lastCoin), diamond - lastDiamond);
 				}
 				lastLevel = level;
+				lastCoin = currentXP;
+				lastDiamond = diamond;
 				
 			}
 			

@@ -1,5 +1,5 @@
-// Stand-in for the Heyzap ads SDK: nothing is shown. A fetched ad is available; showing it tells
-// the display listener it was shown and closed (a rewarded video: watched to the end).
+// Stand-in for the Heyzap ads SDK: nothing is shown, a shown ad is logged. A fetched ad is available;
+// showing it tells the display listener it was shown and closed (a rewarded video: watched to the end).
 namespace Heyzap {
 	public static class HeyzapAds {
 		public const int FLAG_DISABLE_AUTOMATIC_FETCHING = 1;
@@ -50,6 +50,7 @@ namespace Heyzap {
 				return;
 			}
 			available = false;
+			UnityEngine.Debug.Log("Heyzap: " + typeof(T).Name + " shown");
 			foreach (string state in states) {
 				listener(state, "default");
 			}

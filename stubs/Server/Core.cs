@@ -324,8 +324,10 @@ namespace Server {
 			public Action<User, bool, ISFSObject> OnReply;
 		}
 		static Dictionary<string, User> past = new Dictionary<string, User>();
+		// a buddy not seen since the start: its account's name from the data as its nickname
 		internal static Dictionary<string, object> PastBuddyVariables(string name) =>
-			past.TryGetValue(name, out User u) ? u.BuddyVariables : new Dictionary<string, object>();
+			past.TryGetValue(name, out User u) ? u.BuddyVariables
+			: GameData.Find(name) is Account a ? new Dictionary<string, object> { ["$__BV_NICKNAME__"] = a.Name } : new Dictionary<string, object>();
 		internal static void RestoreBuddies(User u) {
 			if (!past.TryGetValue(u.Name, out User p)) return;
 			u.Buddies = p.Buddies;

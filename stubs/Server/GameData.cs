@@ -48,6 +48,7 @@ namespace Server {
 				a.Lose = (int)u["lose"];
 				a.TPoin = (int)u["tpoin"];
 				a.Hof = (int)u["hof"];
+				if (u["bag"] != null) foreach (var kv in u["bag"].AsObject()) a.Bag[int.Parse(kv.Key)] = (int)kv.Value;
 			}
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the game server's Gaple table extension: seats, plain computer players ("npc")
-// on free seats, dealing, turns with a timer, tile checks, passes, the round's result with coins,
+// on free seats, dealing, turns with a timer, tile checks, passes, the round's result with coins (diamonds at a diamond table),
 // xp, wins and quests on the accounts. Messages as listed at the top of src/games/gameGaples/Game.cs.
 using System;
 using System.Collections.Generic;
@@ -38,6 +38,7 @@ namespace Server {
 		}
 
 		protected int Bet => Room.Variables.TryGetValue("bet", out object b) ? Convert.ToInt32(b) : 0;
+		bool Diamonds => Room.ExtensionClass.EndsWith("RoomDiamondExtension"); // a diamond table's bets are diamonds
 		protected int SeatOf(User u) => Array.IndexOf(seat, u);
 		protected IEnumerable<int> Seated => Enumerable.Range(0, SEATS).Where(i => seat[i] != null);
 
@@ -291,7 +292,7 @@ namespace Server {
 			Send("gaple.result", o);
 			Offer(winner, (long)Bet * (inHand.Count - 1));
 			for (int i = 0; i < SEATS; i++) hand[i] = null;
-			Zone.Later(6, Start);
+			Zone.Later(10, Start); // when the result's countdown (Result, from 10) ends
 		}
 
 		// Double-or-nothing for a person who won: two tiles of different pips, the bigger first; whether
@@ -313,7 +314,8 @@ namespace Server {
 		void DoubleTaken(User u) {
 			if (!offers.Remove(u, out var offer)) return;
 			var a = GameZone.Acc(u);
-			a.Credit = Math.Max(0, a.Credit + (offer.win ? offer.amount : -offer.amount));
+			if (Diamonds) a.Diamond = (int)Math.Max(0, a.Diamond + (offer.win ? offer.amount : -offer.amount));
+			else a.Credit = Math.Max(0, a.Credit + (offer.win ? offer.amount : -offer.amount));
 			a.Log("Double or nothing", offer.win ? offer.amount : -offer.amount, offer.win ? "Win" : "Lose");
 			GameZone.Publish(u);
 		}
@@ -323,9 +325,15 @@ namespace Server {
 			short level = a.Level;
 			if (win > 0 && GameZone.Boosted(a, 2)) win += win / 2;
 			if (win < 0 && GameZone.Boosted(a, 3)) win /= 2;
-			a.Credit = Math.Max(0, a.Credit + win);
+			if (Diamonds) a.Diamond = (int)Math.Max(0, a.Diamond + win);
+			else a.Credit = Math.Max(0, a.Credit + win);
 			a.Xp += GameZone.Boosted(a, 1) ? xp + xp / 2 : xp;
 			if (won) a.Win++; else a.Lose++;
+			// a tournament round: its result goes to the current tournament's points, and uses one chance
+			if (Room.ExtensionClass.EndsWith("RoomTournamentExtension")) {
+				a.TPoin += (int)win;
+				a.Ticket = Math.Max(0, a.Ticket - 1);
+			}
 			GameZone.Progress(a, "play");
 			if (won) GameZone.Progress(a, "win");
 			a.Log("Gaple bet " + Bet, win, won ? "Win" : "Lose");
@@ -333,11 +341,12 @@ namespace Server {
 			if (a.Level > level) GameZone.Ticker(Zone.Users, "FenbeVan", a.Name + " reached level " + a.Level);
 		}
 
-		// A shop purchase at the table: paid by the sender, the item goes to the target seat's player.
+		// A shop purchase at the table: paid by the sender; a gift (buy_other) goes to the target seat's player,
+		// the buyer's own purchase (buy_myself) to the sender.
 		void Buy(User u, string cmd, ISFSObject d) {
 			var a = GameZone.Acc(u);
 			int ts = d.GetInt("target_seat") - 1, id = d.GetInt("item_id"), price = d.GetInt("price");
-			User target = ts >= 0 && ts < SEATS ? seat[ts] : null;
+			User target = cmd == "gaple.buy_myself" ? u : ts >= 0 && ts < SEATS ? seat[ts] : null;
 			bool diamond = d.GetInt("code") == 1;
 			if (target == null || price < 0 || (diamond ? a.Diamond < price : a.Credit < price)) return;
 			if (diamond) a.Diamond -= price; else a.Credit -= price;

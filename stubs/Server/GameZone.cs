@@ -71,6 +71,8 @@ namespace Server {
 			a.IsGoogle = google;
 			a.GooglePic = google ? p.GetUtfString("googlePic") : null;
 			user.Properties["acc"] = a;
+			// the lobby opens on the tier of the player's level (wc from level 5), whose group a tier change leaves
+			user.Groups.Add(a.Level >= 5 ? "wc" : "amateur");
 			// a new player's buddy list starts with the data file's players (a returning one gets its own back)
 			foreach (JsonNode b in D["startBuddies"].AsArray()) if ((string)b != a.Id) user.Buddies.Add((string)b);
 			int days = 0, amount = 0;

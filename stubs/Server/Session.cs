@@ -192,8 +192,8 @@ namespace Server {
 			var ok = Wire.Message("login");
 			ok.PutSFSObject("user", Proto.UserData(u, null));
 			ok.PutUtfString("zone", Zone.Name);
-			ok.PutUtfStringArray("groups", Zone.DefaultGroups.ToArray());
-			ok.PutSFSArray("rooms", RoomList(Zone.DefaultGroups));
+			ok.PutUtfStringArray("groups", u.Groups.ToArray());
+			ok.PutSFSArray("rooms", RoomList(u.Groups));
 			ok.PutSFSObject("p", outData);
 			Send(ok);
 		}

@@ -94,8 +94,9 @@ namespace Server {
 				return new JsonObject { ["ranking"] = Rows(all.Where(a => ids.Contains(a.Id)).OrderByDescending(a => a.Win),
 					a => new JsonObject { ["num_win_Gaple"] = a.Win.ToString(), ["fb_user_id"] = a.Id }) };
 			}
-			case "current":
-				return new JsonObject { ["top"] = Rows(all.Where(a => a.TPoin > 0).OrderByDescending(a => a.TPoin).Take(20),
+			case "current": // the running tournament's points (none for another id)
+				bool now = f.TryGetValue("id_tournament", out string t) && t == GameData.D["tournament"]["id"].ToString();
+				return new JsonObject { ["top"] = Rows(all.Where(a => now && a.TPoin != 0).OrderByDescending(a => a.TPoin).Take(20),
 					a => new JsonObject { ["poin"] = a.TPoin.ToString(), ["user_id"] = a.Id, ["name"] = a.Name }) };
 			case "hof":
 				return new JsonObject { ["top"] = Rows(all.Where(a => a.Hof > 0).OrderByDescending(a => a.Hof).Take(20),

@@ -24,6 +24,7 @@ namespace UnityEngine {
 		internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Call> invokes = new List<Call>();
+		static readonly List<(string obj, string method, string arg)> messages = new List<(string, string, string)>();
 		internal static HashSet<KeyCode> keysNow = new HashSet<KeyCode>(), keysNext = new HashSet<KeyCode>();
 		internal static string pendingScene;
 		static readonly List<Object> destroys = new List<Object>();
@@ -34,6 +35,9 @@ namespace UnityEngine {
 		public static IEnumerable<GameObject> Roots => objects.Where(g => g.transform.parent is null).ToList();
 
 		public static void KeyDown(KeyCode key) => keysNext.Add(key);
+
+		// A native plugin's UnitySendMessage: in the next frame, the active object of that name has the method called.
+		internal static void UnitySendMessage(string obj, string method, string arg) => messages.Add((obj, method, arg));
 
 		public static void LoadScene(string name) {
 			foreach (GameObject r in Roots)
@@ -73,6 +77,15 @@ namespace UnityEngine {
 			foreach (Call c in invokes.Where(c => c.due <= Time.time).ToList()) {
 				invokes.Remove(c);
 				if (!c.owner.destroyed) Send(c.owner, c.method, true);
+			}
+			foreach (var (obj, method, arg) in messages.ToList()) {
+				messages.RemoveAt(0);
+				foreach (MonoBehaviour b in GameObject.Find(obj)?.comps.OfType<MonoBehaviour>().ToList() ?? new List<MonoBehaviour>())
+					try {
+						b.GetType().GetMethod(method)?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, new object[] { arg }, null);
+					} catch (Exception e) {
+						Debug.LogException(e);
+					}
 			}
 			foreach (Object d in destroys.ToList()) {
 				destroys.Remove(d);
@@ -318,7 +331,7 @@ namespace UnityEngine {
 							else list.Add(x);
 						}
 						f.SetValue(b, list);
-					} else if (Fillable(ft) && (v == null || !(Object)v) && !Guarded(ft, b.transform)) {
+					} else if (Fillable(ft) && (v == null || !(Object)v) && !Guarded(ft, b.transform) && Count(b.GetType().Name + "." + f.Name) != 0) {
 						f.SetValue(b, Blank(ft, f.Name, b));
 					}
 				}

@@ -178,14 +178,17 @@ namespace UnityEngine {
 
 	public class PolygonCollider2D : Collider2D { }
 
-	// The Android bridge: nothing runs; calls return default values.
+	// The Android bridge: calls return default values; a Java class with a stand-in of its native side
+	// (stubs/ValuePotion) has its calls passed on to it.
 	public class AndroidJavaObject : IDisposable {
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
+		static readonly Dictionary<string, Action<string, object[]>> natives = new() { [ValuePotion.VPUnityBinder.Class] = ValuePotion.VPUnityBinder.Call };
+		readonly string className;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public void Call(string methodName, params object[] args) { if (natives.TryGetValue(className ?? "", out var native)) native(methodName, args); }
 		public T Call<T>(string methodName, params object[] args) => Blank<T>();
 		public void CallStatic(string methodName, params object[] args) { }
 		public T GetStatic<T>(string fieldName) => Blank<T>();
-		static T Blank<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(null) : default;
+		T Blank<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className) : default;
 		public void Dispose() { }
 	}
 

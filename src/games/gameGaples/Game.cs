@@ -94,7 +94,8 @@ namespace games.gameGaples
 
 			// the tile set, each tile made once and known by its code
 			cardHandler.codes = new List<string>();
-			foreach (char c in CODES) {
+			foreach (char c in CODES)
+			{
 				cardHandler.codes.Add(c.ToString());
 			}
 			cardHandler.cardLists = new List<Transform>();
@@ -104,6 +105,12 @@ namespace games.gameGaples
 			seatsRefresh();
 			result.close();
 			doubleBet.closeClick();
+			// the interstitial that play now flagged (Lobby.btnPlayNowClick)
+			if (Main.getInst().isGameInterstitialShow)
+			{
+				Main.getInst().isGameInterstitialShow = false;
+				Main.getInst().adsHandler.ShowInterstitial();
+			}
 
 			Main.getInst().smartFox.AddEventListener(SFSEvent.EXTENSION_RESPONSE, sfOnExtensionResponse);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.PUBLIC_MESSAGE, sfOnPublicMessage);
@@ -129,11 +136,14 @@ namespace games.gameGaples
 			tasks.update();
 
 			// seat pictures as they arrive
-			foreach (Player player in playerHandlers) {
-				if (player.shouldLoadImage()) {
+			foreach (Player player in playerHandlers)
+			{
+				if (player.shouldLoadImage())
+				{
 					StartCoroutine(player.loadPicture());
 				}
-				if (player.fbPicLoaded) {
+				if (player.fbPicLoaded)
+				{
 					seatHandler.updateLoadingImage(player.seatIdx, player.picSprite);
 				}
 			}
@@ -144,16 +154,25 @@ namespace games.gameGaples
 		// plays the idx-th tile of my hand on the first open end it fits
 		public void playCard(int idx)
 		{
+			playCard(idx, -1);
+		}
+
+		// plays it on the chosen end (0 or 1: the tile dropped on that target helper), -1 the first that fits
+		public void playCard(int idx, int end)
+		{
 			Player me = Main.getInst().player;
 			if (!me.myTurn || idx < 0 || idx >= me.cards.Count) return;
 			Card card = me.cards[idx].GetComponent<Card>();
 			if (!card.mouseEnabled) return;
 
 			int side = 0;
-			if (centerCard != null) {
+			if (centerCard != null)
+			{
 				side = -1;
-				for (int i = 0; i < 2 && side == -1; i++) {
-					if (card.getCardPart(targetHelperCards[i].GetComponent<TTargetCard>().value) != null) {
+				for (int i = 0; i < 2 && side == -1; i++)
+				{
+					if ((end < 0 || end == i) && card.getCardPart(targetHelperCards[i].GetComponent<TTargetCard>().value) != null)
+					{
 						side = i;
 					}
 				}
@@ -185,9 +204,11 @@ namespace games.gameGaples
 		// both ends empty: no tile on the table yet
 		public void targetHelperCardInit()
 		{
-			foreach (Transform trans in targetHelperCards) {
+			foreach (Transform trans in targetHelperCards)
+			{
 				TTargetCard helper = trans.GetComponent<TTargetCard>();
-				if (helper == null) {
+				if (helper == null)
+				{
 					helper = trans.gameObject.AddComponent<TTargetCard>();
 				}
 				helper.card = null;
@@ -202,7 +223,8 @@ namespace games.gameGaples
 		public void targetHelperUpdateForFirstCard()
 		{
 			Card center = centerCard.GetComponent<Card>();
-			for (int i = 0; i < 2; i++) {
+			for (int i = 0; i < 2; i++)
+			{
 				TTargetCard helper = targetHelperCards[i].GetComponent<TTargetCard>();
 				helper.card = centerCard;
 				helper.tailOrHead = i == 0 ? Card.HEAD : Card.TAIL;
@@ -215,7 +237,8 @@ namespace games.gameGaples
 		// the end that got a tile moves on to it: the tile's free part is the value to match next
 		public void targetHelperUpdateForNextCard()
 		{
-			for (int i = 0; i < 2; i++) {
+			for (int i = 0; i < 2; i++)
+			{
 				TTargetCard helper = targetHelperCards[i].GetComponent<TTargetCard>();
 				Card end = helper.card.GetComponent<Card>();
 				Card last = end.tailOrHead == Card.CENTER ? end.getLinkedCard(i == 0 ? 1 : 0) : end.getLinkedCard();
@@ -236,9 +259,12 @@ namespace games.gameGaples
 		protected void targetHelperMove(TTargetCard helper, Vector3 from)
 		{
 			int dir = helper.dir;
-			if (dir == Card.BAWAH || dir == Card.ATAS) {
+			if (dir == Card.BAWAH || dir == Card.ATAS)
+			{
 				dir = from.x > DESK_X ? Card.KIRI : Card.KANAN;
-			} else if (Mathf.Abs(from.x + dirStep(dir).x - DESK_X) > DESK_HALF_WIDTH) {
+			}
+			else if (Mathf.Abs(from.x + dirStep(dir).x - DESK_X) > DESK_HALF_WIDTH)
+			{
 				dir = helper.tailOrHead == Card.HEAD ? Card.BAWAH : Card.ATAS;
 			}
 			helper.dir = dir;
@@ -285,8 +311,10 @@ namespace games.gameGaples
 		protected void turnTimeUp()
 		{
 			List<Transform> cards = Main.getInst().player.cards;
-			for (int i = 0; i < cards.Count; i++) {
-				if (!canNotMove && cards[i].GetComponent<Card>().mouseEnabled) {
+			for (int i = 0; i < cards.Count; i++)
+			{
+				if (!canNotMove && cards[i].GetComponent<Card>().mouseEnabled)
+				{
 					playCard(i);
 					return;
 				}
@@ -296,27 +324,46 @@ namespace games.gameGaples
 
 		protected virtual void onCommand(string cmd, ISFSObject data)
 		{
-			if (cmd == "gaple.seats") {
+			if (cmd == "gaple.seats")
+			{
 				seatsUpdate(data.GetSFSArray("seats"));
-			} else if (cmd == "gaple.deal") {
+			}
+			else if (cmd == "gaple.deal")
+			{
 				deal(data.GetUtfString("cards"), data.GetInt("count"));
-			} else if (cmd == "gaple.turn") {
+			}
+			else if (cmd == "gaple.turn")
+			{
 				turn(data.GetInt("seat"), data.GetInt("time"));
-			} else if (cmd == "gaple.play") {
+			}
+			else if (cmd == "gaple.play")
+			{
 				play(data.GetInt("seat"), data.GetUtfString("chain"), data.GetInt("count"));
-			} else if (cmd == "gaple.result") {
+			}
+			else if (cmd == "gaple.result")
+			{
 				roundResult(data);
-			} else if (cmd == "gaple.double") {
+			}
+			else if (cmd == "gaple.double")
+			{
 				doubleBet.cardPrefab = cardHandler.cardPrefab;
 				doubleBet.doubleBetShow(data.GetBool("win"), data.GetUtfString("cards"), cardHandler.cardLists, data.GetInt("bet"));
-			} else if (cmd == "gaple.buy_myself" || cmd == "fenbevan.buy_item") {
+			}
+			else if (cmd == "gaple.buy_myself" || cmd == "fenbevan.buy_item")
+			{
 				seatHandler.shop_tab.GetComponent<ShopHandler>().Shop_Clicked();
-			} else if (cmd == "fenbevan.buy_coin") {
+			}
+			else if (cmd == "fenbevan.buy_coin")
+			{
 				seatHandler.shop_tab.GetComponent<ShopHandler>().Coin_Clicked();
-			} else if (cmd == "gaple.buy_other") {
+			}
+			else if (cmd == "gaple.buy_other")
+			{
 				seatHandler.shop_tab.GetComponent<ShopHandler>().loadingTrans.gameObject.SetActive(false);
 				logGame.addInfo(data.GetUtfString("sender") + " sent a gift to " + data.GetUtfString("target_name"));
-			} else if (cmd == "gaple.get_invitee") {
+			}
+			else if (cmd == "gaple.get_invitee")
+			{
 				// the invite panel (Friends.btnInviteClick) lists who can be invited to this room
 				GetComponent<screen.lobbies.Friends>().invite_respone(data.GetSFSArray("users"));
 			}
@@ -328,17 +375,22 @@ namespace games.gameGaples
 			Player me = Main.getInst().player;
 			me.seatIdx = -1;
 			playerHandlers = new List<Player>();
-			for (int i = 0; i < seats.Size(); i++) {
+			for (int i = 0; i < seats.Size(); i++)
+			{
 				ISFSObject obj = seats.GetSFSObject(i);
 				User user = Main.getInst().currentRoom.GetUserById(obj.GetInt("id"));
 				if (user == null) continue;
 				Player player = user.IsItMe ? me : old.Find(p => p.user.Id == user.Id);
-				if (player == null) {
+				if (player == null)
+				{
 					player = new Player();
 					player.user = user;
-					if (user.ContainsVariable("npc")) {
+					if (user.ContainsVariable("npc"))
+					{
 						StartCoroutine(player.changeAvatarNPC());
-					} else {
+					}
+					else
+					{
 						StartCoroutine(player.loadImageUrl());
 					}
 				}
@@ -347,7 +399,8 @@ namespace games.gameGaples
 				player.seatIdx = obj.GetInt("seat");
 				player.seatNumber = player.seatIdx + 1;
 				player.seat = seatHandler.seats[player.seatIdx];
-				if (user.ContainsVariable("stat")) {
+				if (user.ContainsVariable("stat"))
+				{
 					player.level = user.GetVariable("stat").GetSFSObjectValue().GetShort("level");
 				}
 				playerHandlers.Add(player);
@@ -359,18 +412,22 @@ namespace games.gameGaples
 
 		protected void seatsRefresh()
 		{
-			for (int i = 0; i < seatHandler.seats.Count; i++) {
+			for (int i = 0; i < seatHandler.seats.Count; i++)
+			{
 				Seat seat = seatHandler.seats[i];
 				Player player = playerGetFromSeat(i);
 				seat.occupied = player != null;
 				seat.plus_icon.gameObject.SetActive(player == null);
 				seat.name_txt.text = player != null ? player.name : string.Empty;
 				seat.level_txt.text = player != null ? "Lv " + player.level : string.Empty;
-				if (player == null) {
+				if (player == null)
+				{
 					seatHandler.resetImage(i);
 					cardHandler.resetCardInhand(seat);
 					seat.pass_txt.gameObject.SetActive(false);
-				} else {
+				}
+				else
+				{
 					seatHandler.setImage(false, i, player);
 				}
 			}
@@ -395,10 +452,12 @@ namespace games.gameGaples
 			cardHandler.cardHeldRender(me.cards);
 			cardHandler.cardHeldSetListener(me.cards);
 			cardHandler.cardHeldRemoveListener(me.cards);
-			foreach (Player player in playerHandlers) {
+			foreach (Player player in playerHandlers)
+			{
 				player.cardCount = count;
 				player.seat.pass_txt.gameObject.SetActive(false);
-				if (player != me) {
+				if (player != me)
+				{
 					cardHandler.cardLeftDraw(player.seat, count, player.seatIdx);
 				}
 			}
@@ -416,17 +475,20 @@ namespace games.gameGaples
 			player.seat.pass_txt.gameObject.SetActive(false);
 			me.myTurn = player == me;
 			seatAnimator.startAnim(time, player.seat, me.myTurn ? new StopHandler(turnTimeUp) : null, 0f);
-			if (!me.myTurn) {
+			if (!me.myTurn)
+			{
 				cardHandler.cardHeldRemoveListener(me.cards);
 				return;
 			}
 			// my turn: the tiles that fit are lit; with none the pass goes by itself
 			cardHandler.cardHeldHideOverlay(me.cards);
 			cardHandler.highlightMatched();
-			if (centerCard == null) {
+			if (centerCard == null)
+			{
 				canNotMove = me.cards.Count == 0;
 			}
-			if (canNotMove) {
+			if (canNotMove)
+			{
 				tasks.add(1f, pass);
 			}
 		}
@@ -436,15 +498,25 @@ namespace games.gameGaples
 			Player me = Main.getInst().player;
 			Player player = playerGetFromSeat(seatIdx);
 			turnSeat = seatIdx;
-			// the first tile, or a table not seen yet, is laid out whole
-			cardHandler.cardRefresh(chain, centerCard != null);
+			// the first tile, or a table not seen yet, is laid out whole; a chain equal to the last one is a pass
+			if (chain == lastChain)
+			{
+				otherUserPass();
+			}
+			else
+			{
+				cardHandler.cardRefresh(chain, centerCard != null);
+			}
 
-			if (player != null) {
+			if (player != null)
+			{
 				player.cardCount = count;
-				if (player != me) {
+				if (player != me)
+				{
 					cardHandler.cardLeftDraw(player.seat, count, seatIdx);
 				}
-				if (chain.Length > lastChain.Length) {
+				if (chain.Length > lastChain.Length)
+				{
 					string code = lastChain.Length < 4 || chain[3] != lastChain[3] ? chain.Substring(3, 1) : chain.Substring(chain.Length - 1);
 					logGame.addInfo(player.name + " put " + cardHandler.cardCode2cardName(code));
 					seatHandler.GetComponent<Sound_Engine>().eventPlay("sfx/sfx_taruh_kartu");
@@ -455,14 +527,17 @@ namespace games.gameGaples
 			// my tiles now on the table leave my hand
 			string onTable = chain.Length > 3 ? chain.Substring(3) : string.Empty;
 			bool removed = false;
-			for (int i = me.cards.Count - 1; i >= 0; i--) {
-				if (onTable.Contains(me.cards[i].GetComponent<Card>().code)) {
+			for (int i = me.cards.Count - 1; i >= 0; i--)
+			{
+				if (onTable.Contains(me.cards[i].GetComponent<Card>().code))
+				{
 					Destroy(me.cards[i].gameObject);
 					me.cards.RemoveAt(i);
 					removed = true;
 				}
 			}
-			if (removed) {
+			if (removed)
+			{
 				cardHandler.cardHeldRender(me.cards);
 			}
 		}
@@ -473,7 +548,8 @@ namespace games.gameGaples
 			turnEnd();
 			result.show(data, cardHandler.cardLists, cardHandler.cardPrefab);
 			Player winner = playerGetFromSeat(data.GetInt("winner"));
-			if (winner != null) {
+			if (winner != null)
+			{
 				logGame.addInfo(winner.name + " wins");
 			}
 		}
@@ -491,14 +567,16 @@ namespace games.gameGaples
 		// my coins and diamonds changed (a purchase at the table): the header shows them again
 		protected void sfOnUserVarUpdate(BaseEvent e)
 		{
-			if (((User)e.Params["user"]).IsItMe) {
+			if (((User)e.Params["user"]).IsItMe)
+			{
 				Main.getInst().UserInfoReloaded = true;
 			}
 		}
 
 		protected void sfOnPublicMessage(BaseEvent e)
 		{
-			if ((Room)e.Params["room"] == Main.getInst().currentRoom) {
+			if ((Room)e.Params["room"] == Main.getInst().currentRoom)
+			{
 				chat.sfOnMessage(e);
 			}
 		}

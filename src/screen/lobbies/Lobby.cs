@@ -488,7 +488,8 @@ namespace screen.lobbies
 
             if (TournamentData.active)
             {
-                double timeLeft = TournamentData.timeLeft;
+                // timeLeft (minutes) counted down from timerStart, when the server told it.
+                double timeLeft = TournamentData.timeLeft - Math.Floor((Time.time - TournamentData.timerStart) / 60);
                 if (timeLeft > 0)
                 {
                     // timeLeft is split into three counts. For timeLeft = 1500: minutes = 25,
@@ -686,12 +687,20 @@ namespace screen.lobbies
             state = string.Empty;
 
             // Error code 24, or a group the room manager already holds, is treated as already
-            // subscribed, and the flow goes on to the lobby join.
+            // subscribed, and the flow goes on as after a subscription: a bet click joins a table,
+            // anything else the lobby.
             if (Main.getInst().smartFox.RoomManager.ContainsGroup(Main.getInst().gameType.groupId)
                 || (short)(evt.Params["errorCode"]) == 24)
             {
                 Util.getInst().Log("already subscribed to group");
-                sfLobbyJoin();
+                if (click_JoinRoom == true)
+                {
+                    on_Room_Clicked();
+                }
+                else
+                {
+                    sfLobbyJoin();
+                }
             }
             else
             {
@@ -837,9 +846,6 @@ namespace screen.lobbies
 					chatAll_Page.GetComponent<Chat_All>().Update_Text();
 				}
 				
-			}else if(cmd == "gaple.get_invitee")
-			{
-				GetComponent<Friends>().invite_respone(dataObj.GetSFSArray("users"));
 			}else if(cmd == "fenbevan.claim_q")
 			{
 				loadingTrans.gameObject.SetActive(false);
@@ -1453,6 +1459,10 @@ namespace screen.lobbies
 				bet = RoomGroup.betAmateur [0];
 			} else if (Main.getInst ().gameType == GameType.GAPLEPROFESSIONAL) {
 				bet = RoomGroup.betProfessional [0];
+			} else if (Main.getInst ().gameType == GameType.QIUQIU) {
+				bet = Main.getInst ().qqBetLists [0];
+			} else if (Main.getInst ().gameType == GameType.CEMEK) {
+				bet = Main.getInst ().cmxBetLists [0];
 			} else{
 				bet = RoomGroup.betWorldClass [0];
 			}
@@ -1624,6 +1634,10 @@ namespace screen.lobbies
 			// replaced.
 			Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 			Main.getInst().gameType = GameType.GAPLEAMATEUR;
+			// A tier change joins the tier's lobby, never a table, even when a request that set
+			// click_JoinRoom got no join; it also ends a tournament choice. Pro and WC do the same.
+			click_JoinRoom = false;
+			TournamentData.selected = false;
 			tableHandler.reset ();
 			sfSubscribeRoomGroup ();
 		}
@@ -1637,6 +1651,8 @@ namespace screen.lobbies
 				loadingTrans.gameObject.SetActive (true);
 					Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 				Main.getInst().gameType = GameType.GAPLEPROFESSIONAL;
+				click_JoinRoom = false;
+				TournamentData.selected = false;
 				tableHandler.reset();
 				
 				sfSubscribeRoomGroup();
@@ -1656,6 +1672,8 @@ namespace screen.lobbies
 					loadingTrans.gameObject.SetActive (true);
 						Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 					Main.getInst().gameType = GameType.GAPLEWORLDCLASS;
+					click_JoinRoom = false;
+					TournamentData.selected = false;
 					tableHandler.reset();
 					
 					sfSubscribeRoomGroup();
@@ -2191,6 +2209,7 @@ namespace screen.lobbies
             Main.getInst().smartFox.Send(new SubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 
             click_JoinRoom = true;
+            TournamentData.selected = false;
 
 		}
 
