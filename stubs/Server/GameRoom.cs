@@ -38,7 +38,6 @@ namespace Server {
 		}
 
 		protected int Bet => Room.Variables.TryGetValue("bet", out object b) ? Convert.ToInt32(b) : 0;
-		bool Diamonds => Room.ExtensionClass.EndsWith("RoomDiamondExtension"); // a diamond table's bets are diamonds
 		protected int SeatOf(User u) => Array.IndexOf(seat, u);
 		protected IEnumerable<int> Seated => Enumerable.Range(0, SEATS).Where(i => seat[i] != null);
 
@@ -314,10 +313,15 @@ namespace Server {
 		void DoubleTaken(User u) {
 			if (!offers.Remove(u, out var offer)) return;
 			var a = GameZone.Acc(u);
-			if (Diamonds) a.Diamond = (int)Math.Max(0, a.Diamond + (offer.win ? offer.amount : -offer.amount));
-			else a.Credit = Math.Max(0, a.Credit + (offer.win ? offer.amount : -offer.amount));
+			Pay(a, offer.win ? offer.amount : -offer.amount);
 			a.Log("Double or nothing", offer.win ? offer.amount : -offer.amount, offer.win ? "Win" : "Lose");
 			GameZone.Publish(u);
+		}
+
+		// a table's win or loss in its bets' money: diamonds at a diamond table, coins elsewhere
+		void Pay(Account a, long amount) {
+			if (Room.ExtensionClass.EndsWith("RoomDiamondExtension")) a.Diamond = (int)Math.Max(0, a.Diamond + amount);
+			else a.Credit = Math.Max(0, a.Credit + amount);
 		}
 
 		protected void Settle(User u, bool won, long win, int xp) {
@@ -325,8 +329,7 @@ namespace Server {
 			short level = a.Level;
 			if (win > 0 && GameZone.Boosted(a, 2)) win += win / 2;
 			if (win < 0 && GameZone.Boosted(a, 3)) win /= 2;
-			if (Diamonds) a.Diamond = (int)Math.Max(0, a.Diamond + win);
-			else a.Credit = Math.Max(0, a.Credit + win);
+			Pay(a, win);
 			a.Xp += GameZone.Boosted(a, 1) ? xp + xp / 2 : xp;
 			if (won) a.Win++; else a.Lose++;
 			// a tournament round: its result goes to the current tournament's points, and uses one chance

@@ -29,7 +29,7 @@ namespace UnityEngine {
 		internal static string pendingScene;
 		static readonly List<Object> destroys = new List<Object>();
 		internal static List<MonoBehaviour> building;
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		public static IEnumerable<GameObject> Roots => objects.Where(g => g.transform.parent is null).ToList();
@@ -81,11 +81,7 @@ namespace UnityEngine {
 			foreach (var (obj, method, arg) in messages.ToList()) {
 				messages.RemoveAt(0);
 				foreach (MonoBehaviour b in GameObject.Find(obj)?.comps.OfType<MonoBehaviour>().ToList() ?? new List<MonoBehaviour>())
-					try {
-						b.GetType().GetMethod(method)?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, new object[] { arg }, null);
-					} catch (Exception e) {
-						Debug.LogException(e);
-					}
+					Send(b, method, false, arg);
 			}
 			foreach (Object d in destroys.ToList()) {
 				destroys.Remove(d);
@@ -101,24 +97,24 @@ namespace UnityEngine {
 
 		static bool Live(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
-		static void Send(MonoBehaviour b, string name, bool mustExist = false) {
-			MethodInfo m = Method(b.GetType(), name);
+		static void Send(MonoBehaviour b, string name, bool mustExist = false, params object[] args) {
+			MethodInfo m = Method(b.GetType(), name, args.Length);
 			if (m == null) {
 				if (mustExist) Debug.LogError($"Trying to Invoke method: {b.GetType().Name}.{name} couldn't be called.");
 				return;
 			}
 			try {
-				m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
+				m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null);
 			} catch (Exception e) {
 				Debug.LogException(e);
 			}
 		}
 
-		static MethodInfo Method(Type type, string name) {
-			if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
+		static MethodInfo Method(Type type, string name, int count) {
+			if (methods.TryGetValue((type, name, count), out MethodInfo m)) return m;
 			for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				m = t.GetMethods(Declared).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 0);
-			return methods[(type, name)] = m;
+				m = t.GetMethods(Declared).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == count);
+			return methods[(type, name, count)] = m;
 		}
 
 		internal static void Wake(MonoBehaviour b) {
