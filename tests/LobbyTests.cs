@@ -43,7 +43,8 @@ public class LobbyTests {
 		Assert.DoesNotContain("Diamonds", o);
 	}
 
-	// J8: a bet button subscribes its tier, makes a table with that bet and loads the game.
+	// J8: a bet button subscribes its tier, makes a table with that bet and loads the game; back in
+	// the lobby the tier's group is held again, so a tier change gives it up with no failure dialog.
 	[Fact]
 	public void BetButtonJoinsATable() {
 		using var h = HostSession.InLobby("6403");
@@ -52,6 +53,13 @@ public class LobbyTests {
 		h.Until("Subscribed to room group pro");
 		h.Until("bet = 100000");
 		h.Show("Game", "scene: games");
+		h.Do("Game.btnBackClick");
+		h.Show("header", "scene: lobby");
+		int from = h.Output.Length;
+		h.Do("Lobby.Amateur_btnClicked");
+		h.Until("unsubscribed from group, id: pro", from);
+		h.Until("User Joined Room, name: LobbyGapleAmateur", from);
+		Assert.DoesNotContain("message_txt", h.Do("wait 0.3", "show " + Msg));
 	}
 
 	// J9: play now makes (or joins) a table and loads the game (the join was taken for a lobby join).

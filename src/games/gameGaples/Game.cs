@@ -196,6 +196,11 @@ namespace games.gameGaples
 		public void btnBackClick()
 		{
 			Main.getInst().smartFox.Send(new LeaveRoomRequest(Main.getInst().currentRoom));
+			// the lobby holds its type's group: take back the one Lobby.gameShow gave up for a gaple table
+			if (!(this is games.gameQius.GameQiu))
+			{
+				Main.getInst().smartFox.Send(new SubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
+			}
 			Application.LoadLevel("lobby");
 		}
 
