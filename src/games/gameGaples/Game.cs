@@ -196,10 +196,11 @@ namespace games.gameGaples
 		public void btnBackClick()
 		{
 			Main.getInst().smartFox.Send(new LeaveRoomRequest(Main.getInst().currentRoom));
-			// the lobby holds its type's group: take back the one Lobby.gameShow gave up for a gaple table
-			if (!(this is games.gameQius.GameQiu))
+			// the lobby holds its type's group: take back the one Lobby.gameShow gave up for the gaple types
+			config.GameType type = Main.getInst().gameType;
+			if (type == config.GameType.GAPLEAMATEUR || type == config.GameType.GAPLEPROFESSIONAL || type == config.GameType.GAPLEWORLDCLASS || type == config.GameType.TR_GAPLE)
 			{
-				Main.getInst().smartFox.Send(new SubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
+				Main.getInst().smartFox.Send(new SubscribeRoomGroupRequest(type.groupId));
 			}
 			Application.LoadLevel("lobby");
 		}
