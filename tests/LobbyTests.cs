@@ -110,7 +110,8 @@ public class LobbyTests {
 	}
 
 	// J12, J28: the ticket confirmation, then too few tickets; Gita (103003 in data.json) has a ticket: the
-	// tournament room, where a round's result goes to her points in the current tournament's ranking.
+	// tournament room, where a round's result goes to her points in the current tournament's ranking; with a
+	// chance left, the next click reaches a tournament table again, and a tier change after it shows no dialog.
 	[Fact]
 	public void TournamentNeedsATicketThenARoundScoresPoints() {
 		using var h = HostSession.InLobby("6406");
@@ -132,6 +133,17 @@ public class LobbyTests {
 		g.Show("header", "scene: lobby");
 		g.Do("Lobby.btnRankClick", "wait 0.5", "Ranking.initTournament");
 		Assert.Contains("name_txt \"Gita\"", g.Show("ranking/scroll", "poin_txt \"" + won + "\""));
+		// a chance left: the next click makes or joins a tournament table again; a tier change then shows no dialog
+		g.Do("Ranking.close");
+		int from = g.Output.Length;
+		g.Do("Lobby.btnTournamentClick false");
+		g.Until("RoomTournamentExtension", from);
+		g.Do("Game.btnBackClick");
+		g.Show("header", "scene: lobby");
+		from = g.Output.Length;
+		g.Do("Lobby.Amateur_btnClicked");
+		g.Until("User Joined Room, name: LobbyGapleAmateur", from);
+		Assert.DoesNotContain("message_txt", g.Do("wait 0.3", "show " + Msg));
 	}
 
 	// J14: Escape (after closing an open invitation panel) asks to quit; a login elsewhere drops

@@ -196,9 +196,10 @@ namespace games.gameGaples
 		public void btnBackClick()
 		{
 			Main.getInst().smartFox.Send(new LeaveRoomRequest(Main.getInst().currentRoom));
-			// the lobby holds its type's group: take back the one Lobby.gameShow gave up for the gaple types
+			// the lobby holds its tier's group: take back the one Lobby.gameShow gave up for the three gaple tiers;
+			// the tournament group stays given up, as the lobby enters a tournament by subscribing it afresh
 			config.GameType type = Main.getInst().gameType;
-			if (type == config.GameType.GAPLEAMATEUR || type == config.GameType.GAPLEPROFESSIONAL || type == config.GameType.GAPLEWORLDCLASS || type == config.GameType.TR_GAPLE)
+			if (type == config.GameType.GAPLEAMATEUR || type == config.GameType.GAPLEPROFESSIONAL || type == config.GameType.GAPLEWORLDCLASS)
 			{
 				Main.getInst().smartFox.Send(new SubscribeRoomGroupRequest(type.groupId));
 			}

@@ -627,9 +627,13 @@ namespace screen.lobbies
         {
             Util.getInst().Log("error unsubscribe from group, code: " + evt.Params["errorCode"] + "/msg: " + evt.Params["errorMessage"]);
 
-            Util.inst.showDialog(2, dialog, "Operation Failed, please try again", 
-                null, 
-                null);
+            // Error code 25, a group not subscribed, is already given up: no dialog
+            if ((short)(evt.Params["errorCode"]) != 25)
+            {
+                Util.inst.showDialog(2, dialog, "Operation Failed, please try again", 
+                    null, 
+                    null);
+            }
 
             state = string.Empty;
         }
