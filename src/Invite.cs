@@ -217,7 +217,7 @@ public class Invite : MonoBehaviour {
 	
 	public void RequestCallBack(FBResult result){
 		
-		if(result.Text.Contains("cancelled"))
+		if(result.Error != null || result.Text.Contains("cancelled"))
 		{
 			Util.getInst().Log("cancelled!!!");
 			Util.inst.showDialog (2, dialog, "Invitation Cancelled", null, null);
@@ -255,6 +255,11 @@ public class Invite : MonoBehaviour {
 	
 	//Show it to Page
 	public void onFBInvite(FBResult result){
+		if(result.Error != null)
+		{
+			loading_Trans.gameObject.SetActive (false);
+			return;
+		}
 		JsonData obj = JsonMapper.ToObject (result.Text);
 		
 		while (content_scroll.childCount > 0) {

@@ -67,6 +67,28 @@ public class SocialTests {
 		h.Show("content_scroll", "friend_Name_txt \"51032\"");
 	}
 
+	// J25, J27: a Google login linked to Facebook, whose Facebook sign-in fails on the next start: the invite
+	// panel's list request fails and its loading closes; a send that fails pays nothing and says so.
+	[Fact]
+	public void InviteWhenFacebookFails() {
+		string signin = HostSession.Accounts("5107"), data;
+		using (var h = new HostSession("Loading", signin)) {
+			h.Show("Login_Page", "Login_Page");
+			h.Do("Loading_screen.Login_Google");
+			h.Show("header", "scene: lobby", 60);
+			h.Do("Lobby.FB_LoginIntegrate");
+			h.Show("dialogTrans", "You're Loged In on Facebook as : Budi");
+			data = h.Data;
+		}
+		using var again = new HostSession("Loading", signin.Replace("{\"facebook\":{\"ok\":true", "{\"facebook\":{\"ok\":false"), data);
+		again.Show("Login_Page", "Login_Page");
+		again.Do("Loading_screen.Login_Google");
+		again.Show("dialogTrans", "Login Facebook Failed", 60);
+		Assert.DoesNotContain("loading_Trans", again.Do("Dialog.btnOkClick", "wait 0.5", "show loading_Trans"));
+		again.Do("Invite.Send_BtnClicked");
+		again.Show("dialogTrans", "Invitation Cancelled");
+	}
+
 	// J27, J30, J31, J32: a video pays its coins; the ticker's welcome on the chat page; Facebook linked
 	// to a Google login; music and sound kept in the settings file; help page; log out (confirmed) forgets the link.
 	[Fact]
