@@ -119,6 +119,20 @@ public class ProfileTests {
 		m.settings = new Settings();
 	}
 
+	// Badge_Page.cs:137: the badge page opens on the page holding the owned badge (seven a page, ids from 1):
+	// level 7 on the first, the top level 49 on the last (page 7 does not exist).
+	[Theory]
+	[InlineData(7, 1)]
+	[InlineData(49, 43)]
+	public void BadgePageOpensOnOwnedBadge(int badge, int first) {
+		Data();
+		Main.getInst().BitmapBadge = new List<Sprite>(new Sprite[7]);
+		Main.getInst().cardCode = new List<Sprite>(new Sprite[49]);
+		var page = Add<Badge_Page>();
+		page.init_user(Me(1, badge));
+		Assert.Equal(first, page.badge_cont.GetChild(0).GetComponent<Badge>()._idBadge);
+	}
+
 	// Quest_Page.cs:38 (>) vs Lobby.cs:2543 (==): a quest is claimable once its progress reaches the amount,
 	// as the server pays it (progress >= amount).
 	[Theory]

@@ -67,6 +67,19 @@ public class SocialTests {
 		h.Show("content_scroll", "friend_Name_txt \"51032\"");
 	}
 
+	// J25: sixty friends chosen, not the first listed: every one is invited (two requests of up to 50).
+	[Fact]
+	public void InviteSendsEveryChosenFriend() {
+		string many = string.Join(",", Enumerable.Range(10, 61).Select(n => "{\"id\":\"5108" + n + "\",\"name\":\"Dewi\"}"));
+		using var h = new HostSession("Loading", HostSession.Accounts("5108").Replace("{\"id\":\"51083\",\"name\":\"Dewi\"}", many));
+		h.LoginToLobby();
+		h.Show("content_scroll", "friend_Name_txt \"Dewi\"");
+		int from = h.Output.Length;
+		h.Do("Invite.ClickButton_SelectAll", "Friend_Item.Invite_Btn_Click", "Invite.Send_BtnClicked");
+		h.Show("dialogTrans", "You got 50000 coins!");
+		Assert.Equal(60, Regex.Matches(h.Output.Substring(from), "name to invite ===").Count);
+	}
+
 	// J25, J27: a Google login linked to Facebook, whose Facebook sign-in fails on the next start: the invite
 	// panel's list request fails and its loading closes; a send that fails pays nothing and says so.
 	[Fact]
