@@ -97,6 +97,11 @@ public class Friend_Item : MonoBehaviour {
 		{
 			www = new WWW(Util.inst.urlFacebookGraph+name +"/picture?redirect=false&type=large");
 			yield return www;
+			// a failed graph request (no network, an error status) sets no picture
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				yield break;
+			}
 			obj=  JsonMapper.ToObject(www.text);
 			// The graph reply with redirect=false is JSON whose data.url holds the picture
 			// address.
@@ -122,6 +127,10 @@ public class Friend_Item : MonoBehaviour {
                 www = new WWW(Util.inst.urlFacebookGraph + user.Name + "/picture?redirect=false&type=large");
             }
             yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                yield break;
+            }
             obj = JsonMapper.ToObject(www.text);
             fbPicUrl = (string)obj["data"]["url"];
         }
@@ -135,6 +144,10 @@ public class Friend_Item : MonoBehaviour {
         // Requires the stored access token; the name field of the reply replaces the label.
         www = new WWW(Util.inst.urlFacebookGraph + name +"/?access_token="+Main.getInst().fbAccessToken);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            yield break;
+        }
         obj = JsonMapper.ToObject(www.text);
         fbName = (string)obj["name"];
         friend_Name_txt.text = fbName;
@@ -144,8 +157,10 @@ public class Friend_Item : MonoBehaviour {
     {
         WWW www = new WWW(fbPicUrl);
         yield return www;
-        // Pivot at the bottom-left corner.
-        friend_pic.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        // Each texture read makes a new texture, so it is read once; pivot at the bottom-left corner.
+        Texture2D texture = www.texture;
+        www.Dispose();
+        friend_pic.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
     }
 	
     public void Set_Invite_Btn(bool click)

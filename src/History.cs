@@ -34,11 +34,15 @@ public class History : MonoBehaviour {
 	public IEnumerator ProcessRequest(WWW www){
 		Util.getInst().Log ("process history");
 		yield return www;
+		// a failed request (no network, an error status) lists nothing
+		if (!string.IsNullOrEmpty (www.error)) {
+			yield break;
+		}
 		
 		JsonData jsonvale = JsonMapper.ToObject (www.text);
 		Util.getInst().Log("jsonvale = " + www.text);
 		Util.getInst().Log("code = " + 1);
-		if (jsonvale["history"] != null) {
+		if (jsonvale.ContainsKey ("history")) {
 			Util.getInst().Log("history");
 			for (int i=0; i<jsonvale["history"].Count; i++) {
 				Util.getInst().Log("si = " + i);

@@ -25,8 +25,15 @@ public class ItemSales  {
 	{
 		WWW www = new WWW(Util.inst.urlItemSales);
 		yield return www;
+		// the request is released once read; a failed one (no network, an error status) brings no sales
+		string text = string.IsNullOrEmpty(www.error) ? www.text : null;
+		www.Dispose();
+		if (text == null)
+		{
+			yield break;
+		}
 
-		JsonData sak = LitJson.JsonMapper.ToObject(www.text);
+		JsonData sak = LitJson.JsonMapper.ToObject(text);
 		for (int i = 0; i < sak["detail"].Count; i++)
 		{
 			string item_id = string.Empty + sak["detail"][i]["id_item"];
