@@ -199,9 +199,11 @@ public class Player
         WWW www = new WWW(fbPicUrl);
         yield return www;
         Util.getInst().Log("loadPicture: loaded: " + Time.time);
-        Util.getInst().Log("loadPicture: www texture: " + ((Texture2D)www.texture) + "/w-h : " + ((Texture2D)www.texture).width + "-" + ((Texture2D)www.texture).height);
+        // Each texture read makes a new texture, so it is read once.
+        Texture2D texture = www.texture;
+        Util.getInst().Log("loadPicture: www texture: " + texture + "/w-h : " + texture.width + "-" + texture.height);
         // The pivot (0, 0) puts the sprite's origin at its bottom-left corner.
-        picSprite = Sprite.Create((Texture2D)www.texture, new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0, 0));
+        picSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
         fbPicLoaded = true;
     }
 
@@ -238,7 +240,8 @@ public class Player
             WWW www = new WWW(Util.inst.urlNPCImage + string.Empty + urlPic);
             yield return www;
             Util.getInst().Log("www texture" + www.text);
-            picSprite = Sprite.Create((Texture2D)www.texture, new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0, 0));
+            Texture2D texture = www.texture;
+            picSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
             fbPicLoaded = true;
         }
     }

@@ -99,18 +99,20 @@ public class PopupLastRank : MonoBehaviour {
 	public IEnumerator loadPicture(string fbPicUrl, int id){
 		WWW www = new WWW (fbPicUrl);
 		yield return www;
+		// each texture read makes a new texture, so it is read once
+		Texture2D texture = www.texture;
 
 		if(id==1){
-			rank1_photo.sprite = Sprite.Create(www.texture,  
-				new Rect(0, 0, www.texture.width, www.texture.height),  
+			rank1_photo.sprite = Sprite.Create(texture,  
+				new Rect(0, 0, texture.width, texture.height),  
 				new Vector2(0,0));
 		}else if(id==2){
-			rank2_photo.sprite = Sprite.Create(www.texture,  
-				new Rect(0, 0, www.texture.width, www.texture.height),  
+			rank2_photo.sprite = Sprite.Create(texture,  
+				new Rect(0, 0, texture.width, texture.height),  
 				new Vector2(0,0));
 		}else if(id==3){
-			rank3_photo.sprite = Sprite.Create(www.texture,  
-				new Rect(0, 0, www.texture.width, www.texture.height),  
+			rank3_photo.sprite = Sprite.Create(texture,  
+				new Rect(0, 0, texture.width, texture.height),  
 				new Vector2(0,0));
 		}
 	}
