@@ -110,7 +110,7 @@ public class BuddyLists : MonoBehaviour {
 		bool bud_exist = false;
 		for (int i = 0; i < Main.getInst ().myBuddyList.Count; i++) {
 			Buddy buddy_temp = Main.getInst ().myBuddyList[i];
-			if (buddy_temp == null || buddy_temp.NickName == null) {
+			if (buddy_temp == null || buddy_temp.Name == null) {
 				continue;
 			}
 			if (buddy_temp.Name == buddy.Name) {
@@ -121,7 +121,7 @@ public class BuddyLists : MonoBehaviour {
 
 		for (int i = 0; i < Main.getInst().smartFox.BuddyManager.BuddyList.Count; i++) {
 			Buddy buddy_temp = Main.getInst().smartFox.BuddyManager.BuddyList[i];
-			if (buddy_temp == null || buddy_temp.NickName == null) {
+			if (buddy_temp == null || buddy_temp.Name == null) {
 				continue;
 			}
 			if (buddy_temp.Name == buddy.Name) {

@@ -143,13 +143,13 @@ public class Gactha_Page : MonoBehaviour
                         
                         startSlowing = true;
                     }
-                    // The click sound is queued only while the first SFX source is idle; the loop
-                    // stops at the first source already playing.
+                    // The click sound is queued once, only while the first SFX source is idle.
                     foreach(AudioSource a in Main.getInst().SFX_event)
                     {
                         if(a.isPlaying)
                             break;
                         this.Audio_Engine.eventPlay("sfx/sfx_click");
+                        break;
                     }
                     
                     isIndicating = true;

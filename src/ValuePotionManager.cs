@@ -335,7 +335,7 @@ public class ValuePotionManager : MonoBehaviour
     public static void ShowNotification(int id, string title, string message, bool isPopup, double afterSeconds)
     {
         Util.getInst().Log("VP - ShowNotification: " + id + ", " + title + ", " + message + ", " + isPopup);
-        vpbinder.Call("showNotification", id, title, message, isPopup);
+        vpbinder.Call("showNotification", id, title, message, isPopup, afterSeconds);
     }
     
     public static void SetNotificationLights(int argb, int onMs, int offMs)
@@ -454,8 +454,8 @@ public class ValuePotionManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Only keys are escaped here. Each double is written by string concatenation in the current
-    /// culture's number format, so {"gold":1.5} gives "gold=1.5".
+    /// Only keys are escaped here. Each double is written with a point as decimal separator, whatever
+    /// the device's culture, so {"gold":1.5} gives "gold=1.5".
     /// </summary>
     public static string SerializeDictionary(Dictionary<string, double> dictionary)
     {
@@ -466,11 +466,11 @@ public class ValuePotionManager : MonoBehaviour
             {
                 if(string_dict.Length == 0) 
                 {
-                    string_dict += WWW.EscapeURL(keyVal.Key) + "=" + keyVal.Value;
+                    string_dict += WWW.EscapeURL(keyVal.Key) + "=" + keyVal.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    string_dict += ("&" + WWW.EscapeURL(keyVal.Key) + "=" + keyVal.Value);
+                    string_dict += ("&" + WWW.EscapeURL(keyVal.Key) + "=" + keyVal.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
         }
