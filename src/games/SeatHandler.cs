@@ -322,11 +322,14 @@ namespace games
             if (player != null)
             {
                 /*ini buat set ikon BOOSTER*/
+                tempHead.transform.GetComponent<Seat>().xp_up.gameObject.SetActive(false);
+                tempHead.transform.GetComponent<Seat>().coin_up.gameObject.SetActive(false);
+                tempHead.transform.GetComponent<Seat>().coin_down.gameObject.SetActive(false);
                 User user = player.user;
                 if (user != null)
                 {
-                    // If the stat variable or the booster key is missing, the icons keep whatever
-                    // they showed before.
+                    // If the stat variable or the booster key is missing, the icons stay cleared
+                    // from above.
                     if (user.ContainsVariable(config.UserVar.STAT))
                     {
                         ISFSObject boosterObject = user.GetVariable(config.UserVar.STAT).GetSFSObjectValue();
