@@ -288,6 +288,10 @@ namespace games.gameGaples
                     cardRefreshNormal(data);
                 }
 
+                // cardPut places copies of its own: the end tiles made above for the comparison go,
+                // whichever branch ran.
+                Destroy(head.gameObject);
+                Destroy(tail.gameObject);
                 return;
             }
         }
@@ -320,6 +324,7 @@ namespace games.gameGaples
             cardPut(true, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
 
             Util.getInst().Log("card refresh normal: put first card finished, first card: " + card.name);
+            Destroy(card.gameObject);
 
             dir = data.Substring(3);
             // Splits the chain around the first tile. If the id is missing, IndexOf returns -1:
