@@ -88,12 +88,14 @@ public class SignInTests {
 		host.Until(result);
 	}
 
-	// J4: sign-in refused by Facebook or Google: the dialog, remember-me off, OK shows the login page.
+	// J4: sign-in refused by Facebook or Google, or the Facebook profile request failing (a network
+	// error): the dialog, remember-me off, OK shows the login page.
 	[Theory]
-	[InlineData("Loading_screen.Login_FB", "Login Facebook Failed")]
-	[InlineData("Loading_screen.Login_Google", "Login Google Failed")]
-	public void RefusedSignInShowsDialogAndLoginPageAgain(string login, string message) {
-		using var host = new HostSession("Loading", HostSession.Accounts("5004", ok: false));
+	[InlineData("Loading_screen.Login_FB", "Login Facebook Failed", "\"ok\":false")]
+	[InlineData("Loading_screen.Login_Google", "Login Google Failed", "\"ok\":false")]
+	[InlineData("Loading_screen.Login_FB", "Login Facebook Failed", "\"graphError\":\"Network error\"")]
+	public void RefusedSignInShowsDialogAndLoginPageAgain(string login, string message, string account) {
+		using var host = new HostSession("Loading", HostSession.Accounts("5004").Replace("\"ok\":true", account));
 		host.Show("Login_Page", "Login_Page");
 		host.Do("set Loading_screen.rememberMe true", login);
 		host.Show("dialogTrans", message);
@@ -143,6 +145,15 @@ public class SignInTests {
 		Assert.DoesNotContain("\ndailyBonusTrans", host.Do("MainMenu.CloseDailyBonus", "show dailyBonusTrans"));
 		host.Do("MainMenu.btncmxClick");
 		host.Show("Lobby", "scene: lobby");
+	}
+
+	// J5: the profile request failing (a network error) on the main menu: the loading overlay closes
+	// and the dialog says so.
+	[Fact]
+	public void MainMenuFailedProfileShowsDialog() {
+		using var host = new HostSession("main_menu", HostSession.Accounts("5007").Replace("\"ok\":true", "\"graphError\":\"Network error\""));
+		host.Show("dialogTrans", "Login failed , Network error");
+		Assert.DoesNotContain("\nMainMenu/loadingTrans", host.Do("show loadingTrans"));
 	}
 
 	// J5: each main-menu button chooses its game type for the lobby.

@@ -167,11 +167,12 @@ namespace screen {
 
 		/// <summary>
 		/// This is the entry point after the version check and on every retry. The extension
-		/// listener is added each time, so repeated retries can leave more than one handler
-		/// registered. All of them are dropped in OnDestroy.
+		/// listener of an earlier pass is removed before it is added again, so one handler stays
+		/// registered; it is dropped in OnDestroy.
 		/// </summary>
 		void InternetConnect_login(){
 			Main.getInst().Game_State = 0;
+			Main.getInst().smartFox.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, sfOnExtensionResponse);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.EXTENSION_RESPONSE, sfOnExtensionResponse);
 			// With no saved login, or with "remember me" off, the login page is shown. Automatic
 			// sign-in happens only for a remembered "facebook" or "google" login; any other saved
@@ -238,6 +239,7 @@ namespace screen {
 		void OnDestroy(){
 			Util.getInst().Log("Loading destroyed");
 			Main.getInst().smartFox.RemoveAllEventListeners();
+			ValuePotionManager.OnFailToCacheInterstitial -= OnFailToCacheInterstitialHandler;
 		}
 		
 
@@ -451,7 +453,9 @@ namespace screen {
 				}
 			}
 
-			// Add event listeners
+			// Add event listeners (those of an earlier attempt are removed first, so each fires once)
+			Main.getInst().smartFox.RemoveEventListener(SFSEvent.CONNECTION,	OnConnection);
+			Main.getInst().smartFox.RemoveEventListener(SFSEvent.CONNECTION_LOST,	OnConnectionLost);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.CONNECTION,	 	OnConnection);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.CONNECTION_LOST,  OnConnectionLost);
 			
@@ -483,6 +487,8 @@ namespace screen {
 				Main.getInst().googleUserEmail = PlayGamesPlatform.Instance.GetUserEmail();
 			}
 			
+			Main.getInst().smartFox.RemoveEventListener(SFSEvent.LOGIN, 		sfOnLogin);
+			Main.getInst().smartFox.RemoveEventListener(SFSEvent.LOGIN_ERROR, 	sfOnLoginError);
 			Main.getInst().smartFox.AddEventListener(SFSEvent.LOGIN, 		sfOnLogin);
 		   	Main.getInst().smartFox.AddEventListener(SFSEvent.LOGIN_ERROR, 		sfOnLoginError);
 
@@ -515,6 +521,11 @@ namespace screen {
 		/// profile has been stored.
 		/// </summary>
 		private void onFbAPIMe(FBResult result){
+			if(result.Error != null){
+				Main.getInst().settings.isRemember = false;
+				Util.inst.showDialog((int)Dialog.DialogID.ASK_ONE, dialog, "Login Facebook Failed", new DelOk(InternetConnect_login), null);
+				return;
+			}
 			JsonData datas = JsonMapper.ToObject(result.Text);
 			Util.getInst().Log("fb api on me result");
 			Util.getInst().Log("text result: " + result.Text);

@@ -225,6 +225,11 @@ namespace screen {
 			Main.getInst().smartFox.Send(new LoginRequest(Main.getInst().fbUserId, string.Empty, "GoGaple", loginParam));
 		}
 		private void onFbAPIMe(FBResult result){
+			if(result.Error != null){
+				loadingTrans.gameObject.SetActive(false);
+				showDialog("Login failed , " + result.Error);
+				return;
+			}
 			JsonData data = JsonMapper.ToObject((string)result.Text);
         
 			Util.getInst().Log("fb api on me result");

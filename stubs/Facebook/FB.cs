@@ -87,6 +87,10 @@ public static class FB {
 		if (!IsLoggedIn) {
 			return Failure("An active access token must be used to query information about the current user.");
 		}
+		// "graphError" in the account: every Graph query fails with it (as on a network error)
+		if (SignInSettings.Text(account, "graphError") != string.Empty) {
+			return Failure(SignInSettings.Text(account, "graphError"));
+		}
 		string path = query;
 		Dictionary<string, string> args = new Dictionary<string, string>();
 		int q = query.IndexOf('?');
