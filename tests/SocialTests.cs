@@ -68,7 +68,7 @@ public class SocialTests {
 	}
 
 	// J27, J30, J31, J32: a video pays its coins; the ticker's welcome on the chat page; Facebook linked
-	// to a Google login; music and sound kept in the settings file; help page; log out (confirmed) forgets the link.
+	// to a Google login; music and sound kept in the settings file; help page; log out (confirmed) forgets the link and logs Facebook out.
 	[Fact]
 	public void VideoLinkOptionsAndLogOut() {
 		using var h = new HostSession("Loading", HostSession.Accounts("5104"));
@@ -94,6 +94,9 @@ public class SocialTests {
 		h.Do("Dialog.btnOkClick");
 		h.Show("Login_Page", "scene: Loading");
 		Assert.Contains("<isRemember2>false", File.ReadAllText(settings));
+		int at = h.Output.Length;
+		h.Do("Loading_screen.Login_FB"); // the linked Facebook was logged out too
+		h.Until("fb initialized, status: False", at);
 	}
 
 	// J29: two online players: A chats to a listed buddy (Dedi, a starting buddy), who sees A as a new
