@@ -86,6 +86,15 @@ public sealed class HostSession : IDisposable {
 		return null;
 	}
 
+	// A persistentDataPath of that name holding a settings file with these fields after the sound and remember-me ones.
+	public static string DataWithSettings(string name, string fields) {
+		string data = Path.Combine(ServerFixture.Dir, name);
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "SettingsGoGaple.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><isMusicOn>true</isMusicOn>"
+			+ "<isSFXOn>true</isSFXOn><isRemember>false</isRemember>" + fields + "</Settings>");
+		return data;
+	}
+
 	// A host signed in with Facebook as this player, in the lobby.
 	public static HostSession InLobby(string id, string name = "Budi", string data = null) {
 		var h = new HostSession("Loading", Accounts(id, name), data);

@@ -1,7 +1,6 @@
 // The lobby (J6-J14), run through the host: entry, bet boards, joining tables, tiers, rooms,
 // tournament, escape and connection lost.
 using System.Diagnostics;
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -12,11 +11,8 @@ public class LobbyTests {
 	// J6: bet buttons with player counts, header, daily bonus, ticker, countdown; the third entry asks to rate.
 	[Fact]
 	public void EntryShowsBoardHeaderPopupsAndRatePrompt() {
-		string data = Path.Combine(ServerFixture.Dir, "data-6401");
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "SettingsGoGaple.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><isMusicOn>true</isMusicOn>"
-			+ "<isSFXOn>true</isSFXOn><isRemember>false</isRemember><isRemember2>false</isRemember2><isRateGame>false</isRateGame>"
-			+ "<login>facebook</login><login2 /><numLogin>2</numLogin></Settings>");
+		string data = HostSession.DataWithSettings("data-6401", "<isRemember2>false</isRemember2><isRateGame>false</isRateGame>"
+			+ "<login>facebook</login><login2 /><numLogin>2</numLogin>");
 		using var h = HostSession.InLobby("6401", "Budi", data);
 		string o = h.Show("table_content", "bet_txt \"100,000,000\"");
 		Assert.Contains("bet_txt \"5,000\"", o);
@@ -144,6 +140,22 @@ public class LobbyTests {
 		g.Do("Lobby.Amateur_btnClicked");
 		g.Until("User Joined Room, name: LobbyGapleAmateur", from);
 		Assert.DoesNotContain("message_txt", g.Do("wait 0.3", "show " + Msg));
+	}
+
+	// J11: in the QiuQiu lobby the bet list shows the stakes as they are, and a room made with the default
+	// bet (the first) takes it: the stand-in's computer players sit down with 50 times the room's bet.
+	[Fact]
+	public void QiuQiuBetListShowsTheStakeARoomIsMadeWith() {
+		using var h = new HostSession("main_menu", HostSession.Accounts("6409"));
+		h.Until("qq bets initialized", 0, 30);
+		h.Do("MainMenu.btnQiuClick");
+		h.Show("header", "scene: lobby");
+		h.Do("RoomH.setGapleBet", "RoomH.betOnClick", "wait 0.2");
+		h.Show("bet_scroll_view", "bet_item_btn(Clone) \"1,000\"");
+		h.Do("RoomH.betOnClick", "RoomH.RoomTypeItemOnClick 1", "RoomH.playerCountItemOnClick 3", "Lobby.btnCreateClick");
+		h.Show("Game/seat2/", "level_txt \"Lv ");
+		h.Do("SeatHandler.seatOnClick 1", "wait 0.5");
+		h.Show("Profile_Tab/coin_txt", "\"50,000\"");
 	}
 
 	// J14: Escape (after closing an open invitation panel) asks to quit; a login elsewhere drops

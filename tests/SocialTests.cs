@@ -28,6 +28,25 @@ public class SocialTests {
 		Assert.Contains("poin_txt \"240\"", o);
 	}
 
+	// J25, J28: a Google player whose linked Facebook no longer signs in: the friends list and the friends
+	// ranking tab close the loading overlay on the failed request, the tab can be tried again, Escape closes.
+	[Fact]
+	public void FriendListsCloseTheOverlayWhenFacebookFails() {
+		string data = HostSession.DataWithSettings("data-5107", "<isRemember2>true</isRemember2><isRateGame>true</isRateGame>"
+			+ "<login>google</login><login2 /><numLogin>2</numLogin>");
+		using var h = new HostSession("Loading", HostSession.Accounts("5107").Replace("{\"ok\":true,\"id\":\"5107\"", "{\"ok\":false,\"id\":\"5107\""), data);
+		h.Show("Login_Page", "Login_Page");
+		h.Do("Loading_screen.Login_Google");
+		h.Show("dialogTrans", "Login Facebook Failed", 60);
+		h.Do("Dialog.btnOkClick", "Lobby.btnFriendListClick", "wait 0.5");
+		Assert.DoesNotContain("loadingTrans", h.Do("show loadingTrans"));
+		h.Do("Friends.close", "Lobby.btnRankClick", "wait 1", "Ranking.initFriend", "wait 0.5");
+		Assert.DoesNotContain("loadingTrans", h.Do("show loadingTrans"));
+		Assert.Contains("loadingTrans", h.Do("Ranking.initFriend", "show loadingTrans"));
+		h.Do("wait 0.5", "key Escape", "wait 0.2");
+		Assert.DoesNotContain("rankTrans", h.Do("show rankTrans"));
+	}
+
 	// J29: the buddy list, a buddy not seen since the server started by its name (data.json); a refresh after a
 	// buddy event keeps the chosen row; removing row 0 selects the row that is left, not the removed one;
 	// coins are not sent to an offline buddy.

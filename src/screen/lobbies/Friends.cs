@@ -125,7 +125,12 @@ namespace screen.lobbies
 		}
 
 		public void onFBFriendList(FBResult result){
-			// Expects a JSON object whose "data" array holds entries with an "id" field.
+			// Expects a JSON object whose "data" array holds entries with an "id" field; a failed
+			// request only hides the loading indicator.
+			if (!string.IsNullOrEmpty (result.Error)) {
+				this.GetComponent<Lobby> ().loadingTrans.gameObject.SetActive (false);
+				return;
+			}
 			JsonData jsData = JsonMapper.ToObject (result.Text);
 
 			#region refresh UI
@@ -223,8 +228,9 @@ namespace screen.lobbies
 						r++;
 					}
 					
-					// The ID goes into the variable named url and the name into the one named
-					// name, and both are passed on in that order.
+					// The name goes into the variable named url and the ID into the one named
+					// name; friend_itemUpdate takes (name, picture, id), so the item shows the
+					// name and keeps the ID.
 					string url = friendList[i][1];
 					string name = friendList[i][0];
 

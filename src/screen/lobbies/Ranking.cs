@@ -286,6 +286,11 @@ namespace screen.lobbies {
     }
 
     public void onFBFriendList (FBResult result) {
+      if (!string.IsNullOrEmpty(result.Error)) {
+        loadingTrans.gameObject.SetActive(false);
+        state = STATE_RANKING_NONE;
+        return;
+      }
       JsonData objFriend = JsonMapper.ToObject (result.Text);
       JSONArray friendsList = new JSONArray();
       for (int i=0; i<objFriend["data"].Count; i++)
@@ -307,6 +312,10 @@ namespace screen.lobbies {
     public IEnumerator ProcessRequest (WWW  www) { 
       yield return www; 
       loadingTrans.gameObject.SetActive(false);
+      if (!string.IsNullOrEmpty(www.error)) {
+        state = STATE_RANKING_NONE;
+        yield break;
+      }
 
       string poin = string.Empty;
       string name = string.Empty;
@@ -373,6 +382,10 @@ namespace screen.lobbies {
     public IEnumerator ProcessLast (WWW  www) { 
       yield return www; 
       loadingTrans.gameObject.SetActive(false);
+      if (!string.IsNullOrEmpty(www.error)) {
+        state = STATE_RANKING_NONE;
+        yield break;
+      }
 
       string name1 = string.Empty;
       string name2 = string.Empty;
@@ -439,12 +452,13 @@ namespace screen.lobbies {
       WWW www = new WWW (fbPicUrl);
       yield return www;
 
+      Texture2D texture = www.texture;
       if (id == 1)
-        rank1_photo.sprite = Sprite.Create (www.texture, new Rect (0,0, www.texture.width, www.texture.height),new Vector2(0, 0));
+        rank1_photo.sprite = Sprite.Create (texture, new Rect (0,0, texture.width, texture.height),new Vector2(0, 0));
       else if (id == 2)
-        rank2_photo.sprite = Sprite.Create (www.texture, new Rect (0,0, www.texture.width, www.texture.height),new Vector2(0, 0));
+        rank2_photo.sprite = Sprite.Create (texture, new Rect (0,0, texture.width, texture.height),new Vector2(0, 0));
       else if (id == 3)
-        rank3_photo.sprite = Sprite.Create (www.texture, new Rect (0,0, www.texture.width, www.texture.height),new Vector2(0, 0));
+        rank3_photo.sprite = Sprite.Create (texture, new Rect (0,0, texture.width, texture.height),new Vector2(0, 0));
     } 
 
     private Transform getTransform () {
@@ -470,7 +484,7 @@ namespace screen.lobbies {
 
     private void setUser () {
         Sfs2X.Entities.User user = Main.getInst().player.user;
-        if( user != null && user.ContainsVariable( "stat" )){
+        if( user != null && user.ContainsVariable( "gapleStat" )){
             Sfs2X.Entities.Data.ISFSObject stat = user.GetVariable("gapleStat").GetSFSObjectValue();
             int win = stat.GetInt("win");
             MyWin_txt.text = "" + win; 

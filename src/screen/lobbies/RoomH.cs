@@ -79,14 +79,14 @@ namespace screen.lobbies
 		protected void setGapleBetQ ()
 		{
 			int i = 0;
-			// Labels show each entry times ten, while the main button shows the raw first entry.
-			// qqBetLists must not be empty, or indexing [0] throws.
+			// Labels and the main button show the entries as they are, the first being the default
+			// bet. qqBetLists must not be empty, or indexing [0] throws.
 			foreach (int a in Main.getInst().qqBetLists) {
 				Button item = Instantiate (bet_item_btn);
 				item.transform.localPosition = new Vector3 (0, -i * 65, 0);
 				item.transform.SetParent (bet_scroll_view.transform, false);
 				BtnScript script = item.gameObject.GetComponent<BtnScript> ();
-				script.setText (Util.inst.textFormaterWithNumber ((a * 10)));
+				script.setText (Util.inst.textFormaterWithNumber (a));
 				script.itemIndex = i;
 				int idx = i;
 				item.onClick.AddListener (() => {
@@ -99,6 +99,7 @@ namespace screen.lobbies
 			}
 			bet_scroll_view.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, betHeightMax);
 			bet_btn.GetComponent<BtnScript> ().setText (string.Empty + (Main.getInst ().qqBetLists [0]));
+			currentBet = Main.getInst ().qqBetLists [0];
 		}
 
 		protected void setGapleBetCmx ()
@@ -110,7 +111,7 @@ namespace screen.lobbies
 				item.transform.localPosition = new Vector3 (0, -i * 65, 0);
 				item.transform.SetParent (bet_scroll_view.transform, false);
 				BtnScript script = item.gameObject.GetComponent<BtnScript> ();
-				script.setText (Util.inst.textFormaterWithNumber ((a * 10)));
+				script.setText (Util.inst.textFormaterWithNumber (a));
 				script.itemIndex = i;
 				int idx = i;
 				item.onClick.AddListener (() => {
@@ -123,6 +124,7 @@ namespace screen.lobbies
 			}
 			bet_scroll_view.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, betHeightMax);
 			bet_btn.GetComponent<BtnScript> ().setText (string.Empty + (Main.getInst().cmxBetLists[0]));
+			currentBet = Main.getInst ().cmxBetLists [0];
 		}
 
 		protected void setGapleBetGoGaple ()
@@ -188,6 +190,7 @@ namespace screen.lobbies
 				Destroy (item.gameObject);
 				betListTranss.RemoveAt (0);
 			}
+			betHeightMax = 0;
 			if (Main.getInst ().gameType == config.GameType.GAPLEAMATEUR || Main.getInst ().gameType == config.GameType.GAPLEPROFESSIONAL
 				|| Main.getInst ().gameType == config.GameType.GAPLEWORLDCLASS) {
 				setGapleBetGoGaple ();
