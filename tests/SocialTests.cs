@@ -28,25 +28,6 @@ public class SocialTests {
 		Assert.Contains("poin_txt \"240\"", o);
 	}
 
-	// J25, J28: a Google player whose linked Facebook no longer signs in: the friends list and the friends
-	// ranking tab close the loading overlay on the failed request, the tab can be tried again, Escape closes.
-	[Fact]
-	public void FriendListsCloseTheOverlayWhenFacebookFails() {
-		string data = HostSession.DataWithSettings("data-5107", "<isRemember2>true</isRemember2><isRateGame>true</isRateGame>"
-			+ "<login>google</login><login2 /><numLogin>2</numLogin>");
-		using var h = new HostSession("Loading", HostSession.Accounts("5107").Replace("{\"ok\":true,\"id\":\"5107\"", "{\"ok\":false,\"id\":\"5107\""), data);
-		h.Show("Login_Page", "Login_Page");
-		h.Do("Loading_screen.Login_Google");
-		h.Show("dialogTrans", "Login Facebook Failed", 60);
-		h.Do("Dialog.btnOkClick", "Lobby.btnFriendListClick", "wait 0.5");
-		Assert.DoesNotContain("loadingTrans", h.Do("show loadingTrans"));
-		h.Do("Friends.close", "Lobby.btnRankClick", "wait 1", "Ranking.initFriend", "wait 0.5");
-		Assert.DoesNotContain("loadingTrans", h.Do("show loadingTrans"));
-		Assert.Contains("loadingTrans", h.Do("Ranking.initFriend", "show loadingTrans"));
-		h.Do("wait 0.5", "key Escape", "wait 0.2");
-		Assert.DoesNotContain("rankTrans", h.Do("show rankTrans"));
-	}
-
 	// J29: the buddy list, a buddy not seen since the server started by its name (data.json); a refresh after a
 	// buddy event keeps the chosen row; removing row 0 selects the row that is left, not the removed one;
 	// coins are not sent to an offline buddy.
@@ -99,26 +80,27 @@ public class SocialTests {
 		Assert.Equal(60, Regex.Matches(h.Output.Substring(from), "name to invite ===").Count);
 	}
 
-	// J25, J27: a Google login linked to Facebook, whose Facebook sign-in fails on the next start: the invite
-	// panel's list request fails and its loading closes; a send that fails pays nothing and says so.
+	// J25, J27, J28: a Google player whose linked Facebook no longer signs in: the invite panel, the friends
+	// list and the friends ranking tab close their loading overlays on the failed request (the tab can be
+	// tried again, Escape closes it); an invitation sent then pays nothing and says so.
 	[Fact]
-	public void InviteWhenFacebookFails() {
-		string signin = HostSession.Accounts("5107"), data;
-		using (var h = new HostSession("Loading", signin)) {
-			h.Show("Login_Page", "Login_Page");
-			h.Do("Loading_screen.Login_Google");
-			h.Show("header", "scene: lobby", 60);
-			h.Do("Lobby.FB_LoginIntegrate");
-			h.Show("dialogTrans", "You're Loged In on Facebook as : Budi");
-			data = h.Data;
-		}
-		using var again = new HostSession("Loading", signin.Replace("{\"facebook\":{\"ok\":true", "{\"facebook\":{\"ok\":false"), data);
-		again.Show("Login_Page", "Login_Page");
-		again.Do("Loading_screen.Login_Google");
-		again.Show("dialogTrans", "Login Facebook Failed", 60);
-		Assert.DoesNotContain("loading_Trans", again.Do("Dialog.btnOkClick", "wait 0.5", "show loading_Trans"));
-		again.Do("Invite.Send_BtnClicked");
-		again.Show("dialogTrans", "Invitation Cancelled");
+	public void FriendListsAndInvitesWhenFacebookFails() {
+		string data = HostSession.DataWithSettings("data-5107", "<isRemember2>true</isRemember2><isRateGame>true</isRateGame>"
+			+ "<login>google</login><login2 /><numLogin>2</numLogin>");
+		using var h = new HostSession("Loading", HostSession.Accounts("5107").Replace("{\"ok\":true,\"id\":\"5107\"", "{\"ok\":false,\"id\":\"5107\""), data);
+		h.Show("Login_Page", "Login_Page");
+		h.Do("Loading_screen.Login_Google");
+		h.Show("dialogTrans", "Login Facebook Failed", 60);
+		Assert.DoesNotContain("loading_Trans", h.Do("Dialog.btnOkClick", "wait 0.5", "show loading_Trans"));
+		h.Do("Invite.Send_BtnClicked");
+		h.Show("dialogTrans", "Invitation Cancelled");
+		h.Do("Dialog.btnOkClick", "Lobby.btnFriendListClick", "wait 0.5");
+		Assert.DoesNotContain("loadingTrans", h.Do("show loadingTrans"));
+		h.Do("Friends.close", "Lobby.btnRankClick", "wait 1", "Ranking.initFriend", "wait 0.5");
+		Assert.DoesNotContain("loadingTrans", h.Do("show loadingTrans"));
+		Assert.Contains("loadingTrans", h.Do("Ranking.initFriend", "show loadingTrans"));
+		h.Do("wait 0.5", "key Escape", "wait 0.2");
+		Assert.DoesNotContain("rankTrans", h.Do("show rankTrans"));
 	}
 
 	// J27, J30, J31, J32: a video pays its coins; the ticker's welcome on the chat page; Facebook linked
