@@ -29,14 +29,15 @@ public sealed class ServerFixture : IDisposable {
 		server = StartServer(sfs, web);
 	}
 
-	// The stand-in server on these ports (and announcing this version), once it listens.
-	public static Process StartServer(int sfs, int web, string version = null) {
+	// The stand-in server on these ports (and announcing this version, these sales), once it listens.
+	public static Process StartServer(int sfs, int web, string version = null, string sales = null) {
 		var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Server.dll")) {
 			RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
 		};
 		psi.Environment["GAPLE_SFS_PORT"] = sfs.ToString();
 		psi.Environment["GAPLE_WEB_PORT"] = web.ToString();
 		if (version != null) psi.Environment["GAPLE_VERSION"] = version;
+		if (sales != null) psi.Environment["GAPLE_SALES"] = sales;
 		Process p = Process.Start(psi);
 		string line;
 		while ((line = p.StandardOutput.ReadLine()) != null && !line.StartsWith("listening")) { }

@@ -1,5 +1,6 @@
 // The lobby (J6-J14), run through the host: entry, bet boards, joining tables, tiers, rooms,
 // tournament, escape and connection lost.
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -9,15 +10,21 @@ using Xunit;
 public class LobbyTests {
 	const string Msg = "dialogTrans/message_txt";
 
-	// J6: bet buttons with player counts, header, daily bonus, ticker, countdown; the third entry asks to rate.
-	[Fact]
-	public void EntryShowsBoardHeaderPopupsAndRatePrompt() {
-		string data = Path.Combine(ServerFixture.Dir, "data-6401");
+	// A data folder whose settings count two logins, the game not rated.
+	static string TwoLogins(string id) {
+		string data = Path.Combine(ServerFixture.Dir, "data-" + id);
 		Directory.CreateDirectory(data);
 		File.WriteAllText(Path.Combine(data, "SettingsGoGaple.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><isMusicOn>true</isMusicOn>"
 			+ "<isSFXOn>true</isSFXOn><isRemember>false</isRemember><isRemember2>false</isRemember2><isRateGame>false</isRateGame>"
 			+ "<login>facebook</login><login2 /><numLogin>2</numLogin></Settings>");
-		using var h = HostSession.InLobby("6401", "Budi", data);
+		return data;
+	}
+
+	// J6: bet buttons with player counts, header, daily bonus, ticker, countdown; the third entry asks to rate,
+	// also with no sale running (a server of its own).
+	[Fact]
+	public void EntryShowsBoardHeaderPopupsAndRatePrompt() {
+		using var h = HostSession.InLobby("6401", "Budi", TwoLogins("6401"));
 		string o = h.Show("table_content", "bet_txt \"100,000,000\"");
 		Assert.Contains("bet_txt \"5,000\"", o);
 		Assert.Contains("room_count \"0\"", o);
@@ -28,6 +35,21 @@ public class LobbyTests {
 		Assert.Contains("Welcome <color=#f68A1e> Budi</color>", o);
 		Assert.Contains("tournament_txt \"23 hr", o); // a 24-hour tournament, its minutes shown as hours and minutes
 		h.Show(Msg, "If You Love This App");
+		int sfs = ServerFixture.FreePort(), web = ServerFixture.FreePort();
+		Process server = ServerFixture.StartServer(sfs, web, sales: "0");
+		string oldServer = Environment.GetEnvironmentVariable("GAPLE_SERVER"), oldWeb = Environment.GetEnvironmentVariable("GAPLE_WEB");
+		Environment.SetEnvironmentVariable("GAPLE_SERVER", "127.0.0.1:" + sfs);
+		Environment.SetEnvironmentVariable("GAPLE_WEB", "http://127.0.0.1:" + web + "/");
+		var n = new HostSession("Loading", HostSession.Accounts("6409"), TwoLogins("6409"));
+		Environment.SetEnvironmentVariable("GAPLE_SERVER", oldServer);
+		Environment.SetEnvironmentVariable("GAPLE_WEB", oldWeb);
+		try {
+			n.LoginToLobby();
+			n.Show(Msg, "If You Love This App");
+		} finally {
+			n.Dispose();
+			server.Kill();
+		}
 	}
 
 	// J7: the diamond board, then the coin board again.

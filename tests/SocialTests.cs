@@ -96,23 +96,34 @@ public class SocialTests {
 		Assert.Contains("<isRemember2>false", File.ReadAllText(settings));
 	}
 
-	// J29: two online players: A chats to a listed buddy (Dedi, a starting buddy), who sees A as a new
-	// row, adds A and answers; A is refused sending coins below 110,000; Dedi sends A 100,000 coins, the
-	// loading overlay closes on the answer and the coins and the note reach A.
+	// Clicks the buddy row showing this name.
+	static string Row(HostSession h, string name) =>
+		"set BuddyItem#" + (Regex.Matches(h.Do("show buddyContent"), "name_txt \"(.*)\"").Select(m => m.Groups[1].Value).ToList().IndexOf(name) + 1) + ".isClicked true";
+
+	// J29: online players: C and then A chat to a listed buddy (Dedi, a starting buddy), who sees them as new
+	// rows (C's chat kept after A's), adds A and answers; A is refused sending coins below 110,000; Dedi sends
+	// A 100,000 coins, the loading overlay closes on the answer and the coins and the note reach A.
 	[Fact]
 	public void BuddyChatAddAndCoinsBetweenTwoPlayers() {
 		using var b = HostSession.InLobby("100004", "Dedi Kurnia");
 		using var a = HostSession.InLobby("5105");
+		using var c = HostSession.InLobby("5107", "Andi");
+		c.Do("Lobby.Open_Buddy", "wait 0.5", "set BuddyLists.input_text halo dari Andi", "BuddyLists.sendChat");
+		c.Show("_chatItem", "You : </color>halo dari Andi");
 		a.Do("Lobby.Open_Buddy");
 		a.Show("Online_Text", "Online = 1 / 2");
 		a.Do("set BuddyLists.input_text halo Dedi", "BuddyLists.sendChat");
 		a.Show("_chatItem", "You : </color>halo Dedi");
-		b.Do("Lobby.Open_Buddy");
+		b.Do("wait 0.5", "Lobby.Open_Buddy");
+		b.Show("_chatItem", "Budi : </color>halo Dedi");
+		b.Do(Row(b, "Andi"), "wait 0.2");
+		b.Show("_chatItem", "Andi : </color>halo dari Andi");
+		b.Do(Row(b, "Budi"), "wait 0.2");
 		b.Show("_chatItem", "Budi : </color>halo Dedi");
 		Assert.Contains("Buddy_Name \"Add Friend\"", b.Do("show Buddy_Name"));
 		b.Do("BuddyLists.addFriendClick");
 		b.Show("Online_Text", "Online = 1 / 2");
-		b.Do("set BuddyLists.input_text halo juga", "BuddyLists.sendChat");
+		b.Do(Row(b, "Budi"), "wait 0.2", "set BuddyLists.input_text halo juga", "BuddyLists.sendChat");
 		a.Show("_chatItem", "Dedi Kurnia : </color>halo juga");
 		a.Do("BuddyLists.sendCoinClick");
 		a.Show("_chatItem", "Can not send coins, not enough coins!");

@@ -133,7 +133,8 @@ namespace Server {
 				t.PutByte("type", (byte)(int)D["tournament"]["type"]);
 				o.PutSFSObject("tournament", t);
 			}
-			o.PutLong("itemSales", D["sales"].AsArray().Count);
+			// the sales running: GAPLE_SALES when set (0: none), else data.json's
+			o.PutLong("itemSales", Environment.GetEnvironmentVariable("GAPLE_SALES") is string sales ? long.Parse(sales) : D["sales"].AsArray().Count);
 			var q = new SFSArray();
 			foreach (JsonNode n in D["quests"].AsArray()) {
 				var e = Obj(n);

@@ -179,22 +179,22 @@ namespace screen.lobbies
 
             GetComponent<Sound_Engine>().BGM_Play(0);
 
+            if(Main.getInst().first_enterLobby)
+            {
+                // The login count rises once per first lobby entry. The rate prompt appears
+                // from the third entry if the game has not been rated, and the count then
+                // restarts at 0.
+                Main.getInst().settings.numLogin++;
+                if(Main.getInst().settings.numLogin >= 3 && !Main.getInst().settings.isRateGame)
+                {
+                    RateGame();
+                    Main.getInst().settings.numLogin = 0;
+                }
+                Main.getInst().settings.Save();
+                Main.getInst().first_enterLobby = false;
+            }
             if(Main.getInst().isSale > 0)
             {
-                if(Main.getInst().first_enterLobby)
-                {
-                    // The login count rises once per first lobby entry. The rate prompt appears
-                    // from the third entry if the game has not been rated, and the count then
-                    // restarts at 0.
-                    Main.getInst().settings.numLogin++;
-                    if(Main.getInst().settings.numLogin >= 3 && !Main.getInst().settings.isRateGame)
-                    {
-                        RateGame();
-                        Main.getInst().settings.numLogin = 0;
-                    }
-                    Main.getInst().settings.Save();
-                    Main.getInst().first_enterLobby = false;
-                }
                 shop.GetComponent<ShopHandler>().image_sale.gameObject.SetActive(true);
             }
 
@@ -244,13 +244,13 @@ namespace screen.lobbies
                     }
                     else if(i>=4 && i<8)
                     {
-                        Room.GetComponent<Button_room>().init(i, room_btn_sprite[1], room_btn_color[1], room_btn_highlight[0], RoomGroup.betProfessional[i-4], RoomGroup.betAmateur[i - 4] * 10,0, start_pos_y-220,room_count[i]);
+                        Room.GetComponent<Button_room>().init(i, room_btn_sprite[1], room_btn_color[1], room_btn_highlight[0], RoomGroup.betProfessional[i-4], RoomGroup.betProfessional[i - 4] * 10,0, start_pos_y-220,room_count[i]);
                         Room.GetComponent<Button_room>().button_BG.GetComponent<RectTransform>().sizeDelta = new Vector2(180,35.5f);
                         Room.localPosition = new Vector2(start_pos_x + (i%4) * 250, dis_y - 220 - i *100);
                     }
                     else if(i>=8)
                     {
-                        Room.GetComponent<Button_room>().init(i, room_btn_sprite[2], room_btn_color[2], room_btn_highlight[0], RoomGroup.betWorldClass[i - 8], RoomGroup.betAmateur[i - 8] * 10,0, start_pos_y-440,room_count[i]);
+                        Room.GetComponent<Button_room>().init(i, room_btn_sprite[2], room_btn_color[2], room_btn_highlight[0], RoomGroup.betWorldClass[i - 8], RoomGroup.betWorldClass[i - 8] * 10,0, start_pos_y-440,room_count[i]);
                         Room.GetComponent<Button_room>().button_BG.GetComponent<RectTransform>().sizeDelta = new Vector2(230,35.5f);
                         Room.localPosition = new Vector2(start_pos_x + (i%8)* 250, dis_y - 440 - i * 100);
                     }
@@ -382,6 +382,8 @@ namespace screen.lobbies
             // This removes every listener on the shared client, not only the ones this screen
             // added.
             Main.getInst().smartFox.RemoveAllEventListeners();
+            ValuePotionManager.OnFailToOpenInterstitial -= OnFailToOpenInterstitialHandler;
+            ValuePotionManager.OnCloseInterstitial -= OnCloseInterstitialHandler;
         }
 
         private void checkPopupLastRank()
@@ -1906,6 +1908,9 @@ namespace screen.lobbies
             ValuePotionManager.OpenInterstitial("main_menu");
             loadingTrans.gameObject.SetActive(true);
 
+            // Removed first, so a repeated call keeps a single subscription.
+            ValuePotionManager.OnFailToOpenInterstitial -= OnFailToOpenInterstitialHandler;
+            ValuePotionManager.OnCloseInterstitial -= OnCloseInterstitialHandler;
             ValuePotionManager.OnFailToOpenInterstitial += OnFailToOpenInterstitialHandler;
             ValuePotionManager.OnCloseInterstitial += OnCloseInterstitialHandler;
         }
@@ -2484,9 +2489,12 @@ namespace screen.lobbies
 				if (chat == null)
 				{
 					chat = new Buddy_Chat(buddy);
-					// Creating a chat also starts a new BuddyChat_msg list, and the chat is added
-					// to it just below.
-					Main.getInst().BuddyChat_msg = new List<Buddy_Chat>();
+					// A new chat is added to BuddyChat_msg, which is started when there is none yet.
+					if (Main.getInst().BuddyChat_msg == null)
+					{
+						Main.getInst().BuddyChat_msg = new List<Buddy_Chat>();
+					}
+					Main.getInst().BuddyChat_msg.Add(chat);
 				}
 				chat._buddy = buddy;
 				chat.name = buddy.NickName;
@@ -2504,8 +2512,6 @@ namespace screen.lobbies
 				{
 					chat.chat = chat.chat + '\n' + msg;
 				}
-				
-				Main.getInst().BuddyChat_msg.Add(chat);
 
 			}
             // The buddy tab blinks only when it is hidden at the moment a message arrives.
