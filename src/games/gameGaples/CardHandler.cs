@@ -252,7 +252,6 @@ namespace games.gameGaples
                         {
                             cardPut(false, head, game.targetHelperCards[1].GetComponent<objs.TTargetCard>());
                             head.brightAnimate();
-                            Destroy(head.gameObject);
                         }
                         else
                         {
