@@ -26,8 +26,8 @@ public class Main
     private static Main inst;
 
     public bool debugFb;
-    public string debigFbUserId = "123456";
-    public string debigFbUserName = "testUser";
+    public string debugFbUserId = "123456";
+    public string debugFbUserName = "testUser";
     public bool debugSmartfox;
 
     public bool SFX_on = true;
