@@ -54,7 +54,7 @@ public class Main
     public List<Shop_ItemHandler> Owned;
     public List<ItemEffect> listEffect;
     public List<int> Item_Bundle;
-    static Soomla.Store.PlayStore.PlayStoreAssets store;
+    static PlayStoreAssets store;
 
 	public ISFSArray questList;
 
@@ -189,7 +189,7 @@ public class Main
 		get;
 		set;
 	}
-	public Sfs2X.Entities.Room currentRoom
+	public Room currentRoom
 	{
 		get;
 		set;
@@ -411,7 +411,7 @@ public class Main
     private void sfOnUserVarUpdate(BaseEvent e)
     {
         User user = (User)e.Params["user"];
-        System.Collections.ArrayList changedVars = (System.Collections.ArrayList)e.Params["changedVars"];
+        ArrayList changedVars = (ArrayList)e.Params["changedVars"];
         UserInfoReloaded = true;
         Util.getInst().Log("user info updated");
         // A tournament variable reported for another user is logged as an error and not applied.
@@ -441,8 +441,7 @@ public class Main
                 Util.getInst().Log("user info reload, user status " + sfsObj.GetDump());
 
                 // The level comes from a short and is stored as a float on the player.
-                int level_ = sfsObj.GetShort("level");
-                getInst().player.level = level_;
+                getInst().player.level = sfsObj.GetShort("level");
             }
         }
     }
