@@ -42,13 +42,13 @@ public class Option_menu : MonoBehaviour {
         {
             this.gameObject.SetActive(false);
 
-            if (Main.getInst().Screen_State == 2)
+            if (Main.getInst().Screen_State == config.GAME_STATE.SCREEN_INGAME)
             {
-                Main.getInst().Game_State = 3;
+                Main.getInst().Game_State = config.GAME_STATE.STATE_INGAME;
             }
             else
             {
-                Main.getInst().Game_State = 2;
+                Main.getInst().Game_State = config.GAME_STATE.STATE_LOBBY;
             }
         }
 	}
@@ -58,7 +58,7 @@ public class Option_menu : MonoBehaviour {
     public void Open_Help_page()
     {
         Help_Page.gameObject.SetActive(true);
-        Main.getInst().Game_State = 10;
+        Main.getInst().Game_State = config.GAME_STATE.STATE_HELP;
 
         // The banner is hidden, destroyed and requested again before it is shown, so the help page
         // gets a fresh banner.
