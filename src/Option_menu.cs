@@ -22,12 +22,12 @@ public class Option_menu : MonoBehaviour {
 
         if (!Main.getInst().Music_on)
         {
-            button_music.GetComponent<UnityEngine.UI.Button>().image.overrideSprite = Music_Change;
+            button_music.GetComponent<Button>().image.overrideSprite = Music_Change;
         }
 
         if (!Main.getInst().SFX_on)
         {
-            button_sfx.GetComponent<UnityEngine.UI.Button>().image.overrideSprite = SFX_Change;
+            button_sfx.GetComponent<Button>().image.overrideSprite = SFX_Change;
         }
         
 
@@ -74,7 +74,7 @@ public class Option_menu : MonoBehaviour {
         {
             Main.getInst().Music_on = false;
             Util.getInst().Log("set music off");
-            button_music.GetComponent<UnityEngine.UI.Button>().image.overrideSprite = Music_Change;
+            button_music.GetComponent<Button>().image.overrideSprite = Music_Change;
             Audio_Engine.BGM_stop();
 
 
@@ -83,7 +83,7 @@ public class Option_menu : MonoBehaviour {
         {
             Main.getInst().Music_on = true;
             Util.getInst().Log("set music on");
-            button_music.GetComponent<UnityEngine.UI.Button>().image.overrideSprite = null;
+            button_music.GetComponent<Button>().image.overrideSprite = null;
             Audio_Engine.BGM_Play(0);
         }
 
@@ -97,13 +97,13 @@ public class Option_menu : MonoBehaviour {
         if (Main.getInst().SFX_on) {
             Main.getInst().SFX_on = false;
             Util.getInst().Log("set sfx off");
-            button_sfx.GetComponent<UnityEngine.UI.Button>().image.overrideSprite = SFX_Change;
+            button_sfx.GetComponent<Button>().image.overrideSprite = SFX_Change;
         }
         else
         {
             Main.getInst().SFX_on = true;
             Util.getInst().Log("set sfx on");
-            button_sfx.GetComponent<UnityEngine.UI.Button>().image.overrideSprite = null;
+            button_sfx.GetComponent<Button>().image.overrideSprite = null;
             // The click sound plays only when effects are switched on, so turning them off stays
             // silent.
             Audio_Engine.eventPlay("sfx/sfx_click");
