@@ -177,11 +177,11 @@ public class Player
             yield return www;
             Util.getInst().Log("loadImageUrl: loading end: " + Time.time);
             Util.getInst().Log("loadImageUrl: Data: " + www.text);
-            LitJson.JsonData sak = LitJson.JsonMapper.ToObject(www.text);
-            Util.getInst().Log("loadImageUrl: url Image: " + sak["data"]["url"]);
+            LitJson.JsonData json = LitJson.JsonMapper.ToObject(www.text);
+            Util.getInst().Log("loadImageUrl: url Image: " + json["data"]["url"]);
             // The graph call uses redirect=false, so it returns JSON, and the picture URL sits
             // under data.url.
-            fbPicUrl = (string)sak["data"]["url"];
+            fbPicUrl = (string)json["data"]["url"];
         }
 
         fbPicUrlLoaded = true;
