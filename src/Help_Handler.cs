@@ -29,11 +29,11 @@ public class Help_Handler : MonoBehaviour{
 		help_menu.gameObject.SetActive(false);
 		// Closing returns to game state 3 from screen state 2, and to state 2 from any other
 		// screen.
-		if(Main.getInst().Screen_State == 2){
-			Main.getInst().Game_State = 3;
+		if(Main.getInst().Screen_State == config.GAME_STATE.SCREEN_INGAME){
+			Main.getInst().Game_State = config.GAME_STATE.STATE_INGAME;
 		}
 		else{
-			Main.getInst().Game_State = 2;
+			Main.getInst().Game_State = config.GAME_STATE.STATE_LOBBY;
 		}
 		Main.getInst().adsHandler.HideBanner();
 		Main.getInst().adsHandler.DestroyBanner();

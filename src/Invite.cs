@@ -37,7 +37,7 @@ public class Invite : MonoBehaviour {
 		{
 			if (string.Equals (Main.getInst ().settings.login,"facebook") || Main.getInst ().settings.isRemember2) 
 			{
-				Main.getInst ().Game_State = 6;
+				Main.getInst ().Game_State = config.GAME_STATE.STATE_INVITE;
 				friendTrans.gameObject.SetActive (true);
 				Main.getInst (). adsHandler. HideBanner ();
 				Main.getInst (). adsHandler. DestroyBanner ();
@@ -58,10 +58,10 @@ public class Invite : MonoBehaviour {
 			Destroy (obj.gameObject);
 		}
 		
-		if (Main.getInst ().Screen_State == 2)
-			Main.getInst ().Game_State = 3;
+		if (Main.getInst ().Screen_State == config.GAME_STATE.SCREEN_INGAME)
+			Main.getInst ().Game_State = config.GAME_STATE.STATE_INGAME;
 		else
-			Main.getInst ().Game_State = 2;
+			Main.getInst ().Game_State = config.GAME_STATE.STATE_LOBBY;
 		
 		
 		Main.getInst (). adsHandler. HideBanner ();
@@ -74,13 +74,13 @@ public class Invite : MonoBehaviour {
 		
 		if (Input.GetKeyDown (KeyCode.Escape))
 		{
-			if(Main.getInst ().Game_State == 6)
+			if(Main.getInst ().Game_State == config.GAME_STATE.STATE_INVITE)
 			{
 				friendTrans.gameObject.SetActive (false);
-				if (Main.getInst ().Screen_State == 2)
-					Main.getInst ().Game_State = 3;
+				if (Main.getInst ().Screen_State == config.GAME_STATE.SCREEN_INGAME)
+					Main.getInst ().Game_State = config.GAME_STATE.STATE_INGAME;
 				else
-					Main.getInst ().Game_State = 2;
+					Main.getInst ().Game_State = config.GAME_STATE.STATE_LOBBY;
 				
 				
 				Main.getInst (). adsHandler. HideBanner ();

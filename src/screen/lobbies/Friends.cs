@@ -73,7 +73,7 @@ namespace screen.lobbies
 			if (Input.GetKeyDown (KeyCode.Escape)) {
 				// Escape acts only in game state 6; the screen goes back to the game or the lobby
 				// depending on Screen_State.
-				if (Main.getInst ().Game_State == 6)
+				if (Main.getInst ().Game_State == config.GAME_STATE.STATE_INVITE)
 				{
 					friendTrans.gameObject.SetActive (false);
 					if (Main.getInst ().Screen_State == (int)config.GAME_STATE.SCREEN_INGAME) {

@@ -70,7 +70,7 @@ namespace screen.lobbies {
     
     void Update() {
       if (Input.GetKeyDown(KeyCode.Escape)) {
-        if (Main.getInst().Game_State != 7)
+        if (Main.getInst().Game_State != config.GAME_STATE.STATE_RANK)
           return;
 
         if (loadingTrans.gameObject.activeSelf)
@@ -80,10 +80,10 @@ namespace screen.lobbies {
         Main.getInst().adsHandler.HideBanner();
         Main.getInst().adsHandler.DestroyBanner();
         
-        if (Main.getInst().Screen_State == 2)
-          Main.getInst().Game_State = 3;
+        if (Main.getInst().Screen_State == config.GAME_STATE.SCREEN_INGAME)
+          Main.getInst().Game_State = config.GAME_STATE.STATE_INGAME;
         else 
-          Main.getInst().Game_State = 2;
+          Main.getInst().Game_State = config.GAME_STATE.STATE_LOBBY;
       }
     }
 
@@ -92,10 +92,10 @@ namespace screen.lobbies {
       Main.getInst().adsHandler.HideBanner();
       Main.getInst().adsHandler.DestroyBanner();
       
-      if (Main.getInst().Screen_State == 2)
-        Main.getInst().Game_State = 3;
+      if (Main.getInst().Screen_State == config.GAME_STATE.SCREEN_INGAME)
+        Main.getInst().Game_State = config.GAME_STATE.STATE_INGAME;
       else 
-        Main.getInst().Game_State = 2;
+        Main.getInst().Game_State = config.GAME_STATE.STATE_LOBBY;
     }
 
     public void init() {
