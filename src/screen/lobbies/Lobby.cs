@@ -1626,7 +1626,7 @@ namespace screen.lobbies
 				
 				// Amateur rooms are blocked only when both conditions hold: level 5 or more and
 				// credit of at least 20 times the lowest Professional bet.
-				if (credit >= RoomGroup.betProfessional[0]*20 && level >= 5)
+				if (credit >= RoomGroup.betProfessional[0]*20 && level >= PROFESSIONAL_LEVEL)
 				{
 					Util.inst.showDialog(2, dialog, "Your level and resource is too powerful against Amateur players",
 						null,
@@ -1653,7 +1653,7 @@ namespace screen.lobbies
 				return;
 			}
 			// Professional and World Class rooms need player level 5 or more.
-			if (Main.getInst ().player.level >= 5){
+			if (Main.getInst ().player.level >= PROFESSIONAL_LEVEL){
 				loadingTrans.gameObject.SetActive (true);
 					Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 				Main.getInst().gameType = GameType.GAPLEPROFESSIONAL;
@@ -1663,7 +1663,7 @@ namespace screen.lobbies
 				
 				sfSubscribeRoomGroup();
 			} else {
-				Util.inst.showDialog(2, dialog, "Reach level " + 5 + " to get access to Professional Room",
+				Util.inst.showDialog(2, dialog, "Reach level " + PROFESSIONAL_LEVEL + " to get access to Professional Room",
                     null,
                     null);
 			}
@@ -1674,7 +1674,7 @@ namespace screen.lobbies
 				return;
 			}
 
-				if (Main.getInst ().player.level >= 5){
+				if (Main.getInst ().player.level >= WORLDCLASS_LEVEL){
 					loadingTrans.gameObject.SetActive (true);
 						Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 					Main.getInst().gameType = GameType.GAPLEWORLDCLASS;
@@ -1684,7 +1684,7 @@ namespace screen.lobbies
 					
 					sfSubscribeRoomGroup();
 				} else {
-					Util.inst.showDialog(2, dialog, "Reach level " + 5 + " to get access to World Class Room",
+					Util.inst.showDialog(2, dialog, "Reach level " + WORLDCLASS_LEVEL + " to get access to World Class Room",
                         null,
                         null);
 				}
