@@ -82,7 +82,7 @@ namespace screen.lobbies
 					list.Sort (CompareListByName);
 					sortType = 1;
 				} else {
-					list.Sort (CompareListByNameAsc);
+					list.Sort (CompareListByNameDesc);
 					sortType = 2;
 				}
 			}
@@ -95,7 +95,7 @@ namespace screen.lobbies
 				}
 				else
 				{
-					list.Sort (CompareListByBetAsc);
+					list.Sort (CompareListByBetDesc);
 					sortType = 4;
 				}
 			}
@@ -105,7 +105,7 @@ namespace screen.lobbies
 					list.Sort (CompareListByUser);
 					sortType = 5;
 				} else {
-					list.Sort (CompareListByUserAsc);
+					list.Sort (CompareListByUserDesc);
 					sortType = 6;
 				}
 			}
@@ -123,7 +123,7 @@ namespace screen.lobbies
 		{
 			return i1.Name.CompareTo (i2.Name);
 		}
-		private int CompareListByNameAsc(Room i1, Room i2)
+		private int CompareListByNameDesc(Room i1, Room i2)
 		{
 			return i2.Name.CompareTo (i1.Name);
 		}
@@ -131,7 +131,7 @@ namespace screen.lobbies
 		{
 			return getBet(i1).CompareTo (getBet(i2));
 		}
-		private int CompareListByBetAsc(Room i1, Room i2)
+		private int CompareListByBetDesc(Room i1, Room i2)
 		{
 			return getBet(i2).CompareTo (getBet(i1));
 		}
@@ -140,7 +140,7 @@ namespace screen.lobbies
 			// The "User" sort orders rooms by MaxUsers, not by the current UserCount.
 			return i1.MaxUsers.CompareTo (i2.MaxUsers);
 		}
-		private int CompareListByUserAsc(Room i1, Room i2)
+		private int CompareListByUserDesc(Room i1, Room i2)
 		{
 			return i2.MaxUsers.CompareTo (i1.MaxUsers);
 		}
