@@ -228,11 +228,10 @@ namespace screen.lobbies
 						r++;
 					}
 					
-					// The name goes into the variable named url and the ID into the one named
-					// name; friend_itemUpdate takes (name, picture, id), so the item shows the
-					// name and keeps the ID.
-					string url = friendList[i][1];
-					string name = friendList[i][0];
+					// friend_itemUpdate takes (name, picture, id): the item shows the name and
+					// keeps the ID, which in game also loads the picture.
+					string name = friendList[i][1];
+					string id = friendList[i][0];
 
 					item2 = Instantiate (friend_container_prefabs);
 					item2.gameObject.SetActive (true);
@@ -243,7 +242,7 @@ namespace screen.lobbies
 					itemScript = item2.GetComponent<Friend_Item> ();
 					itemScript.isInvite = true;
 					itemScript.ingame = true;
-					itemScript.friend_itemUpdate(url,name,name,null);
+					itemScript.friend_itemUpdate(name,id,id,null);
 					
 					j++;
 				}
