@@ -378,7 +378,7 @@ public class BuddyLists : MonoBehaviour {
 				loadingTrans.gameObject.SetActive(true);
 				ISFSObject parms = new SFSObject();
 				parms.PutUtfString("to", buddy.Name);
-				Main.getInst().smartFox.Send(new Sfs2X.Requests.ExtensionRequest("fenbevan.send_c",parms));
+				Main.getInst().smartFox.Send(new ExtensionRequest("fenbevan.send_c",parms));
 			}else{
 				Audio_Engine.eventPlay("sfx/sfx_cancel");
 				chat_text = chat_text + "\nCan not send coins, not enough coins!";

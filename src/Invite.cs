@@ -246,7 +246,7 @@ public class Invite : MonoBehaviour {
 	{
 		isInviteScreen = true;
 		
-		FB.API("/v2.5/me/invitable_friends?limit=150" , Facebook.HttpMethod.GET, onFBInvite);
+		FB.API("/v2.5/me/invitable_friends?limit=150" , HttpMethod.GET, onFBInvite);
 		
 		//Open Page;
 		friendTrans.gameObject.SetActive (true);

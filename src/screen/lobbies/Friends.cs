@@ -197,7 +197,7 @@ namespace screen.lobbies
 		/// Each array entry supplies "id" and "name"; a null array just hides the loading
 		/// indicator.
 		/// </summary>
-		public void invite_respone(Sfs2X.Entities.Data.ISFSArray array){
+		public void invite_respone(ISFSArray array){
 
 			List<string[]> friendList = new List<string[]> ();
 

@@ -808,7 +808,7 @@ namespace screen.lobbies
 				// The bundle contents are read in order as ints and passed to the inventory once
 				// the whole array has been read.
 				ISFSArray bundle = dataObj.GetSFSArray("bundle_array");
-				System.Collections.Generic.List<int> BundSol = new System.Collections.Generic.List<int>();
+				List<int> BundSol = new List<int>();
 				for(int i=0;i<bundle.Size();i++)
 				{
 					BundSol.Add(bundle.GetInt(i));
@@ -864,12 +864,12 @@ namespace screen.lobbies
 				
 				// This uses whichever buddy is selected in the buddy tab as the recipient. The
 				// recipient name is also put in the data so onBuddyMessage can match the echo.
-				Sfs2X.Entities.Buddy buddyKirim = Buddy_Tab.GetComponent<BuddyLists>().buddy_selected;
+				Buddy buddyKirim = Buddy_Tab.GetComponent<BuddyLists>().buddy_selected;
 				ISFSObject data=new SFSObject();
 				Util.getInst().Log("kirim ke sopo cuk " + buddyKirim.NickName);
 				data.PutUtfString("recipient", buddyKirim.Name);
 				string message = "I sent you 100000 Coins... Enjoy!";
-				Main.getInst().smartFox.Send(new Sfs2X.Requests.Buddylist.BuddyMessageRequest(message, buddyKirim, data));
+				Main.getInst().smartFox.Send(new BuddyMessageRequest(message, buddyKirim, data));
 			}else if(cmd == "fenbevan.upgrade_b")
 			{
 				loadingTrans.gameObject.SetActive(false);
@@ -884,19 +884,19 @@ namespace screen.lobbies
 			}
         }
 
-        public void gameShow( config.GameType gameType){
-            if ((gameType == config.GameType.CEMEK)||(gameType == config.GameType.TR_CEMEK))
+        public void gameShow( GameType gameType){
+            if ((gameType == GameType.CEMEK)||(gameType == GameType.TR_CEMEK))
             {
                 Application.LoadLevel("game_cmx");
             }
-            else if ((gameType == config.GameType.GAPLEAMATEUR) || (gameType == config.GameType.GAPLEPROFESSIONAL) || (gameType == config.GameType.GAPLEWORLDCLASS)||(gameType == config.GameType.TR_GAPLE))
+            else if ((gameType == GameType.GAPLEAMATEUR) || (gameType == GameType.GAPLEPROFESSIONAL) || (gameType == GameType.GAPLEWORLDCLASS)||(gameType == GameType.TR_GAPLE))
             {
                 System.GC.Collect();
                 // For the gaple types, the room group is unsubscribed before the game scene loads.
                 Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
                 Application.LoadLevel("games");
 			}
-			else if((gameType == config.GameType.QIUQIU) || (gameType == config.GameType.TR_QIUQIU)){
+			else if((gameType == GameType.QIUQIU) || (gameType == GameType.TR_QIUQIU)){
 
 				Application.LoadLevel("qiu");
 			}
@@ -1056,7 +1056,7 @@ namespace screen.lobbies
             // An invitation sent by the local user is refused at once, without showing a dialog.
             if (inviter.IsItMe)
             {
-                Main.getInst().smartFox.Send(new Sfs2X.Requests.Game.InvitationReplyRequest(invitation, InvitationReply.REFUSE));
+                Main.getInst().smartFox.Send(new InvitationReplyRequest(invitation, InvitationReply.REFUSE));
                 return;
             }
             if (inviter.ContainsVariable("fb_name"))
@@ -1072,7 +1072,7 @@ namespace screen.lobbies
             Util.inst.showDialog(5, dialog, user + " has invited you to join to his/her game, would you like to accept the invitation?",
                 delegate
                 {
-                    Main.getInst().smartFox.Send(new Sfs2X.Requests.Game.InvitationReplyRequest(invitation, InvitationReply.ACCEPT, ((Invitation)e.Params["invitation"]).Params));
+                    Main.getInst().smartFox.Send(new InvitationReplyRequest(invitation, InvitationReply.ACCEPT, ((Invitation)e.Params["invitation"]).Params));
 					// Accepting replies to the invitation and then joins the room as a spectator,
 					// leaving the last joined room.
 					click_JoinRoom = true;
@@ -1083,7 +1083,7 @@ namespace screen.lobbies
 
                 delegate
                 {
-                    Main.getInst().smartFox.Send(new Sfs2X.Requests.Game.InvitationReplyRequest(invitation, InvitationReply.REFUSE));
+                    Main.getInst().smartFox.Send(new InvitationReplyRequest(invitation, InvitationReply.REFUSE));
                 });
         }
 
@@ -2043,7 +2043,7 @@ namespace screen.lobbies
                 return ret;
             }
 
-            System.Collections.IDictionary dictionary = data as System.Collections.IDictionary;
+            IDictionary dictionary = data as IDictionary;
 
             if (dictionary == null)
             {

@@ -193,7 +193,7 @@ namespace screen.lobbies {
       state = STATE_RANKING_FRIEND;
       reset(); 
         
-      FB.API ("/v2.5/me/friends?fields=picture,name", Facebook.HttpMethod.GET, onFBFriendList);
+      FB.API ("/v2.5/me/friends?fields=picture,name", HttpMethod.GET, onFBFriendList);
     }
     
     public void initCurrent() {
