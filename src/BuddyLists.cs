@@ -186,8 +186,7 @@ public class BuddyLists : MonoBehaviour {
 		
 		ISFSObject parms = new SFSObject();
 		parms.PutUtfString("recipient", buddy.Name);
-		string msgtext = input_text.text;
-		Main.getInst().smartFox.Send(new BuddyMessageRequest(msgtext, buddy, parms));
+		Main.getInst().smartFox.Send(new BuddyMessageRequest(input_text.text, buddy, parms));
 		input_text.text = "";
 
 	}

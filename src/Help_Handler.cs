@@ -82,7 +82,7 @@ public class Help_Handler : MonoBehaviour{
 			c.SetParent(null); //Becomes Root
 			GameObject.Destroy(c.gameObject);
 		}
-		Transform p = GameObject.Instantiate(help_page_prefabs[help_page]) as Transform;
+		Transform p = GameObject.Instantiate(help_page_prefabs[help_page]);
 		// false keeps the prefab's local layout instead of its world position.
 		p.SetParent(help_content,false);
 	}

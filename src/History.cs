@@ -68,7 +68,7 @@ public class History : MonoBehaviour {
 				return item;
 			}
 		}
-		item = (RectTransform)Instantiate (history_item_prefabs);
+		item = Instantiate (history_item_prefabs);
 		item.gameObject.SetActive (true);
 		item.gameObject.transform.localPosition = new Vector3 (0, -30 * nume - 30, 0);
 		item.SetParent (scroll_view_content.transform, false);

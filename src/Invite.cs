@@ -292,8 +292,7 @@ public class Invite : MonoBehaviour {
 			obj_2.transform.localPosition = new Vector3 (120f + 400f * child_count_x, 50f - 150f * child_count_y, 0f);
 			obj_2.SetParent (content_scroll, false);
 			
-			Friend_Item friend_item = new Friend_Item ();
-			friend_item = obj_2.GetComponent<Friend_Item> ();
+			Friend_Item friend_item = obj_2.GetComponent<Friend_Item> ();
 			friend_item.isInvite = isInviteScreen;
 			friend_item.ingame = false;
 			friend_item.friend_itemUpdate (((string)obj["data"][i]["name"]).ToString (), ((string)obj["data"][i]["picture"]["data"]["url"]).ToString (), ((string)obj ["data"] [i] ["id"]).ToString (), null);
@@ -311,10 +310,10 @@ public class Invite : MonoBehaviour {
 		{
 			isSelect_All = false;
 			Main.getInst().Invitenum = 0;
-			glow75k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
-			glow50k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
-			glow20k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
-			glow5k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
+			glow75k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
+			glow50k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
+			glow20k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
+			glow5k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
 		}
 		else
 		{

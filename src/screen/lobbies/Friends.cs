@@ -163,8 +163,7 @@ namespace screen.lobbies
 				item.transform.localPosition = new Vector3(120 + 400*j, 50 - 150*r, 0);
 				item.SetParent (content_scroll, false);
 				
-				Friend_Item itemScript = new Friend_Item ();
-				itemScript = item.GetComponent<Friend_Item> ();
+				Friend_Item itemScript = item.GetComponent<Friend_Item> ();
 				itemScript.isInvite = isInviteScreen;
 				itemScript.ingame = false;
 				itemScript.friend_itemUpdate((string)jsData["data"][i]["id"],string.Empty,string.Empty,null);
@@ -238,8 +237,7 @@ namespace screen.lobbies
 					item2.transform.localPosition = new Vector3(120 + 400*j, 50 - 150*r, 0);
 					item2.SetParent (content_scroll, false);
 					
-					Friend_Item itemScript = new Friend_Item ();
-					itemScript = item2.GetComponent<Friend_Item> ();
+					Friend_Item itemScript = item2.GetComponent<Friend_Item> ();
 					itemScript.isInvite = true;
 					itemScript.ingame = true;
 					itemScript.friend_itemUpdate(name,id,id,null);

@@ -229,7 +229,7 @@ namespace screen.lobbies
                 int dis_y = start_pos_y - 1000;
                 for(int i=0;i<12;i++)
                 {
-                    Transform Room = Instantiate(btn_room_prefab) as Transform;
+                    Transform Room = Instantiate(btn_room_prefab);
                     Room.gameObject.SetActive(true);
 
                     if(i<4)
@@ -272,7 +272,7 @@ namespace screen.lobbies
                 // two rows of two, each scaled 1.5x, with the player count label hidden.
                 for (int i =0;i<RoomGroup.betDiamond.Length;i++)
                 {
-                    Transform Room = Instantiate(btn_room_prefab) as Transform;
+                    Transform Room = Instantiate(btn_room_prefab);
                     Room.gameObject.SetActive(true);
 
                     if(i<2)

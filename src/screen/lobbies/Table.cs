@@ -220,8 +220,7 @@ namespace screen.lobbies
 		private int getBet (Room room)
 		{
 			if (room.ContainsVariable ("bet")) {
-				int temp = ((UserVariable)room.GetVariable ("bet")).GetIntValue ();
-				return temp;
+				return ((UserVariable)room.GetVariable ("bet")).GetIntValue ();
 			}
 			// Rooms with no "bet" variable report 0 and sort first when sorted by bet ascending.
 			return 0;
