@@ -26,7 +26,7 @@ public class Quest_Page : MonoBehaviour {
       int id = (int)Main.getInst().questList.GetSFSObject(i).GetLong("id");
       string name = Main.getInst().questList.GetSFSObject(i).GetUtfString("name");
       int bonus = (Main.getInst().questList.GetSFSObject(i).GetInt("bonus"));
-      bool whatBonus = Main.getInst().questList.GetSFSObject(i).GetUtfString("bonus_type") == "diamonds" ? false : true;
+      bool notDiamond = Main.getInst().questList.GetSFSObject(i).GetUtfString("bonus_type") == "diamonds" ? false : true;
       int ctNow = 0;
       for (int j=0; j<sfs.Size(); j++) {
         if (sfs.GetSFSObject(j).GetLong("id_quest") == id) {
@@ -37,7 +37,7 @@ public class Quest_Page : MonoBehaviour {
       int ctEnd = Main.getInst().questList.GetSFSObject(i).GetInt("amount");
       bool claim = (ctNow >= ctEnd) ? true : false;
 
-      trans.GetComponent<Quest_Item>().update_item(id, name, bonus, whatBonus, ctNow, ctEnd, claim);
+      trans.GetComponent<Quest_Item>().update_item(id, name, bonus, notDiamond, ctNow, ctEnd, claim);
       trans.localPosition = new Vector2(0f, i * -157);
       trans.SetParent(Quest_Content, false);
 
@@ -78,7 +78,7 @@ public class Quest_Page : MonoBehaviour {
       int id = (int)Main.getInst().questList.GetSFSObject(i).GetLong("id");
       string name = Main.getInst().questList.GetSFSObject(i).GetUtfString("name");
       int bonus = (Main.getInst().questList.GetSFSObject(i).GetInt("bonus"));
-      bool whatBonus = Main.getInst().questList.GetSFSObject(i).GetUtfString("bonus_type") == "diamonds" ? false : true;
+      bool notDiamond = Main.getInst().questList.GetSFSObject(i).GetUtfString("bonus_type") == "diamonds" ? false : true;
       int ctNow = 0;
       for (int j=0; j<sfs.Size(); j++) {
         if (sfs.GetSFSObject(j).GetLong("id_quest") == id) {
@@ -89,7 +89,7 @@ public class Quest_Page : MonoBehaviour {
       int ctEnd = Main.getInst().questList.GetSFSObject(i).GetInt("amount");
       bool claim = (ctNow >= ctEnd) ? true : false;
 
-      Quest_Content.GetChild(i).GetComponent<Quest_Item>().update_item(id, name, bonus, whatBonus, ctNow, ctEnd, claim);
+      Quest_Content.GetChild(i).GetComponent<Quest_Item>().update_item(id, name, bonus, notDiamond, ctNow, ctEnd, claim);
     }
   }
 }

@@ -808,14 +808,14 @@ namespace screen.lobbies
 				// The bundle contents are read in order as ints and passed to the inventory once
 				// the whole array has been read.
 				ISFSArray bundle = dataObj.GetSFSArray("bundle_array");
-				List<int> BundSol = new List<int>();
+				List<int> bundleItems = new List<int>();
 				for(int i=0;i<bundle.Size();i++)
 				{
-					BundSol.Add(bundle.GetInt(i));
-					Util.getInst().Log("isi bundle" + BundSol[i]);
+					bundleItems.Add(bundle.GetInt(i));
+					Util.getInst().Log("isi bundle" + bundleItems[i]);
 				}
 				loadingTrans.gameObject.SetActive(false);
-				inventory.GetComponent<Invent_Tab>().OpenBundleSuccess(BundSol);
+				inventory.GetComponent<Invent_Tab>().OpenBundleSuccess(bundleItems);
 			}else if(cmd == "fenbevan.buy_diamond")
 			{
 				int id_item = dataObj.GetInt("id_item");
@@ -1114,7 +1114,7 @@ namespace screen.lobbies
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_CREATION_ERROR, roomOnCreationError);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.USER_EXIT_ROOM, roomOnUserExit);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION, onInvited);
-            Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION_REPLY, onInvitationReplay);
+            Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION_REPLY, onInvitationReply);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION_REPLY_ERROR, onInvitationReplyError);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.CONNECTION_LOST, OnConnectionLost);
 
@@ -1150,7 +1150,7 @@ namespace screen.lobbies
             System.GC.Collect();
         }
 
-        protected void onInvitationReplay(BaseEvent e)
+        protected void onInvitationReply(BaseEvent e)
         {
 
         }
@@ -1172,7 +1172,7 @@ namespace screen.lobbies
             Main.getInst().smartFox.AddEventListener(SFSEvent.ROOM_CREATION_ERROR, roomOnCreationError);
             Main.getInst().smartFox.AddEventListener(SFSEvent.USER_EXIT_ROOM, roomOnUserExit);
             Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION, onInvited);
-            Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION_REPLY, onInvitationReplay);
+            Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION_REPLY, onInvitationReply);
             Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION_REPLY_ERROR, onInvitationReplyError);
             Main.getInst().smartFox.AddEventListener(SFSEvent.CONNECTION_LOST, OnConnectionLost);
 
