@@ -494,22 +494,22 @@ namespace screen.lobbies
                 double timeLeft = TournamentData.timeLeft - Math.Floor((Time.time - TournamentData.timerStart) / 60);
                 if (timeLeft > 0)
                 {
-                    // timeLeft is split into three counts. For timeLeft = 1500: minutes = 25,
-                    // which is 24 or more, so hours = 1 and minutes = 1, and seconds = 0. The text
+                    // timeLeft is split into three counts. For timeLeft = 1500: hours = 25,
+                    // which is 24 or more, so days = 1 and hours = 1, and minutes = 0. The text
                     // is then "1 day 1 hr 0 min".
-                    double minutes = Math.Floor(timeLeft / 60);
-                    double seconds = (timeLeft % 60);
-                    double hours = 0;
+                    double hours = Math.Floor(timeLeft / 60);
+                    double minutes = (timeLeft % 60);
+                    double days = 0;
 
-                    if (minutes >= 24)
+                    if (hours >= 24)
                     {
-                        hours = Math.Floor(minutes / 24);
-                        minutes = minutes % 24;
+                        days = Math.Floor(hours / 24);
+                        hours = hours % 24;
                     }
 
-                    tournament_txt.text = (hours > 0 ? hours + " day " : string.Empty) +
-                    (minutes > 0 ? minutes + " hr " : (hours > 0 ? minutes + " hr " : string.Empty))
-                    + seconds + " min";
+                    tournament_txt.text = (days > 0 ? days + " day " : string.Empty) +
+                    (hours > 0 ? hours + " hr " : (days > 0 ? hours + " hr " : string.Empty))
+                    + minutes + " min";
                 }
             }
 
