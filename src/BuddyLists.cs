@@ -186,8 +186,7 @@ public class BuddyLists : MonoBehaviour {
 		
 		ISFSObject parms = new SFSObject();
 		parms.PutUtfString("recipient", buddy.Name);
-		string msgtext = input_text.text;
-		Main.getInst().smartFox.Send(new BuddyMessageRequest(msgtext, buddy, parms));
+		Main.getInst().smartFox.Send(new BuddyMessageRequest(input_text.text, buddy, parms));
 		input_text.text = "";
 
 	}
@@ -378,7 +377,7 @@ public class BuddyLists : MonoBehaviour {
 				loadingTrans.gameObject.SetActive(true);
 				ISFSObject parms = new SFSObject();
 				parms.PutUtfString("to", buddy.Name);
-				Main.getInst().smartFox.Send(new Sfs2X.Requests.ExtensionRequest("fenbevan.send_c",parms));
+				Main.getInst().smartFox.Send(new ExtensionRequest("fenbevan.send_c",parms));
 			}else{
 				Audio_Engine.eventPlay("sfx/sfx_cancel");
 				chat_text = chat_text + "\nCan not send coins, not enough coins!";

@@ -29,11 +29,11 @@ public class Help_Handler : MonoBehaviour{
 		help_menu.gameObject.SetActive(false);
 		// Closing returns to game state 3 from screen state 2, and to state 2 from any other
 		// screen.
-		if(Main.getInst().Screen_State == 2){
-			Main.getInst().Game_State = 3;
+		if(Main.getInst().Screen_State == config.GAME_STATE.SCREEN_INGAME){
+			Main.getInst().Game_State = config.GAME_STATE.STATE_INGAME;
 		}
 		else{
-			Main.getInst().Game_State = 2;
+			Main.getInst().Game_State = config.GAME_STATE.STATE_LOBBY;
 		}
 		Main.getInst().adsHandler.HideBanner();
 		Main.getInst().adsHandler.DestroyBanner();
@@ -82,7 +82,7 @@ public class Help_Handler : MonoBehaviour{
 			c.SetParent(null); //Becomes Root
 			GameObject.Destroy(c.gameObject);
 		}
-		Transform p = GameObject.Instantiate(help_page_prefabs[help_page]) as Transform;
+		Transform p = GameObject.Instantiate(help_page_prefabs[help_page]);
 		// false keeps the prefab's local layout instead of its world position.
 		p.SetParent(help_content,false);
 	}

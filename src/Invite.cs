@@ -37,7 +37,7 @@ public class Invite : MonoBehaviour {
 		{
 			if (string.Equals (Main.getInst ().settings.login,"facebook") || Main.getInst ().settings.isRemember2) 
 			{
-				Main.getInst ().Game_State = 6;
+				Main.getInst ().Game_State = config.GAME_STATE.STATE_INVITE;
 				friendTrans.gameObject.SetActive (true);
 				Main.getInst (). adsHandler. HideBanner ();
 				Main.getInst (). adsHandler. DestroyBanner ();
@@ -58,10 +58,10 @@ public class Invite : MonoBehaviour {
 			Destroy (obj.gameObject);
 		}
 		
-		if (Main.getInst ().Screen_State == 2)
-			Main.getInst ().Game_State = 3;
+		if (Main.getInst ().Screen_State == config.GAME_STATE.SCREEN_INGAME)
+			Main.getInst ().Game_State = config.GAME_STATE.STATE_INGAME;
 		else
-			Main.getInst ().Game_State = 2;
+			Main.getInst ().Game_State = config.GAME_STATE.STATE_LOBBY;
 		
 		
 		Main.getInst (). adsHandler. HideBanner ();
@@ -74,13 +74,13 @@ public class Invite : MonoBehaviour {
 		
 		if (Input.GetKeyDown (KeyCode.Escape))
 		{
-			if(Main.getInst ().Game_State == 6)
+			if(Main.getInst ().Game_State == config.GAME_STATE.STATE_INVITE)
 			{
 				friendTrans.gameObject.SetActive (false);
-				if (Main.getInst ().Screen_State == 2)
-					Main.getInst ().Game_State = 3;
+				if (Main.getInst ().Screen_State == config.GAME_STATE.SCREEN_INGAME)
+					Main.getInst ().Game_State = config.GAME_STATE.STATE_INGAME;
 				else
-					Main.getInst ().Game_State = 2;
+					Main.getInst ().Game_State = config.GAME_STATE.STATE_LOBBY;
 				
 				
 				Main.getInst (). adsHandler. HideBanner ();
@@ -246,7 +246,7 @@ public class Invite : MonoBehaviour {
 	{
 		isInviteScreen = true;
 		
-		FB.API("/v2.5/me/invitable_friends?limit=150" , Facebook.HttpMethod.GET, onFBInvite);
+		FB.API("/v2.5/me/invitable_friends?limit=150" , HttpMethod.GET, onFBInvite);
 		
 		//Open Page;
 		friendTrans.gameObject.SetActive (true);
@@ -292,8 +292,7 @@ public class Invite : MonoBehaviour {
 			obj_2.transform.localPosition = new Vector3 (120f + 400f * child_count_x, 50f - 150f * child_count_y, 0f);
 			obj_2.SetParent (content_scroll, false);
 			
-			Friend_Item friend_item = new Friend_Item ();
-			friend_item = obj_2.GetComponent<Friend_Item> ();
+			Friend_Item friend_item = obj_2.GetComponent<Friend_Item> ();
 			friend_item.isInvite = isInviteScreen;
 			friend_item.ingame = false;
 			friend_item.friend_itemUpdate (((string)obj["data"][i]["name"]).ToString (), ((string)obj["data"][i]["picture"]["data"]["url"]).ToString (), ((string)obj ["data"] [i] ["id"]).ToString (), null);
@@ -311,10 +310,10 @@ public class Invite : MonoBehaviour {
 		{
 			isSelect_All = false;
 			Main.getInst().Invitenum = 0;
-			glow75k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
-			glow50k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
-			glow20k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
-			glow5k.GetComponent<UnityEngine.UI.Image>().fillAmount = (float)0;
+			glow75k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
+			glow50k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
+			glow20k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
+			glow5k.GetComponent<UnityEngine.UI.Image>().fillAmount = 0;
 		}
 		else
 		{

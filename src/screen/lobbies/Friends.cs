@@ -73,7 +73,7 @@ namespace screen.lobbies
 			if (Input.GetKeyDown (KeyCode.Escape)) {
 				// Escape acts only in game state 6; the screen goes back to the game or the lobby
 				// depending on Screen_State.
-				if (Main.getInst ().Game_State == 6)
+				if (Main.getInst ().Game_State == config.GAME_STATE.STATE_INVITE)
 				{
 					friendTrans.gameObject.SetActive (false);
 					if (Main.getInst ().Screen_State == (int)config.GAME_STATE.SCREEN_INGAME) {
@@ -163,8 +163,7 @@ namespace screen.lobbies
 				item.transform.localPosition = new Vector3(120 + 400*j, 50 - 150*r, 0);
 				item.SetParent (content_scroll, false);
 				
-				Friend_Item itemScript = new Friend_Item ();
-				itemScript = item.GetComponent<Friend_Item> ();
+				Friend_Item itemScript = item.GetComponent<Friend_Item> ();
 				itemScript.isInvite = isInviteScreen;
 				itemScript.ingame = false;
 				itemScript.friend_itemUpdate((string)jsData["data"][i]["id"],string.Empty,string.Empty,null);
@@ -197,7 +196,7 @@ namespace screen.lobbies
 		/// Each array entry supplies "id" and "name"; a null array just hides the loading
 		/// indicator.
 		/// </summary>
-		public void invite_respone(Sfs2X.Entities.Data.ISFSArray array){
+		public void invite_respone(ISFSArray array){
 
 			List<string[]> friendList = new List<string[]> ();
 
@@ -228,22 +227,20 @@ namespace screen.lobbies
 						r++;
 					}
 					
-					// The name goes into the variable named url and the ID into the one named
-					// name; friend_itemUpdate takes (name, picture, id), so the item shows the
-					// name and keeps the ID.
-					string url = friendList[i][1];
-					string name = friendList[i][0];
+					// friend_itemUpdate takes (name, picture, id): the item shows the name and
+					// keeps the ID, which in game also loads the picture.
+					string name = friendList[i][1];
+					string id = friendList[i][0];
 
 					item2 = Instantiate (friend_container_prefabs);
 					item2.gameObject.SetActive (true);
 					item2.transform.localPosition = new Vector3(120 + 400*j, 50 - 150*r, 0);
 					item2.SetParent (content_scroll, false);
 					
-					Friend_Item itemScript = new Friend_Item ();
-					itemScript = item2.GetComponent<Friend_Item> ();
+					Friend_Item itemScript = item2.GetComponent<Friend_Item> ();
 					itemScript.isInvite = true;
 					itemScript.ingame = true;
-					itemScript.friend_itemUpdate(url,name,name,null);
+					itemScript.friend_itemUpdate(name,id,id,null);
 					
 					j++;
 				}

@@ -229,7 +229,7 @@ namespace screen.lobbies
                 int dis_y = start_pos_y - 1000;
                 for(int i=0;i<12;i++)
                 {
-                    Transform Room = Instantiate(btn_room_prefab) as Transform;
+                    Transform Room = Instantiate(btn_room_prefab);
                     Room.gameObject.SetActive(true);
 
                     if(i<4)
@@ -272,7 +272,7 @@ namespace screen.lobbies
                 // two rows of two, each scaled 1.5x, with the player count label hidden.
                 for (int i =0;i<RoomGroup.betDiamond.Length;i++)
                 {
-                    Transform Room = Instantiate(btn_room_prefab) as Transform;
+                    Transform Room = Instantiate(btn_room_prefab);
                     Room.gameObject.SetActive(true);
 
                     if(i<2)
@@ -494,22 +494,22 @@ namespace screen.lobbies
                 double timeLeft = TournamentData.timeLeft - Math.Floor((Time.time - TournamentData.timerStart) / 60);
                 if (timeLeft > 0)
                 {
-                    // timeLeft is split into three counts. For timeLeft = 1500: minutes = 25,
-                    // which is 24 or more, so hours = 1 and minutes = 1, and seconds = 0. The text
+                    // timeLeft is split into three counts. For timeLeft = 1500: hours = 25,
+                    // which is 24 or more, so days = 1 and hours = 1, and minutes = 0. The text
                     // is then "1 day 1 hr 0 min".
-                    double minutes = Math.Floor(timeLeft / 60);
-                    double seconds = (timeLeft % 60);
-                    double hours = 0;
+                    double hours = Math.Floor(timeLeft / 60);
+                    double minutes = (timeLeft % 60);
+                    double days = 0;
 
-                    if (minutes >= 24)
+                    if (hours >= 24)
                     {
-                        hours = Math.Floor(minutes / 24);
-                        minutes = minutes % 24;
+                        days = Math.Floor(hours / 24);
+                        hours = hours % 24;
                     }
 
-                    tournament_txt.text = (hours > 0 ? hours + " day " : string.Empty) +
-                    (minutes > 0 ? minutes + " hr " : (hours > 0 ? minutes + " hr " : string.Empty))
-                    + seconds + " min";
+                    tournament_txt.text = (days > 0 ? days + " day " : string.Empty) +
+                    (hours > 0 ? hours + " hr " : (days > 0 ? hours + " hr " : string.Empty))
+                    + minutes + " min";
                 }
             }
 
@@ -808,14 +808,14 @@ namespace screen.lobbies
 				// The bundle contents are read in order as ints and passed to the inventory once
 				// the whole array has been read.
 				ISFSArray bundle = dataObj.GetSFSArray("bundle_array");
-				System.Collections.Generic.List<int> BundSol = new System.Collections.Generic.List<int>();
+				List<int> bundleItems = new List<int>();
 				for(int i=0;i<bundle.Size();i++)
 				{
-					BundSol.Add(bundle.GetInt(i));
-					Util.getInst().Log("isi bundle" + BundSol[i]);
+					bundleItems.Add(bundle.GetInt(i));
+					Util.getInst().Log("isi bundle" + bundleItems[i]);
 				}
 				loadingTrans.gameObject.SetActive(false);
-				inventory.GetComponent<Invent_Tab>().OpenBundleSuccess(BundSol);
+				inventory.GetComponent<Invent_Tab>().OpenBundleSuccess(bundleItems);
 			}else if(cmd == "fenbevan.buy_diamond")
 			{
 				int id_item = dataObj.GetInt("id_item");
@@ -864,12 +864,12 @@ namespace screen.lobbies
 				
 				// This uses whichever buddy is selected in the buddy tab as the recipient. The
 				// recipient name is also put in the data so onBuddyMessage can match the echo.
-				Sfs2X.Entities.Buddy buddyKirim = Buddy_Tab.GetComponent<BuddyLists>().buddy_selected;
+				Buddy buddyKirim = Buddy_Tab.GetComponent<BuddyLists>().buddy_selected;
 				ISFSObject data=new SFSObject();
 				Util.getInst().Log("kirim ke sopo cuk " + buddyKirim.NickName);
 				data.PutUtfString("recipient", buddyKirim.Name);
 				string message = "I sent you 100000 Coins... Enjoy!";
-				Main.getInst().smartFox.Send(new Sfs2X.Requests.Buddylist.BuddyMessageRequest(message, buddyKirim, data));
+				Main.getInst().smartFox.Send(new BuddyMessageRequest(message, buddyKirim, data));
 			}else if(cmd == "fenbevan.upgrade_b")
 			{
 				loadingTrans.gameObject.SetActive(false);
@@ -884,19 +884,19 @@ namespace screen.lobbies
 			}
         }
 
-        public void gameShow( config.GameType gameType){
-            if ((gameType == config.GameType.CEMEK)||(gameType == config.GameType.TR_CEMEK))
+        public void gameShow( GameType gameType){
+            if ((gameType == GameType.CEMEK)||(gameType == GameType.TR_CEMEK))
             {
                 Application.LoadLevel("game_cmx");
             }
-            else if ((gameType == config.GameType.GAPLEAMATEUR) || (gameType == config.GameType.GAPLEPROFESSIONAL) || (gameType == config.GameType.GAPLEWORLDCLASS)||(gameType == config.GameType.TR_GAPLE))
+            else if ((gameType == GameType.GAPLEAMATEUR) || (gameType == GameType.GAPLEPROFESSIONAL) || (gameType == GameType.GAPLEWORLDCLASS)||(gameType == GameType.TR_GAPLE))
             {
                 System.GC.Collect();
                 // For the gaple types, the room group is unsubscribed before the game scene loads.
                 Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
                 Application.LoadLevel("games");
 			}
-			else if((gameType == config.GameType.QIUQIU) || (gameType == config.GameType.TR_QIUQIU)){
+			else if((gameType == GameType.QIUQIU) || (gameType == GameType.TR_QIUQIU)){
 
 				Application.LoadLevel("qiu");
 			}
@@ -1056,7 +1056,7 @@ namespace screen.lobbies
             // An invitation sent by the local user is refused at once, without showing a dialog.
             if (inviter.IsItMe)
             {
-                Main.getInst().smartFox.Send(new Sfs2X.Requests.Game.InvitationReplyRequest(invitation, InvitationReply.REFUSE));
+                Main.getInst().smartFox.Send(new InvitationReplyRequest(invitation, InvitationReply.REFUSE));
                 return;
             }
             if (inviter.ContainsVariable("fb_name"))
@@ -1072,7 +1072,7 @@ namespace screen.lobbies
             Util.inst.showDialog(5, dialog, user + " has invited you to join to his/her game, would you like to accept the invitation?",
                 delegate
                 {
-                    Main.getInst().smartFox.Send(new Sfs2X.Requests.Game.InvitationReplyRequest(invitation, InvitationReply.ACCEPT, ((Invitation)e.Params["invitation"]).Params));
+                    Main.getInst().smartFox.Send(new InvitationReplyRequest(invitation, InvitationReply.ACCEPT, ((Invitation)e.Params["invitation"]).Params));
 					// Accepting replies to the invitation and then joins the room as a spectator,
 					// leaving the last joined room.
 					click_JoinRoom = true;
@@ -1083,7 +1083,7 @@ namespace screen.lobbies
 
                 delegate
                 {
-                    Main.getInst().smartFox.Send(new Sfs2X.Requests.Game.InvitationReplyRequest(invitation, InvitationReply.REFUSE));
+                    Main.getInst().smartFox.Send(new InvitationReplyRequest(invitation, InvitationReply.REFUSE));
                 });
         }
 
@@ -1114,7 +1114,7 @@ namespace screen.lobbies
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.ROOM_CREATION_ERROR, roomOnCreationError);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.USER_EXIT_ROOM, roomOnUserExit);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION, onInvited);
-            Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION_REPLY, onInvitationReplay);
+            Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION_REPLY, onInvitationReply);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.INVITATION_REPLY_ERROR, onInvitationReplyError);
             Main.getInst().smartFox.RemoveEventListener(SFSEvent.CONNECTION_LOST, OnConnectionLost);
 
@@ -1150,7 +1150,7 @@ namespace screen.lobbies
             System.GC.Collect();
         }
 
-        protected void onInvitationReplay(BaseEvent e)
+        protected void onInvitationReply(BaseEvent e)
         {
 
         }
@@ -1172,7 +1172,7 @@ namespace screen.lobbies
             Main.getInst().smartFox.AddEventListener(SFSEvent.ROOM_CREATION_ERROR, roomOnCreationError);
             Main.getInst().smartFox.AddEventListener(SFSEvent.USER_EXIT_ROOM, roomOnUserExit);
             Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION, onInvited);
-            Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION_REPLY, onInvitationReplay);
+            Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION_REPLY, onInvitationReply);
             Main.getInst().smartFox.AddEventListener(SFSEvent.INVITATION_REPLY_ERROR, onInvitationReplyError);
             Main.getInst().smartFox.AddEventListener(SFSEvent.CONNECTION_LOST, OnConnectionLost);
 
@@ -1626,7 +1626,7 @@ namespace screen.lobbies
 				
 				// Amateur rooms are blocked only when both conditions hold: level 5 or more and
 				// credit of at least 20 times the lowest Professional bet.
-				if (credit >= RoomGroup.betProfessional[0]*20 && level >= 5)
+				if (credit >= RoomGroup.betProfessional[0]*20 && level >= PROFESSIONAL_LEVEL)
 				{
 					Util.inst.showDialog(2, dialog, "Your level and resource is too powerful against Amateur players",
 						null,
@@ -1653,7 +1653,7 @@ namespace screen.lobbies
 				return;
 			}
 			// Professional and World Class rooms need player level 5 or more.
-			if (Main.getInst ().player.level >= 5){
+			if (Main.getInst ().player.level >= PROFESSIONAL_LEVEL){
 				loadingTrans.gameObject.SetActive (true);
 					Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 				Main.getInst().gameType = GameType.GAPLEPROFESSIONAL;
@@ -1663,7 +1663,7 @@ namespace screen.lobbies
 				
 				sfSubscribeRoomGroup();
 			} else {
-				Util.inst.showDialog(2, dialog, "Reach level " + 5 + " to get access to Professional Room",
+				Util.inst.showDialog(2, dialog, "Reach level " + PROFESSIONAL_LEVEL + " to get access to Professional Room",
                     null,
                     null);
 			}
@@ -1674,7 +1674,7 @@ namespace screen.lobbies
 				return;
 			}
 
-				if (Main.getInst ().player.level >= 5){
+				if (Main.getInst ().player.level >= WORLDCLASS_LEVEL){
 					loadingTrans.gameObject.SetActive (true);
 						Main.getInst().smartFox.Send(new UnsubscribeRoomGroupRequest(Main.getInst().gameType.groupId));
 					Main.getInst().gameType = GameType.GAPLEWORLDCLASS;
@@ -1684,7 +1684,7 @@ namespace screen.lobbies
 					
 					sfSubscribeRoomGroup();
 				} else {
-					Util.inst.showDialog(2, dialog, "Reach level " + 5 + " to get access to World Class Room",
+					Util.inst.showDialog(2, dialog, "Reach level " + WORLDCLASS_LEVEL + " to get access to World Class Room",
                         null,
                         null);
 				}
@@ -2043,7 +2043,7 @@ namespace screen.lobbies
                 return ret;
             }
 
-            System.Collections.IDictionary dictionary = data as System.Collections.IDictionary;
+            IDictionary dictionary = data as IDictionary;
 
             if (dictionary == null)
             {
