@@ -221,7 +221,7 @@ namespace games.gameGaples
             if (cardData.Length == 1)
             {
                 Card card = cardCodeToCard(cardData).GetComponent<Card>();
-                card.tailOrHead = "type center";
+                card.tailOrHead = Card.CENTER;
                 cardPut(true, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
                 Destroy(card.transform.gameObject);
                 return;
@@ -247,7 +247,7 @@ namespace games.gameGaples
                     }
                     else
                     {
-                        head.tailOrHead = "type tail";
+                        head.tailOrHead = Card.TAIL;
                         if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<objs.TTargetCard>(), head))
                         {
                             cardPut(false, head, game.targetHelperCards[1].GetComponent<objs.TTargetCard>());
@@ -270,7 +270,7 @@ namespace games.gameGaples
                     }
                     else
                     {
-                        tail.tailOrHead = "type head";
+                        tail.tailOrHead = Card.HEAD;
                         if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<objs.TTargetCard>(), tail))
                         {
                             cardPut(false, tail, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
@@ -339,7 +339,7 @@ namespace games.gameGaples
             {
                 headDir = headData.Substring(c, 1);
                 card = cardCodeToCard(headDir).GetComponent<Card>();
-                card.tailOrHead = "type tail";
+                card.tailOrHead = Card.TAIL;
 
                 if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<objs.TTargetCard>(), card))
                 {
@@ -357,7 +357,7 @@ namespace games.gameGaples
             {
                 tailDir = tailData.Substring(c, 1);
                 card = cardCodeToCard(tailDir).GetComponent<Card>();
-                card.tailOrHead = "type head";
+                card.tailOrHead = Card.HEAD;
                 if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<objs.TTargetCard>(), card))
                 {
 
@@ -429,7 +429,7 @@ namespace games.gameGaples
 
             if (firstCard)
             {
-                cardPrb.tailOrHead = "type center";
+                cardPrb.tailOrHead = Card.CENTER;
                 cardPrb.transform.SetParent(CardDeskContainer, false);
                 this.game.centerCard = cardPrb.transform;
                 // The centre tile has a fixed spot on the desk and is turned 90 degrees; later
