@@ -158,7 +158,7 @@ namespace games.gameGaples
                 // match, it is disabled and overlaid until a later helper matches.
                 foreach (Transform x in game.targetHelperCards)
                 {
-                    objs.TTargetCard targetCard = x.GetComponent<objs.TTargetCard>();
+                    TTargetCard targetCard = x.GetComponent<TTargetCard>();
                     if (userCard.getCardPart(targetCard.value) != null)
                     {
                         playableCount++;
@@ -222,7 +222,7 @@ namespace games.gameGaples
             {
                 Card card = cardCodeToCard(cardData).GetComponent<Card>();
                 card.tailOrHead = Card.CENTER;
-                cardPut(true, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+                cardPut(true, card, game.targetHelperCards[0].GetComponent<TTargetCard>());
                 Destroy(card.transform.gameObject);
                 return;
             }
@@ -232,8 +232,8 @@ namespace games.gameGaples
                 var head = cardCodeToCard(cardData.Substring(0, 1)).GetComponent<Card>();
                 // Helper 0 holds the tile currently on the tail end and helper 1 the one on the
                 // head end; the new chain ends are compared with them to find what changed.
-                var card1 = game.targetHelperCards[0].GetComponent<objs.TTargetCard>().card.GetComponent<Card>();
-                var card2 = game.targetHelperCards[1].GetComponent<objs.TTargetCard>().card.GetComponent<Card>();
+                var card1 = game.targetHelperCards[0].GetComponent<TTargetCard>().card.GetComponent<Card>();
+                var card2 = game.targetHelperCards[1].GetComponent<TTargetCard>().card.GetComponent<Card>();
                 
                 // Both ends unchanged means the other player passed. Only one end changed means
                 // one tile was added there. Anything else, or a tile that does not fit, falls back
@@ -248,9 +248,9 @@ namespace games.gameGaples
                     else
                     {
                         head.tailOrHead = Card.TAIL;
-                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<objs.TTargetCard>(), head))
+                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<TTargetCard>(), head))
                         {
-                            cardPut(false, head, game.targetHelperCards[1].GetComponent<objs.TTargetCard>());
+                            cardPut(false, head, game.targetHelperCards[1].GetComponent<TTargetCard>());
                             head.brightAnimate();
                         }
                         else
@@ -271,9 +271,9 @@ namespace games.gameGaples
                     else
                     {
                         tail.tailOrHead = Card.HEAD;
-                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<objs.TTargetCard>(), tail))
+                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<TTargetCard>(), tail))
                         {
-                            cardPut(false, tail, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+                            cardPut(false, tail, game.targetHelperCards[0].GetComponent<TTargetCard>());
                             tail.brightAnimate();
                         }
                         else
@@ -320,7 +320,7 @@ namespace games.gameGaples
             // side.
             id = data.Substring(2, 1);
             card = cardCodeToCard(id).GetComponent<Card>();
-            cardPut(true, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+            cardPut(true, card, game.targetHelperCards[0].GetComponent<TTargetCard>());
 
             Util.getInst().Log("card refresh normal: put first card finished, first card: " + card.name);
             Destroy(card.gameObject);
@@ -341,10 +341,10 @@ namespace games.gameGaples
                 card = cardCodeToCard(headDir).GetComponent<Card>();
                 card.tailOrHead = Card.TAIL;
 
-                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<objs.TTargetCard>(), card))
+                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<TTargetCard>(), card))
                 {
 
-                    cardPut(false, card, game.targetHelperCards[1].GetComponent<objs.TTargetCard>());
+                    cardPut(false, card, game.targetHelperCards[1].GetComponent<TTargetCard>());
                     Destroy(card.gameObject);
 
                 }
@@ -358,10 +358,10 @@ namespace games.gameGaples
                 tailDir = tailData.Substring(c, 1);
                 card = cardCodeToCard(tailDir).GetComponent<Card>();
                 card.tailOrHead = Card.HEAD;
-                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<objs.TTargetCard>(), card))
+                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<TTargetCard>(), card))
                 {
 
-                    cardPut(false, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+                    cardPut(false, card, game.targetHelperCards[0].GetComponent<TTargetCard>());
                     Destroy(card.gameObject);
                 }
                 else
@@ -371,7 +371,7 @@ namespace games.gameGaples
             }
         }
 
-        public void cardSetPositionOnDesk(Card card, objs.TTargetCard targetHelper)
+        public void cardSetPositionOnDesk(Card card, TTargetCard targetHelper)
         {
             // The tile is linked to the tile at this end of the chain before it is moved, then it
             // takes the helper's pose and its end and direction labels.
@@ -419,7 +419,7 @@ namespace games.gameGaples
         /// passed card and may destroy it. The first card sets the centre card, resets the helpers
         /// and re-lays out the hand.
         /// </summary>
-        public void cardPut(bool firstCard, Card card, objs.TTargetCard targetCardHelper)
+        public void cardPut(bool firstCard, Card card, TTargetCard targetCardHelper)
         {
             Card cardPrb = Instantiate(cardPrefab).GetComponent<Card>();
 
