@@ -115,10 +115,10 @@ namespace games.gameGaples
         /// <summary>
         /// Shows only the number of tiles an opponent holds; id is not used here.
         /// </summary>
-        public void cardLeftDraw(Seat seat, int cardTrans, int id)
+        public void cardLeftDraw(Seat seat, int count, int id)
         {
             seat.card_img.gameObject.SetActive(true);
-            seat.card_txt.text = string.Empty + cardTrans;
+            seat.card_txt.text = string.Empty + count;
         }
 
         public void cardRefresh(string data, bool quick)
@@ -298,13 +298,13 @@ namespace games.gameGaples
         private void cardRefreshNormal(string data)
         {
             string id = string.Empty;
-            string dir = string.Empty;
+            string chain = string.Empty;
             string headData = string.Empty;
-            string headDir = string.Empty;
-            string tailDir = string.Empty;
+            string headCode = string.Empty;
+            string tailCode = string.Empty;
             string tailData = string.Empty;
             Card card = null;
-            int l, c;
+            int firstIdx, c;
 
             Util.getInst().Log("cardRefreshNormal, data: " + data);
             Util.getInst().Log("cardRefreshNormal, card: " + cardStrToCardName(data));
@@ -325,20 +325,20 @@ namespace games.gameGaples
             Util.getInst().Log("card refresh normal: put first card finished, first card: " + card.name);
             Destroy(card.gameObject);
 
-            dir = data.Substring(3);
+            chain = data.Substring(3);
             // Splits the chain around the first tile. If the id is missing, IndexOf returns -1:
             // the head side becomes empty and the tail side becomes the whole chain.
-            l = dir.IndexOf(id);
-            tailData = dir.Substring(l + 1);
-            headData = dir.Substring(0, l);
+            firstIdx = chain.IndexOf(id);
+            tailData = chain.Substring(firstIdx + 1);
+            headData = chain.Substring(0, firstIdx);
             Util.getInst().Log("card refresh normal: put next card,  head data: " + headData + "/tail data: " + tailData);
 
             // The head side is walked from the centre outwards, which is the order in which tiles
             // were attached, so each one is matched against the current open end.
             for (c = headData.Length - 1; c >= 0; c--)
             {
-                headDir = headData.Substring(c, 1);
-                card = cardCodeToCard(headDir).GetComponent<Card>();
+                headCode = headData.Substring(c, 1);
+                card = cardCodeToCard(headCode).GetComponent<Card>();
                 card.tailOrHead = Card.TAIL;
 
                 if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<TTargetCard>(), card))
@@ -355,8 +355,8 @@ namespace games.gameGaples
             }
             for (c = 0; c < tailData.Length; c++)
             {
-                tailDir = tailData.Substring(c, 1);
-                card = cardCodeToCard(tailDir).GetComponent<Card>();
+                tailCode = tailData.Substring(c, 1);
+                card = cardCodeToCard(tailCode).GetComponent<Card>();
                 card.tailOrHead = Card.HEAD;
                 if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<TTargetCard>(), card))
                 {
@@ -550,16 +550,16 @@ namespace games.gameGaples
 
             if (Main.getInst().player.cards != null)
             {
-                int ij = 0;
+                int removedCount = 0;
                 while (Main.getInst().player.cards.Count > 0)
                 {
                     Destroy(Main.getInst().player.cards[0].transform.gameObject);
                     Main.getInst().player.cards.RemoveAt(0);
-                    ij++;
+                    removedCount++;
 
                     // Guards against the removal loop running away; no real hand comes near 100
                     // tiles.
-                    if (ij > 100)
+                    if (removedCount > 100)
                     {
                         throw new System.Exception();
                     }
@@ -568,10 +568,10 @@ namespace games.gameGaples
 
             Main.getInst().player.cards = new List<Transform>();
 
-            for (int xx = 0; xx < data.Length; xx++)
+            for (int i = 0; i < data.Length; i++)
             {
-                Transform cards = cardCodeToCard(data.Substring(xx, 1));
-                Main.getInst().player.cards.Add(cards);
+                Transform card = cardCodeToCard(data.Substring(i, 1));
+                Main.getInst().player.cards.Add(card);
             }
         }
 
