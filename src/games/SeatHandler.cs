@@ -174,7 +174,7 @@ namespace games
 			{
 				Player playerProfile = PlayerGetFromSeat(idx);
 				profile_tab.GetComponent<Profile_Tab>().player_seat = Main.getInst().player.seatIdx;
-				profile_tab.GetComponent<Profile_Tab>().profile_seat = (int)idx;
+				profile_tab.GetComponent<Profile_Tab>().profile_seat = idx;
 				profile_tab.GetComponent<Profile_Tab>().setPlayer(playerProfile);
 				profile_tab.GetComponent<Profile_Tab>().init_profile_item(1);
 				profile_menu.gameObject.SetActive(true);
@@ -189,7 +189,7 @@ namespace games
 				if (playerInSeat != null)
 				{
 					profile_tab.GetComponent<Profile_Tab>().player_seat = Main.getInst().player.seatIdx;
-					profile_tab.GetComponent<Profile_Tab>().profile_seat = (int)idx;
+					profile_tab.GetComponent<Profile_Tab>().profile_seat = idx;
 					profile_tab.GetComponent<Profile_Tab>().setPlayer(playerInSeat);
 					profile_tab.GetComponent<Profile_Tab>().init_profile_item(1);
 					profile_menu.gameObject.SetActive(true);
@@ -199,9 +199,9 @@ namespace games
 				{
 					Util.getInst().Log("click on seat idx: " + idx);
 					ISFSObject newRoomRequest = new SFSObject();
-					newRoomRequest.PutInt("newPos", (int)idx);
+					newRoomRequest.PutInt("newPos", idx);
 					// seatNumber is one-based, while idx and newPos are zero-based.
-					Main.getInst().seatNumber = (int)idx + 1;
+					Main.getInst().seatNumber = idx + 1;
 					// The server decides the move; the loading overlay stays up until other code
 					// hides it.
 					Main.getInst().smartFox.Send(new Sfs2X.Requests.ExtensionRequest("gaple.change_seat", newRoomRequest, Main.getInst().currentRoom));
