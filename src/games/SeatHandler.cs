@@ -170,7 +170,7 @@ namespace games
 
 			// Game state 2 always opens the profile view, even for an empty seat, where
 			// PlayerGetFromSeat returns null.
-			if (GetComponent<gameGaples.Game>().gameState == 2)
+			if (GetComponent<gameGaples.Game>().gameState == gameGaples.Game.ST_PLAY)
 			{
 				Player playerProfile = PlayerGetFromSeat(idx);
 				profile_tab.GetComponent<Profile_Tab>().player_seat = Main.getInst().player.seatIdx;
@@ -180,7 +180,7 @@ namespace games
 				profile_menu.gameObject.SetActive(true);
 				profile_tab.gameObject.SetActive(true);
 				// Sets the global state to 5 while the profile is open.
-				Main.getInst().Game_State = 5;
+				Main.getInst().Game_State = config.GAME_STATE.STATE_PROFILE;
 			}
 			else
 			{
@@ -396,7 +396,7 @@ namespace games
 				script.Disable_Shop (false);
 				shop_tab.gameObject.SetActive (true);
 				// Sets the global state to 4 while the shop is open.
-				Main.getInst ().Game_State = 4;
+				Main.getInst ().Game_State = config.GAME_STATE.STATE_SHOP;
 				script.collectibles_click ();
 				script.Set_Player (playerShop);
 				script.set_SeatID (index);
@@ -405,7 +405,7 @@ namespace games
 			} else if (playerShop == Main.getInst ().player) {
 				script.Disable_Shop (true);
 				shop_tab.gameObject.SetActive (true);
-				Main.getInst ().Game_State = 4;
+				Main.getInst ().Game_State = config.GAME_STATE.STATE_SHOP;
 				script.collectibles_click ();
 				script.Set_Player (Main.getInst ().player);
 				script.set_SeatID (index);
