@@ -198,13 +198,13 @@ namespace games
 				else
 				{
 					Util.getInst().Log("click on seat idx: " + idx);
-					ISFSObject newRoomRequest = new SFSObject();
-					newRoomRequest.PutInt("newPos", idx);
+					ISFSObject seatData = new SFSObject();
+					seatData.PutInt("newPos", idx);
 					// seatNumber is one-based, while idx and newPos are zero-based.
 					Main.getInst().seatNumber = idx + 1;
 					// The server decides the move; the loading overlay stays up until other code
 					// hides it.
-					Main.getInst().smartFox.Send(new Sfs2X.Requests.ExtensionRequest("gaple.change_seat", newRoomRequest, Main.getInst().currentRoom));
+					Main.getInst().smartFox.Send(new Sfs2X.Requests.ExtensionRequest("gaple.change_seat", seatData, Main.getInst().currentRoom));
 					loadingTrans.gameObject.SetActive(true);
 				}
 			}
