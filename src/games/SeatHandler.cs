@@ -118,8 +118,7 @@ namespace games
 		}
 		public void hide(int idx)
 		{
-			RectTransform t = seatTrans[idx];
-			t.gameObject.SetActive(false);
+			seatTrans[idx].gameObject.SetActive(false);
 		}
 
 
@@ -213,8 +212,7 @@ namespace games
 		internal void show(int idx)
 		{
 			Util.getInst().Log("show seat, index " + idx);
-			RectTransform t = seatTrans[idx];
-			t.gameObject.SetActive(true);
+			seatTrans[idx].gameObject.SetActive(true);
 		}
 
 		public void seatAnimRotateDisableAll()
@@ -300,8 +298,7 @@ namespace games
 		/// </summary>
 		public Player PlayerGetFromSeat(int seatID)
 		{
-			List<Player> temp_playerHandlers = GetComponent<gameGaples.Game>().playerHandlers;
-			foreach (Player player in temp_playerHandlers)
+			foreach (Player player in GetComponent<gameGaples.Game>().playerHandlers)
 			{
 				if (player.seatIdx == seatID)
 				{
