@@ -53,7 +53,7 @@ namespace games.gameGaples
 				
 				// Looked up again on every start; an object tagged Audio_Source must exist, or
 				// this line throws.
-				this.Audio_Engine = GameObject.FindWithTag("Audio_Source").GetComponent<Sound_Engine>() as Sound_Engine;
+				this.Audio_Engine = GameObject.FindWithTag("Audio_Source").GetComponent<Sound_Engine>();
 				this.playSFXOnce = false;
 				this.playSFXTwice = false;
 			}
