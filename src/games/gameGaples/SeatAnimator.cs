@@ -150,7 +150,7 @@ namespace games.gameGaples
 				{
 					// The fill start is taken from the end of the wait, not from startAnim, so the
 					// delay is not counted in the turn.
-					this.state = 1;
+					this.state = ST_ANIMATING;
 					this.timerAnimStart = Time.time * 1000f;
 					this.playSFXOnce = false;
 					this.playSFXTwice = false;
