@@ -39,69 +39,69 @@ namespace games.gameQius
 
 		void Update ()
 		{
-			Card card1;
+			Card target;
 			// A swap assigns entries of cardHand, which ends a foreach over the list itself, so a copy
 			// is enumerated.
-			foreach (var card2 in new List<Card>(this.cardHand))
+			foreach (var card in new List<Card>(this.cardHand))
 			{
 				// Do thing when card was pirited
-				if(card2 && card2.piritStatusUpdated) {
-					card2.piritStatusUpdated = false; // restore flag
+				if(card && card.piritStatusUpdated) {
+					card.piritStatusUpdated = false; // restore flag
 					this.cardPiritUpdate(this.cardHand); // Hide nilai1Trans and nilai2Trans
 					this.cardValidityCheck(this.cardHand);
 				}
 				
 				// Do things when card was moved
-				if (card2 && card2.moved) {
+				if (card && card.moved) {
 					// Clear moving flag
-					card2.moved = false;
+					card.moved = false;
 					
 					// Check card collision to other card
-					card1 = this.cardCollideOther(card2);
+					target = this.cardCollideOther(card);
 					// A card dropped on another card takes that card's slot index, and the two
 					// entries in cardHand are swapped by placeIdx.
-					if (card1) {
+					if (target) {
 						// Store card placeIdx temporarily
-						int tempPlaceIdx = card2.placeIdx;
-						Vector3 tempPos = card2.posDefault;
+						int tempPlaceIdx = card.placeIdx;
+						Vector3 tempPos = card.posDefault;
 						
 						// Switch position of the colliding cards
-						card2.transform.localPosition = new Vector3(card1.transform.localPosition.x, card1.transform.localPosition.y);
-						card2.posDefault = new Vector3(card1.transform.localPosition.x, card1.transform.localPosition.y);
-						card2.placeIdx = card1.placeIdx;
+						card.transform.localPosition = new Vector3(target.transform.localPosition.x, target.transform.localPosition.y);
+						card.posDefault = new Vector3(target.transform.localPosition.x, target.transform.localPosition.y);
+						card.placeIdx = target.placeIdx;
 						
-						// card1 takes card2's old place.
-						card1.transform.localPosition = tempPos;
-						card1.posDefault = tempPos;
-						card1.placeIdx = tempPlaceIdx;
+						// target takes card's old place.
+						target.transform.localPosition = tempPos;
+						target.posDefault = tempPos;
+						target.placeIdx = tempPlaceIdx;
 						
 						// Update card queue 
-						this.cardHand[card2.placeIdx] = card2;
-						this.cardHand[card1.placeIdx] = card1;
+						this.cardHand[card.placeIdx] = card;
+						this.cardHand[target.placeIdx] = target;
 						
-						Util.getInst().Log ("card swapped: " + card2.getNumbers() + "/" + card1.getNumbers());
-						Util.getInst().Log ("card idx: " + card2.placeIdx + "/" + card1.placeIdx);
+						Util.getInst().Log ("card swapped: " + card.getNumbers() + "/" + target.getNumbers());
+						Util.getInst().Log ("card idx: " + card.placeIdx + "/" + target.placeIdx);
 						
 						this.cardPiritUpdate(this.cardHand); // Hide nilai1Trans and nilai2Trans
 						this.cardValidityCheck(this.cardHand);
-						this.sfSendExtensionCardSwapped (card2.placeIdx, card1.placeIdx);
+						this.sfSendExtensionCardSwapped (card.placeIdx, target.placeIdx);
 					}
 					else {
 						Util.getInst().Log ("card is not collided with any card");
 						
 						// Check card collision to empty slot
-						int slotIdx = this.cardCollideEmptySlot(card2);
+						int slotIdx = this.cardCollideEmptySlot(card);
 						// Moving into an empty slot clears the old index so the card is never
 						// listed twice.
 						if (slotIdx != -1) {
-							int tempPlaceIdx = card2.placeIdx;
-							card2.placeIdx = slotIdx;
-							card2.posDefault = new Vector3(this.slots[slotIdx].localPosition.x, this.slots[slotIdx].localPosition.y);
-							card2.QPlaceOnPlaceMc(true);
+							int tempPlaceIdx = card.placeIdx;
+							card.placeIdx = slotIdx;
+							card.posDefault = new Vector3(this.slots[slotIdx].localPosition.x, this.slots[slotIdx].localPosition.y);
+							card.QPlaceOnPlaceMc(true);
 							
-							// update card1 queue
+							// update card queue
 							this.cardHand[tempPlaceIdx] = null;
-							this.cardHand[card2.placeIdx] = card2;
+							this.cardHand[card.placeIdx] = card;
 							
 							this.cardPiritUpdate(this.cardHand);
 							this.cardValidityCheck(this.cardHand);
@@ -109,7 +109,7 @@ namespace games.gameQius
 						}
 						else {
 							// relocate card to previous position
-							card2.QPlaceOnPlaceMc(true);
+							card.QPlaceOnPlaceMc(true);
 							this.cardPiritUpdate(this.cardHand);
 							this.cardValidityCheck(this.cardHand);
 							Util.getInst().Log ("card is not collided with any empty slot");
@@ -210,29 +210,29 @@ namespace games.gameQius
 		/// </summary>
 		protected Card cardCollideOther(Card card)
 		{
-			float f = 0f;
-			float f2 = 0f;
-			Card card2 = null;
+			float dist = 0f;
+			float maxDist = 0f;
+			Card target = null;
 			
 			Util.getInst().Log ("cardCollideOther: source card: " + card.getNumbers());
 			
-			foreach (Card card3 in this.cardHand)
+			foreach (Card other in this.cardHand)
 			{
-				if (card3)
+				if (other)
 				{
-					Util.getInst().Log ("cardCollideOther: target card: " + card3.getNumbers());
+					Util.getInst().Log ("cardCollideOther: target card: " + other.getNumbers());
 					
-					if (!card3.pirited)
+					if (!other.pirited)
 					{
-						if (card != card3)
+						if (card != other)
 						{
-							if (this.cardAABBCollide(card, card3))
+							if (this.cardAABBCollide(card, other))
 							{
-								f = Mathf.Sqrt(Mathf.Pow(card.transform.localPosition.x - card3.transform.localPosition.x, 2f) + Mathf.Pow(card.transform.localPosition.y - card3.transform.localPosition.y, 2f));
-								if (f > f2)
+								dist = Mathf.Sqrt(Mathf.Pow(card.transform.localPosition.x - other.transform.localPosition.x, 2f) + Mathf.Pow(card.transform.localPosition.y - other.transform.localPosition.y, 2f));
+								if (dist > maxDist)
 								{
-									f2 = f;
-									card2 = card3;
+									maxDist = dist;
+									target = other;
 								}
 							}
 						}
@@ -240,14 +240,14 @@ namespace games.gameQius
 				}
 			}
 
-			if (card2) {
-				Util.getInst().Log ("cardCollideOther: collided card: " + card2.getNumbers());
+			if (target) {
+				Util.getInst().Log ("cardCollideOther: collided card: " + target.getNumbers());
 			}
 			else {
 				Util.getInst().Log ("cardCollideOther: card doesn't collide others");
 			}
 			
-			return card2;
+			return target;
 		}
 		
 		/**
