@@ -269,9 +269,9 @@ namespace games.gameQius
 			// Remove cards inside cardHolderContainer
 			while (cont.childCount > 0)
 			{
-				Transform transform = cont.GetChild(0);
-				transform.SetParent(null);
-				UnityEngine.Object.Destroy(transform.gameObject);
+				Transform child = cont.GetChild(0);
+				child.SetParent(null);
+				UnityEngine.Object.Destroy(child.gameObject);
 			}
 			while (this.cardHand.Count > 0)
 			{
