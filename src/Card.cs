@@ -469,8 +469,7 @@ public class Card : MonoBehaviour {
 		s+=" code: "+code;
 		s = s + " number: "+getNumbers();
 		s+=" ,tailOrHead: "+tailOrHead;
-		string a = s;
-		s = a+" ,card part: "+this.cardParts[0].toString()+"-"+this.cardParts[1].toString();
+		s = s+" ,card part: "+this.cardParts[0].toString()+"-"+this.cardParts[1].toString();
 		s+="]";
 		return s;
 	}
