@@ -106,18 +106,18 @@ namespace screen.results
 
 		protected void cardRender (string cardStr, PlayerWinInfo playerInfo)
 		{
-			string card;
+			string code;
 			// Each character is one card code, and "-" marks an empty slot that still takes up its
 			// position. The position is i*14+10, so slot 2 sits at x=38.
 			for (int i = 0; i < cardStr.Length; i++) {
-				card = cardStr.Substring (i, 1);
-				if (card != "-") {
-					Card obj = Util.inst.cardCodeToCard (card,cardLists,cardPrefab).GetComponent<Card>();
-					obj.transform.localScale = new Vector3 (itemCardScale, itemCardScale, 1);
-					obj.transform.localPosition = new Vector3 (i * 14 + 10, 7, -400);
-					obj.cardPirit.gameObject.SetActive (false);
-					obj.transform.SetParent (playerInfo.cardCont, false);
-                    obj.gameObject.SetActive(true);
+				code = cardStr.Substring (i, 1);
+				if (code != "-") {
+					Card card = Util.inst.cardCodeToCard (code,cardLists,cardPrefab).GetComponent<Card>();
+					card.transform.localScale = new Vector3 (itemCardScale, itemCardScale, 1);
+					card.transform.localPosition = new Vector3 (i * 14 + 10, 7, -400);
+					card.cardPirit.gameObject.SetActive (false);
+					card.transform.SetParent (playerInfo.cardCont, false);
+                    card.gameObject.SetActive(true);
 				}
 			}
 		}
