@@ -39,7 +39,7 @@ namespace objs
 			this.startY = starty;
 
 			// The original card is cloned and never moved.
-			cardTransform = Transform.Instantiate(card) as Transform;
+			cardTransform = Transform.Instantiate(card);
 			cardTransform.transform.position = new Vector3(this.startX, this.startY, 0);
 
 			cardTransform.transform.rotation = Quaternion.AngleAxis(90,Vector3.forward);
