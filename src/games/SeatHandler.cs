@@ -118,8 +118,7 @@ namespace games
 		}
 		public void hide(int idx)
 		{
-			RectTransform t = seatTrans[idx];
-			t.gameObject.SetActive(false);
+			seatTrans[idx].gameObject.SetActive(false);
 		}
 
 
@@ -170,17 +169,17 @@ namespace games
 
 			// Game state 2 always opens the profile view, even for an empty seat, where
 			// PlayerGetFromSeat returns null.
-			if (GetComponent<gameGaples.Game>().gameState == 2)
+			if (GetComponent<gameGaples.Game>().gameState == gameGaples.Game.ST_PLAY)
 			{
 				Player playerProfile = PlayerGetFromSeat(idx);
 				profile_tab.GetComponent<Profile_Tab>().player_seat = Main.getInst().player.seatIdx;
-				profile_tab.GetComponent<Profile_Tab>().profile_seat = (int)idx;
+				profile_tab.GetComponent<Profile_Tab>().profile_seat = idx;
 				profile_tab.GetComponent<Profile_Tab>().setPlayer(playerProfile);
 				profile_tab.GetComponent<Profile_Tab>().init_profile_item(1);
 				profile_menu.gameObject.SetActive(true);
 				profile_tab.gameObject.SetActive(true);
 				// Sets the global state to 5 while the profile is open.
-				Main.getInst().Game_State = 5;
+				Main.getInst().Game_State = config.GAME_STATE.STATE_PROFILE;
 			}
 			else
 			{
@@ -189,7 +188,7 @@ namespace games
 				if (playerInSeat != null)
 				{
 					profile_tab.GetComponent<Profile_Tab>().player_seat = Main.getInst().player.seatIdx;
-					profile_tab.GetComponent<Profile_Tab>().profile_seat = (int)idx;
+					profile_tab.GetComponent<Profile_Tab>().profile_seat = idx;
 					profile_tab.GetComponent<Profile_Tab>().setPlayer(playerInSeat);
 					profile_tab.GetComponent<Profile_Tab>().init_profile_item(1);
 					profile_menu.gameObject.SetActive(true);
@@ -198,13 +197,13 @@ namespace games
 				else
 				{
 					Util.getInst().Log("click on seat idx: " + idx);
-					ISFSObject newRoomRequest = new SFSObject();
-					newRoomRequest.PutInt("newPos", (int)idx);
+					ISFSObject seatData = new SFSObject();
+					seatData.PutInt("newPos", idx);
 					// seatNumber is one-based, while idx and newPos are zero-based.
-					Main.getInst().seatNumber = (int)idx + 1;
+					Main.getInst().seatNumber = idx + 1;
 					// The server decides the move; the loading overlay stays up until other code
 					// hides it.
-					Main.getInst().smartFox.Send(new Sfs2X.Requests.ExtensionRequest("gaple.change_seat", newRoomRequest, Main.getInst().currentRoom));
+					Main.getInst().smartFox.Send(new Sfs2X.Requests.ExtensionRequest("gaple.change_seat", seatData, Main.getInst().currentRoom));
 					loadingTrans.gameObject.SetActive(true);
 				}
 			}
@@ -213,8 +212,7 @@ namespace games
 		internal void show(int idx)
 		{
 			Util.getInst().Log("show seat, index " + idx);
-			RectTransform t = seatTrans[idx];
-			t.gameObject.SetActive(true);
+			seatTrans[idx].gameObject.SetActive(true);
 		}
 
 		public void seatAnimRotateDisableAll()
@@ -300,8 +298,7 @@ namespace games
 		/// </summary>
 		public Player PlayerGetFromSeat(int seatID)
 		{
-			List<Player> temp_playerHandlers = GetComponent<gameGaples.Game>().playerHandlers;
-			foreach (Player player in temp_playerHandlers)
+			foreach (Player player in GetComponent<gameGaples.Game>().playerHandlers)
 			{
 				if (player.seatIdx == seatID)
 				{
@@ -396,7 +393,7 @@ namespace games
 				script.Disable_Shop (false);
 				shop_tab.gameObject.SetActive (true);
 				// Sets the global state to 4 while the shop is open.
-				Main.getInst ().Game_State = 4;
+				Main.getInst ().Game_State = config.GAME_STATE.STATE_SHOP;
 				script.collectibles_click ();
 				script.Set_Player (playerShop);
 				script.set_SeatID (index);
@@ -405,7 +402,7 @@ namespace games
 			} else if (playerShop == Main.getInst ().player) {
 				script.Disable_Shop (true);
 				shop_tab.gameObject.SetActive (true);
-				Main.getInst ().Game_State = 4;
+				Main.getInst ().Game_State = config.GAME_STATE.STATE_SHOP;
 				script.collectibles_click ();
 				script.Set_Player (Main.getInst ().player);
 				script.set_SeatID (index);

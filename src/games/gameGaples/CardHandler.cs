@@ -115,10 +115,10 @@ namespace games.gameGaples
         /// <summary>
         /// Shows only the number of tiles an opponent holds; id is not used here.
         /// </summary>
-        public void cardLeftDraw(Seat seat, int cardTrans, int id)
+        public void cardLeftDraw(Seat seat, int count, int id)
         {
             seat.card_img.gameObject.SetActive(true);
-            seat.card_txt.text = string.Empty + cardTrans;
+            seat.card_txt.text = string.Empty + count;
         }
 
         public void cardRefresh(string data, bool quick)
@@ -158,7 +158,7 @@ namespace games.gameGaples
                 // match, it is disabled and overlaid until a later helper matches.
                 foreach (Transform x in game.targetHelperCards)
                 {
-                    objs.TTargetCard targetCard = x.GetComponent<objs.TTargetCard>();
+                    TTargetCard targetCard = x.GetComponent<TTargetCard>();
                     if (userCard.getCardPart(targetCard.value) != null)
                     {
                         playableCount++;
@@ -221,8 +221,8 @@ namespace games.gameGaples
             if (cardData.Length == 1)
             {
                 Card card = cardCodeToCard(cardData).GetComponent<Card>();
-                card.tailOrHead = "type center";
-                cardPut(true, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+                card.tailOrHead = Card.CENTER;
+                cardPut(true, card, game.targetHelperCards[0].GetComponent<TTargetCard>());
                 Destroy(card.transform.gameObject);
                 return;
             }
@@ -232,8 +232,8 @@ namespace games.gameGaples
                 var head = cardCodeToCard(cardData.Substring(0, 1)).GetComponent<Card>();
                 // Helper 0 holds the tile currently on the tail end and helper 1 the one on the
                 // head end; the new chain ends are compared with them to find what changed.
-                var card1 = game.targetHelperCards[0].GetComponent<objs.TTargetCard>().card.GetComponent<Card>();
-                var card2 = game.targetHelperCards[1].GetComponent<objs.TTargetCard>().card.GetComponent<Card>();
+                var card1 = game.targetHelperCards[0].GetComponent<TTargetCard>().card.GetComponent<Card>();
+                var card2 = game.targetHelperCards[1].GetComponent<TTargetCard>().card.GetComponent<Card>();
                 
                 // Both ends unchanged means the other player passed. Only one end changed means
                 // one tile was added there. Anything else, or a tile that does not fit, falls back
@@ -247,10 +247,10 @@ namespace games.gameGaples
                     }
                     else
                     {
-                        head.tailOrHead = "type tail";
-                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<objs.TTargetCard>(), head))
+                        head.tailOrHead = Card.TAIL;
+                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<TTargetCard>(), head))
                         {
-                            cardPut(false, head, game.targetHelperCards[1].GetComponent<objs.TTargetCard>());
+                            cardPut(false, head, game.targetHelperCards[1].GetComponent<TTargetCard>());
                             head.brightAnimate();
                         }
                         else
@@ -270,10 +270,10 @@ namespace games.gameGaples
                     }
                     else
                     {
-                        tail.tailOrHead = "type head";
-                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<objs.TTargetCard>(), tail))
+                        tail.tailOrHead = Card.HEAD;
+                        if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<TTargetCard>(), tail))
                         {
-                            cardPut(false, tail, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+                            cardPut(false, tail, game.targetHelperCards[0].GetComponent<TTargetCard>());
                             tail.brightAnimate();
                         }
                         else
@@ -298,13 +298,13 @@ namespace games.gameGaples
         private void cardRefreshNormal(string data)
         {
             string id = string.Empty;
-            string dir = string.Empty;
+            string chain = string.Empty;
             string headData = string.Empty;
-            string headDir = string.Empty;
-            string tailDir = string.Empty;
+            string headCode = string.Empty;
+            string tailCode = string.Empty;
             string tailData = string.Empty;
             Card card = null;
-            int l, c;
+            int firstIdx, c;
 
             Util.getInst().Log("cardRefreshNormal, data: " + data);
             Util.getInst().Log("cardRefreshNormal, card: " + cardStrToCardName(data));
@@ -320,31 +320,31 @@ namespace games.gameGaples
             // side.
             id = data.Substring(2, 1);
             card = cardCodeToCard(id).GetComponent<Card>();
-            cardPut(true, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+            cardPut(true, card, game.targetHelperCards[0].GetComponent<TTargetCard>());
 
             Util.getInst().Log("card refresh normal: put first card finished, first card: " + card.name);
             Destroy(card.gameObject);
 
-            dir = data.Substring(3);
+            chain = data.Substring(3);
             // Splits the chain around the first tile. If the id is missing, IndexOf returns -1:
             // the head side becomes empty and the tail side becomes the whole chain.
-            l = dir.IndexOf(id);
-            tailData = dir.Substring(l + 1);
-            headData = dir.Substring(0, l);
+            firstIdx = chain.IndexOf(id);
+            tailData = chain.Substring(firstIdx + 1);
+            headData = chain.Substring(0, firstIdx);
             Util.getInst().Log("card refresh normal: put next card,  head data: " + headData + "/tail data: " + tailData);
 
             // The head side is walked from the centre outwards, which is the order in which tiles
             // were attached, so each one is matched against the current open end.
             for (c = headData.Length - 1; c >= 0; c--)
             {
-                headDir = headData.Substring(c, 1);
-                card = cardCodeToCard(headDir).GetComponent<Card>();
-                card.tailOrHead = "type tail";
+                headCode = headData.Substring(c, 1);
+                card = cardCodeToCard(headCode).GetComponent<Card>();
+                card.tailOrHead = Card.TAIL;
 
-                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<objs.TTargetCard>(), card))
+                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[1].GetComponent<TTargetCard>(), card))
                 {
 
-                    cardPut(false, card, game.targetHelperCards[1].GetComponent<objs.TTargetCard>());
+                    cardPut(false, card, game.targetHelperCards[1].GetComponent<TTargetCard>());
                     Destroy(card.gameObject);
 
                 }
@@ -355,13 +355,13 @@ namespace games.gameGaples
             }
             for (c = 0; c < tailData.Length; c++)
             {
-                tailDir = tailData.Substring(c, 1);
-                card = cardCodeToCard(tailDir).GetComponent<Card>();
-                card.tailOrHead = "type head";
-                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<objs.TTargetCard>(), card))
+                tailCode = tailData.Substring(c, 1);
+                card = cardCodeToCard(tailCode).GetComponent<Card>();
+                card.tailOrHead = Card.HEAD;
+                if (game.targetHelperMatchCardAndFlip(game.targetHelperCards[0].GetComponent<TTargetCard>(), card))
                 {
 
-                    cardPut(false, card, game.targetHelperCards[0].GetComponent<objs.TTargetCard>());
+                    cardPut(false, card, game.targetHelperCards[0].GetComponent<TTargetCard>());
                     Destroy(card.gameObject);
                 }
                 else
@@ -371,7 +371,7 @@ namespace games.gameGaples
             }
         }
 
-        public void cardSetPositionOnDesk(Card card, objs.TTargetCard targetHelper)
+        public void cardSetPositionOnDesk(Card card, TTargetCard targetHelper)
         {
             // The tile is linked to the tile at this end of the chain before it is moved, then it
             // takes the helper's pose and its end and direction labels.
@@ -419,7 +419,7 @@ namespace games.gameGaples
         /// passed card and may destroy it. The first card sets the centre card, resets the helpers
         /// and re-lays out the hand.
         /// </summary>
-        public void cardPut(bool firstCard, Card card, objs.TTargetCard targetCardHelper)
+        public void cardPut(bool firstCard, Card card, TTargetCard targetCardHelper)
         {
             Card cardPrb = Instantiate(cardPrefab).GetComponent<Card>();
 
@@ -429,7 +429,7 @@ namespace games.gameGaples
 
             if (firstCard)
             {
-                cardPrb.tailOrHead = "type center";
+                cardPrb.tailOrHead = Card.CENTER;
                 cardPrb.transform.SetParent(CardDeskContainer, false);
                 this.game.centerCard = cardPrb.transform;
                 // The centre tile has a fixed spot on the desk and is turned 90 degrees; later
@@ -550,16 +550,16 @@ namespace games.gameGaples
 
             if (Main.getInst().player.cards != null)
             {
-                int ij = 0;
+                int removedCount = 0;
                 while (Main.getInst().player.cards.Count > 0)
                 {
                     Destroy(Main.getInst().player.cards[0].transform.gameObject);
                     Main.getInst().player.cards.RemoveAt(0);
-                    ij++;
+                    removedCount++;
 
                     // Guards against the removal loop running away; no real hand comes near 100
                     // tiles.
-                    if (ij > 100)
+                    if (removedCount > 100)
                     {
                         throw new System.Exception();
                     }
@@ -568,10 +568,10 @@ namespace games.gameGaples
 
             Main.getInst().player.cards = new List<Transform>();
 
-            for (int xx = 0; xx < data.Length; xx++)
+            for (int i = 0; i < data.Length; i++)
             {
-                Transform cards = cardCodeToCard(data.Substring(xx, 1));
-                Main.getInst().player.cards.Add(cards);
+                Transform card = cardCodeToCard(data.Substring(i, 1));
+                Main.getInst().player.cards.Add(card);
             }
         }
 

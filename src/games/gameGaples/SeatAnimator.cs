@@ -53,7 +53,7 @@ namespace games.gameGaples
 				
 				// Looked up again on every start; an object tagged Audio_Source must exist, or
 				// this line throws.
-				this.Audio_Engine = GameObject.FindWithTag("Audio_Source").GetComponent<Sound_Engine>() as Sound_Engine;
+				this.Audio_Engine = GameObject.FindWithTag("Audio_Source").GetComponent<Sound_Engine>();
 				this.playSFXOnce = false;
 				this.playSFXTwice = false;
 			}
@@ -150,7 +150,7 @@ namespace games.gameGaples
 				{
 					// The fill start is taken from the end of the wait, not from startAnim, so the
 					// delay is not counted in the turn.
-					this.state = 1;
+					this.state = ST_ANIMATING;
 					this.timerAnimStart = Time.time * 1000f;
 					this.playSFXOnce = false;
 					this.playSFXTwice = false;
