@@ -33,16 +33,16 @@ public class ItemSales  {
 			yield break;
 		}
 
-		JsonData sak = LitJson.JsonMapper.ToObject(text);
-		for (int i = 0; i < sak["detail"].Count; i++)
+		JsonData sales = JsonMapper.ToObject(text);
+		for (int i = 0; i < sales["detail"].Count; i++)
 		{
-			string item_id = string.Empty + sak["detail"][i]["id_item"];
+			string item_id = string.Empty + sales["detail"][i]["id_item"];
 			items.Add(int.Parse(item_id));
 
-			string disc = string.Empty + sak["detail"][i]["disc"];
+			string disc = string.Empty + sales["detail"][i]["disc"];
 			discs.Add(int.Parse(disc));
 
-			string disc_type = string.Empty + sak["detail"][i]["disc_type"];
+			string disc_type = string.Empty + sales["detail"][i]["disc_type"];
 			disctypes.Add(int.Parse(disc_type));
 		}
 	}
