@@ -359,7 +359,7 @@ public class ValuePotionManager : MonoBehaviour
     {
         Util.getInst().Log("VP - HandleNativeEvent: " + json);
 
-        JsonData jsonData = LitJson.JsonMapper.ToObject(json);
+        JsonData jsonData = JsonMapper.ToObject(json);
         
         // Both fields must be present in every message, since the LitJson indexer throws on a
         // missing key.
