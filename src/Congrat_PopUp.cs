@@ -75,9 +75,9 @@ public class Congrat_PopUp : MonoBehaviour {
 		// Type 0 takes the sprite from the shop items, 1 from the coin items; any other value
 		// leaves item_sprite as the previous one.
 		if(Type_Buy == 0)
-			item_sprite =  Instantiate(get_shop.GetComponent<ShopHandler>().Shop_Item[_spriteID]) as Transform;
+			item_sprite =  Instantiate(get_shop.GetComponent<ShopHandler>().Shop_Item[_spriteID]);
 		else if(Type_Buy == 1)
-			item_sprite =  Instantiate(get_shop.GetComponent<ShopHandler>().Coin_Item[_spriteID]) as Transform;
+			item_sprite =  Instantiate(get_shop.GetComponent<ShopHandler>().Coin_Item[_spriteID]);
 		else
 			Util.getInst().Log("Item Buy wrong");
 

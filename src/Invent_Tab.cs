@@ -140,7 +140,7 @@ public class Invent_Tab : MonoBehaviour
 				item_id = Invent_Item.GetLong ("item_id");
 		
 				Util.getInst().Log("key === "+Invent_Item.ContainsKey ("qty"));
-				item_qty = (double) Invent_Item.GetDouble ("qty");
+				item_qty = Invent_Item.GetDouble ("qty");
 				
 				item_mallFromInvent = Main.getInst ().Item_MallAll [(int)item_id - 1];
 				
