@@ -38,10 +38,10 @@ namespace objs{
 			
 		}
 
-        public void Update_Item(int id, int qty, string tittle, string desc, string type, int itemEquipedID = -1, int timeLeft = -1){
+        public void Update_Item(int id, int qty, string title, string desc, string type, int equippedItemId = -1, int timeLeft = -1){
             this._id = id;
             this._qty = qty;
-            this._name = tittle;
+            this._name = title;
             this._desc = desc;
 
             // The quantity prefix shows only for stacks above one, so a single item reads as a
@@ -76,7 +76,7 @@ namespace objs{
             // The default of -1 matches no real id, so the equipped marker shows only when an
             // equipped id is passed. An equipped A002 item shows its timer instead of the activate
             // button, while A001, A003 and A004 keep their button.
-            if (itemEquipedID == id)
+            if (equippedItemId == id)
             {
                 this.equipTrans.gameObject.SetActive(true);
                 this.time_txt.gameObject.SetActive(true);
