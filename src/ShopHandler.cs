@@ -518,16 +518,16 @@ public class ShopHandler : MonoBehaviour {
 		User user = Main.getInst().player.user;
 		ISFSObject data;
 		long Item_ID;
-		ISFSArray iSFSArray;
-		int isEquipping;
+		ISFSArray bag;
+		int equippedId;
 
 		if(user.ContainsVariable("inventory"))
 		{
-			iSFSArray = user.GetVariable("inventory").GetSFSObjectValue().GetSFSArray("bag");
-			isEquipping = user.GetVariable("inventory").GetSFSObjectValue().GetInt("equip");
-			for(i = 0; i < iSFSArray.Size(); i++)
+			bag = user.GetVariable("inventory").GetSFSObjectValue().GetSFSArray("bag");
+			equippedId = user.GetVariable("inventory").GetSFSObjectValue().GetInt("equip");
+			for(i = 0; i < bag.Size(); i++)
 			{
-				data = iSFSArray.GetSFSObject(i);
+				data = bag.GetSFSObject(i);
 				Item_ID = data.GetLong("item_id");
 				objs.Shop_ItemHandler Item_Shop = Main.getInst().Item_MallAll[(int)Item_ID - 1];
 					if(string.Equals( Item_Shop.get_type(),"A002") )
@@ -548,7 +548,7 @@ public class ShopHandler : MonoBehaviour {
 
 						Item.set_type(Item_Shop.get_type());
 						Item.isInvent = true;
-						Item.isEquipped = ((isEquipping == Item_Shop.get_id()) ? true : false);
+						Item.isEquipped = ((equippedId == Item_Shop.get_id()) ? true : false);
 
 						Item.set_priceType(Item_Shop.get_priceType());
 
